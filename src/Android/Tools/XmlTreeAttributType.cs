@@ -1,0 +1,24 @@
+namespace LanleVan.Android.Tools
+{
+    internal enum XmlTreeAttributType : uint
+    {
+        TYPE_NULL = 0x00000000,
+        TYPE_REFERENCE = 0x00000001,
+        TYPE_ATTRIBUTE = 0x00000002,
+        TYPE_STRING = 0x00000003,
+        TYPE_FLOAT = 0x00000004,
+        TYPE_DIMENSION = 0x00000005,
+        TYPE_FRACTION = 0x00000006,
+        TYPE_FIRST_INT = 0x00000010,
+        TYPE_INT_DEC = 0x00000010,
+        TYPE_INT_HEX = 0x00000011,
+        TYPE_INT_BOOLEAN = 0x00000012,
+        TYPE_FIRST_COLOR_INT = 0x0000001c,
+        TYPE_INT_COLOR_ARGB8 = 0x0000001c,
+        TYPE_INT_COLOR_RGB8 = 0x0000001d,
+        TYPE_INT_COLOR_ARGB4 = 0x0000001e,
+        TYPE_INT_COLOR_RGB4 = 0x0000001f,
+        TYPE_LAST_COLOR_INT = 0x0000001f,
+        TYPE_LAST_INT = 0x0000001f
+    };
+}

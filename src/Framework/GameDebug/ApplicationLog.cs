@@ -1,0 +1,4 @@
+namespace LanleVan.Framework.GameDebug
+{
+    public delegate void ApplicationLogEventHandler(LogEventArgs args);
+}

@@ -1,0 +1,7 @@
+namespace LanleVan.Framework.InputManagement
+{
+    public interface IInputCollector
+    {
+        void CollectInput(ref TrackedInput[] inputs);
+    }
+}

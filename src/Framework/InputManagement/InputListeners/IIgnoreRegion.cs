@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace LanleVan.Framework.InputManagement.InputListeners
+{
+    public interface IIgnoreRegion
+    {
+        bool PointIgnored(Vector2 point);
+    }
+}

@@ -1,0 +1,7 @@
+namespace LanleVan.Framework.JIRA
+{
+    public interface IJIRAData
+    {
+        string AsJson();
+    }
+}

@@ -1,0 +1,11 @@
+using LanleVan.Extensions;
+
+namespace LanleVan.Framework.JIRA.Issue
+{
+    public enum IssueType
+    {
+        Bug,
+        DevBug,
+        Improvement
+    }
+}

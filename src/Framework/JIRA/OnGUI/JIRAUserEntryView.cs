@@ -1,0 +1,7 @@
+using UnityEngine;
+using LanleVan.Framework.JIRA.User;
+
+namespace LanleVan.Framework.JIRA.OnGUI
+{
+    public delegate bool ValidateUserDelegate(string username);
+}

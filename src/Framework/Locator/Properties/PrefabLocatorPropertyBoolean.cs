@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace LanleVan.Framework.Locator.Properties {
+    [PrefabLocatorPropertyDataType(typeof(bool))]
+    public class PrefabLocatorPropertyBoolean : PrefabLocatorPropertyGeneric<bool>
+    {}
+}

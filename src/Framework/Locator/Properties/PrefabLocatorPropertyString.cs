@@ -1,0 +1,8 @@
+using System;
+
+namespace LanleVan.Framework.Locator.Properties
+{
+    [PrefabLocatorPropertyDataType(typeof(string))]
+    public class PrefabLocatorPropertyString : PrefabLocatorPropertyGeneric<String>
+    { }
+}

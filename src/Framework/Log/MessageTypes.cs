@@ -1,0 +1,10 @@
+namespace LanleVan.Framework.Log
+{
+    public enum MessageTypes : byte
+    {
+        Debug = 0,
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,11 @@
+using LanleVan.Framework.DebugConsole;
+using UnityEngine;
+
+namespace LanleVan.Framework.OnGUI
+{
+    public struct FilteredButtonListState
+    {
+        public string filterText;
+        public UnityEngine.Vector2 scroll;
+    }
+}

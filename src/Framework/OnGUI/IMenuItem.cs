@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace LanleVan.Framework.OnGUI
+{
+    public interface IMenuItem
+    {
+        string DisplayText { get; }
+    }
+}

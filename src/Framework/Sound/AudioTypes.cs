@@ -1,0 +1,15 @@
+using UnityEngine;
+
+using LanleVan.Extensions;
+
+
+namespace LanleVan.Framework.Sound
+{
+	public enum AudioTypes
+	{
+		NONE = 0,
+		Music,
+		Effect,
+		Ambient,
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace LanleVan.Framework.State
+{
+    public enum InTransitionHandler
+    {
+        ThrowError,
+        IgnoreRequest,
+        QueueRequest,
+    }
+}

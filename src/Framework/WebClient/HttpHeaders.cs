@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace LanleVan.Framework.WebClient
+{
+    public class HttpHeaders : Dictionary<string, string>
+    {
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using LanleVan.OrionTrail.Inventory;
+using UnityEngine;
+
+namespace LanleVan.OrionTrail.Game
+{
+    [Serializable]
+    public class RewardPool
+    {
+        public bool utilize;
+        public RangeStruct maxRewards;
+
+        [SerializeField]
+        private RewardSet[] possilbeRewards = new RewardSet[0];
+
+        [Serializable]
+        internal class RewardSet
+        {
+            public InventoryItem item;
+            public bool alwaysGet;
+            public bool allowRepeat;
+            public int chanceValue = 1;
+        }
+
+        public void GetRewards(out List<InventoryItem> rewardedItems, out List<OutcomeEffect> effects)
+        {
+            rewardedItems = new List<InventoryItem>();
+            effects = new List<OutcomeEffect>();
+
+            if (!utilize)
+            {
+                return;
+            }
+
+            int numberRewards = maxRewards.RandomInt;
+            List<RewardSet> rewardSetList = new List<RewardSet>(possilbeRewards);
+            int numUniqueItems = GenerateMaxValue(rewardSetList);
+
+            //Get all guaranteed rewards and remove them after
+            for (int i = rewardSetList.Count - 1; i >= 0; --i)
+            {
+                if (rewardSetList[i].alwaysGet)
+                {
+                    rewardedItems.Add(rewardSetList[i].item);
+                    numberRewards -= 1;
+
+                    if (!rewardSetList[i].allowRepeat)
+                    {
+                        numUniqueItems -= rewardSetList[i].chanceValue;
+                        rewardSetList.RemoveAt(i);
+                    }
+                }
+            }
+
+            for (int quantity = numberRewards; quantity > 0; --quantity)
+            {
+                int randomValue = UnityEngine.Random.Range(0, numUniqueItems + 1);
+                int min = 0;
+
+                //Give out random rewards
+                for (int i = 0; i < rewardSetList.Count; ++i)
+                {
+                    if (rewardSetList[i].chanceValue + min <= randomValue)
+                    {
+                        if (rewardSetList[i].item != null)
+                            rewardedItems.Add(rewardSetList[i].item);
+                        if (!rewardSetList[i].allowRepeat)
+                        {
+                            int temp = rewardSetList[i].chanceValue;
+                            rewardSetList[i] = new RewardSet
+                            {
+                                chanceValue = temp,
+                                allowRepeat = true
+                            };
+                        }
+                        break;
+                    }
+                    else
+                    {
+                        min += rewardSetList[i].chanceValue;
+                    }
+                }
+            }
+        }
+
+        private int GenerateMaxValue(List<RewardSet> rewardSetList)
+        {
+            int numUniqueItems = 0;
+            for (int i = 0; i < rewardSetList.Count; ++i)
+            {
+                numUniqueItems += rewardSetList[i].chanceValue;
+            }
+
+            return numUniqueItems;
+        }
+    }
+}

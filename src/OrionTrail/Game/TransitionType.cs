@@ -1,0 +1,11 @@
+namespace LanleVan.OrionTrail.Game
+{
+    public enum TransitionType
+    {
+        None = 0,
+        Scale,
+        Rotation,
+        FadeIn,
+        FadeOut
+    }
+}

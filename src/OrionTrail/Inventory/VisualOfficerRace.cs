@@ -1,0 +1,11 @@
+namespace LanleVan.OrionTrail.Inventory
+{
+    public enum VisualOfficerRace
+    {
+        Male,
+        Female,
+        Urzan,
+        Brick,
+        CaptainForever
+    }
+}

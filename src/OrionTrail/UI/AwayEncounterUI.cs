@@ -1,0 +1,122 @@
+namespace LanleVan.OrionTrail.UI
+{
+    using Framework.Managers;
+    using Framework.Sound;
+    using Game;
+    using Inventory;
+    using Inventory.Data;
+    using Inventory.RedShirtSet;
+    using System;
+    using System.Collections.Generic;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    public class AwayEncounterUI : Menu
+    {
+        [Serializable]
+        internal class RedShirtInfo
+        {
+            public Image redShirtImage;
+            public Text redShirtText;
+            public Image redShirtBenefitIcon;
+            public Text redShirtBenefitText;
+
+            internal void ApplyRedShirt(RedShirt newRedShirt)
+            {
+                redShirtText.text = newRedShirt.name;
+            }
+        }
+
+        [SerializeField]
+        Text RedShirtPercentText;
+        [SerializeField]
+        UILocator officerCardLocator;
+        [SerializeField]
+        OTButton beginMissionButton;
+        [SerializeField]
+        OTButton addRedShirt;
+        [SerializeField]
+        OTButton removeRedShirt;
+        [SerializeField]
+        List<Image> redShirtArray;
+        [SerializeField]
+        Sprite redShirtSprite;
+        [SerializeField]
+        Sprite emptyRedShirt;
+        [SerializeField]
+        RedShirtInfo redShirtInfo = new RedShirtInfo();
+
+        public override void Show()
+        {
+            base.Show();
+
+            beginMissionButton.data = BaseSingletonManager<EncounterManager>.Instance.CurrentEncounter;
+            addRedShirt.interactable = true;
+            removeRedShirt.interactable = false;
+            RedShirtPercentText.text = string.Format("0 / {0}", MAX_RED_SHIRTS);
+
+            for (int i = 0; i < redShirtArray.Count; i += 1)
+            {
+                if (i < 8)
+                {
+                    redShirtArray[i].gameObject.SetActive(true);
+                    redShirtArray[i].sprite = emptyRedShirt;
+                }
+                else
+                {
+                    redShirtArray[i].gameObject.SetActive(false);
+                }
+            }
+        }
+
+        public override void OnButtonClicked(OTButton button)
+        {
+            if (button.data != null && button.data is OTEncounter)
+            {
+                Hide();
+            }
+        }
+
+        const int MAX_RED_SHIRTS = 8;
+
+        public void OnRedShirtAdd(OTButton button)
+        {
+            RedShirt result = BaseSingletonManager<EncounterManager>.Instance.AddRedShirt();
+            redShirtInfo.ApplyRedShirt(result);
+
+            RedShirtPercentText.text = string.Format("{0} / {1}", BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count, MAX_RED_SHIRTS);
+
+            // Set image to filled.
+            // Count - 1 because the encounter manager will add the redshirt but doesn't return the index.
+            redShirtArray[BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count - 1].sprite = redShirtSprite;
+
+            removeRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == 0 ? false : true;
+            addRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == 8 ? false : true;
+
+            BaseSingletonManager<PlayerManager>.Instance.Crew -= 1;
+            BaseSingletonManager<UIManager>.Instance.MainMenu.UpdateHUD();
+        }
+
+        public void OnRedShirtRemove(OTButton button)
+        {
+            BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.RemoveAt(BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count - 1);
+
+            RedShirtPercentText.text = string.Format("{0} / {1}", BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count, MAX_RED_SHIRTS);
+            redShirtInfo.redShirtText.text = string.Empty;
+
+            // Set image to empty.
+            redShirtArray[BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count].sprite = emptyRedShirt;
+
+            removeRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == 0 ? false : true;
+            addRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == 8 ? false : true;
+
+            BaseSingletonManager<PlayerManager>.Instance.Crew += 1;
+            BaseSingletonManager<UIManager>.Instance.MainMenu.UpdateHUD();
+        }
+
+        internal void SetCaptain(Officer AwayMissionOfficer)
+        {
+            officerCardLocator.GetInstance<OfficerCard>().SetData(AwayMissionOfficer, null);
+        }
+    }
+}
