@@ -1,0 +1,50 @@
+// Stand-in for Unity's Debug: every log goes to standard error with its level, and to Application.logMessageReceived.
+using System;
+
+namespace UnityEngine
+{
+    public enum LogType
+    {
+        Error = 0,
+        Assert = 1,
+        Warning = 2,
+        Log = 3,
+        Exception = 4
+    }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild { get { return true; } }
+        public static bool developerConsoleVisible { get; set; }
+
+        internal static void Write(LogType type, string message, string stackTrace)
+        {
+            Console.Error.WriteLine(type + ": " + message);
+            Application.RaiseLog(message, stackTrace ?? "", type);
+        }
+
+        public static void Log(object message) { Write(LogType.Log, Convert.ToString(message), null); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogWarning(object message) { Write(LogType.Warning, Convert.ToString(message), null); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+        public static void LogError(object message) { Write(LogType.Error, Convert.ToString(message), null); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void LogException(Exception exception) { Write(LogType.Exception, exception.ToString(), exception.StackTrace); }
+        public static void LogException(Exception exception, Object context) { LogException(exception); }
+
+        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
+        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Convert.ToString(message), null); }
+
+        // Lines are drawn in the scene view, which the console player does not have.
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+        public static void Break() { }
+    }
+}
