@@ -46,7 +46,7 @@ namespace UnityEngine
 
         internal static bool IsSerializableClass(Type t)
         {
-            return (t.IsClass || t.IsValueType) && !t.IsAbstract && !t.IsGenericTypeDefinition && t.IsSerializable
+            return (t.IsClass || t.IsValueType) && !t.IsAbstract && !t.IsGenericTypeDefinition && t.IsDefined(typeof(SerializableAttribute), false)
                    && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace != "System" && !(t.Namespace ?? "").StartsWith("System.");
         }
 

@@ -95,7 +95,7 @@ public class MainApplication : MonoBehaviour {
         #endregion
         // wait for init
         ManagerStatus state = GlobalManager.CheckStatus();
-        while (state == ManagerStatus.Undefined) {
+        while (state == ManagerStatus.NotReady) {
             yield return null;
             state = GlobalManager.CheckStatus();
         }

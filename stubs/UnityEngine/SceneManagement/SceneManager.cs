@@ -35,6 +35,7 @@ namespace UnityEngine.SceneManagement
         static AsyncOperation _pendingOperation;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
 
         static SceneManager()
         {
@@ -90,6 +91,7 @@ namespace UnityEngine.SceneManagement
             Entry entry = _scenes[buildIndex];
             foreach (GameObject go in Engine.GameObjects.Where(g => g.transform.parent == null && !g._dontDestroyOnLoad).ToArray())
                 Engine.DestroyNow(go);
+            if (_active.IsValid() && sceneUnloaded != null) sceneUnloaded(_active);
             _active = new Scene { buildIndex = buildIndex, name = entry.Name };
             Time._levelLoadTime = Time.time;
             entry.CreateRoots();
