@@ -17,10 +17,8 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
 
-        // Hooks for the parts of the stand-in that act around a frame (input, IMGUI, scene loads).
+        // Hooks for the parts of the stand-in that act around a frame (input, scene loads).
         internal static event Action FrameStarted;
-        internal static event Action GUIStarted;
-        internal static event Action GUIEnded;
         internal static event Action FrameEnded;
 
         class InvokeEntry
@@ -357,9 +355,9 @@ namespace UnityEngine
             ResumeCoroutines(false, false);
             RunInvokes();
             Broadcast("LateUpdate");
-            if (GUIStarted != null) GUIStarted();
+            GUIRecorder.BeginPass();
             Broadcast("OnGUI");
-            if (GUIEnded != null) GUIEnded();
+            GUIRecorder.EndPass();
             ResumeCoroutines(true, false);
             foreach (KeyValuePair<Object, float> entry in _destroyQueue.ToArray())
             {

@@ -159,6 +159,9 @@ namespace UnityEngine
                 string text = control.ConsoleText;
                 screen.AppendLine("[" + control.ConsoleKind + "] " + b.name + (string.IsNullOrEmpty(text) ? "" : ": " + text.Replace("\n", " / ")));
             }
+            foreach (GUIRecorder.Control control in GUIRecorder.LastPass)
+                screen.AppendLine("[" + control.Kind + "] " + (control.Name != null ? control.Name + ": " : "")
+                                  + (control.Text ?? "").Replace("\n", " / ") + (control.Enabled ? "" : " (disabled)"));
             return screen.ToString();
         }
 
@@ -169,14 +172,14 @@ namespace UnityEngine
                 IConsoleControl control = (IConsoleControl)b;
                 if ((b.name == name || control.ConsoleText == name) && control.ConsoleClick()) return true;
             }
-            return false;
+            return GUIRecorder.Click(name);
         }
 
         static bool Type(string name, string text)
         {
             foreach (Behaviour b in Controls().ToArray())
                 if (b.name == name && ((IConsoleControl)b).ConsoleType(text)) return true;
-            return false;
+            return GUIRecorder.Type(name, text);
         }
 
         #endregion
@@ -190,7 +193,7 @@ namespace UnityEngine
             string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
             Type type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(ScriptableObject.SafeTypes)
                 .Where(t => t.Name == typeName || t.FullName == typeName)
-                .OrderBy(t => t.Assembly == typeof(Object).Assembly ? 1 : 0).FirstOrDefault();
+                .OrderBy(t => t.Assembly == typeof(Object).Assembly ? 1 : t.Assembly.GetName().Name.StartsWith("System") ? 2 : 0).FirstOrDefault();
             if (type == null) return "no type " + typeName;
             MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
@@ -249,6 +252,7 @@ namespace UnityEngine
             Resources.Reset();
             PlayerPrefs.Reload();
             Input.Reset();
+            GUIRecorder.Reset();
             Application._quitting = false;
             Application._openedUrls.Clear();
         }
