@@ -11,5 +11,6 @@ namespace LanleVan.Framework.Sound
 		Music,
 		Effect,
 		Ambient,
+		Global,
 	}
 }
