@@ -51,7 +51,8 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static bool isWebPlayer { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        // The stand-in runs the desktop build, so it answers as the Windows player that the game was built for.
+        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; }
