@@ -22,6 +22,11 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
 
+        // The engine's old shortcut properties.
+        public Collider collider { get { return _gameObject.collider; } }
+        public Renderer renderer { get { return _gameObject.renderer; } }
+        public Animation animation { get { return _gameObject.animation; } }
+
         public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public Component GetComponent(string type) { return _gameObject.GetComponent(type); }

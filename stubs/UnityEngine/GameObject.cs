@@ -22,7 +22,7 @@ namespace UnityEngine
         internal int _fillDepth;
         // Set on a prefab that Resources made: it is never in the scene and only its clones run.
         internal bool _isAsset;
-        readonly Transform _transform;
+        Transform _transform;
 
         public int layer { get; set; }
         public string tag { get; set; }
@@ -67,6 +67,13 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return this.tag == tag; }
 
+        // The engine's old shortcut properties.
+        public Collider collider { get { return GetComponent<Collider>(); } }
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Animation animation { get { return GetComponent<Animation>(); } }
+
+        public static GameObject CreatePrimitive(PrimitiveType type) { return Primitives.Create(type); }
+
         #region Components
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -81,6 +88,12 @@ namespace UnityEngine
             foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type type in new[] { required.m_Type0, required.m_Type1, required.m_Type2 })
                     if (type != null && GetComponent(type) == null) AddComponent(type);
+            if (typeof(EventSystems.UIBehaviour).IsAssignableFrom(componentType) && !(_transform is RectTransform))
+            {
+                RectTransform rect = new RectTransform();
+                _transform.ReplaceWith(rect);
+                _components[0] = _transform = rect;
+            }
             Component component = (Component)Activator.CreateInstance(componentType, true);
             component._gameObject = this;
             _components.Add(component);

@@ -42,35 +42,55 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> _queued = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
         static HashSet<KeyCode> _down = new HashSet<KeyCode>();
         static HashSet<KeyCode> _up = new HashSet<KeyCode>();
+        // Changes asked for between frames; they take effect when the next frame starts.
+        static readonly List<KeyValuePair<KeyCode, bool>> _pending = new List<KeyValuePair<KeyCode, bool>>();
+        static readonly Dictionary<KeyCode, int> _releaseAfter = new Dictionary<KeyCode, int>();
         static readonly List<Touch> _touches = new List<Touch>();
         static string _queuedText = "";
 
         static Input()
         {
             Engine.FrameStarted += NextFrame;
+            inputString = "";
         }
 
-        // Called by the console player: the key is down during the next frame and up in the frame after it.
+        // A press as the console makes it: down in the next frame, held in the one after, up in the third.
         internal static void Press(KeyCode key)
         {
-            _queued.Add(key);
+            Hold(key);
+            _releaseAfter[key] = 3;
             if (key >= KeyCode.Space && key < KeyCode.Delete) _queuedText += (char)key;
         }
 
+        internal static void Hold(KeyCode key) { _pending.Add(new KeyValuePair<KeyCode, bool>(key, true)); }
+
+        internal static void Release(KeyCode key) { _pending.Add(new KeyValuePair<KeyCode, bool>(key, false)); }
+
         static void NextFrame()
         {
-            _up = _down;
-            _down = new HashSet<KeyCode>(_queued);
-            _queued.Clear();
+            _down = new HashSet<KeyCode>();
+            _up = new HashSet<KeyCode>();
+            foreach (KeyCode key in _releaseAfter.Keys.ToArray())
+            {
+                if (--_releaseAfter[key] > 0) continue;
+                _releaseAfter.Remove(key);
+                if (_held.Remove(key)) _up.Add(key);
+            }
+            foreach (KeyValuePair<KeyCode, bool> change in _pending)
+            {
+                if (change.Value && _held.Add(change.Key)) _down.Add(change.Key);
+                if (!change.Value && _held.Remove(change.Key)) _up.Add(change.Key);
+            }
+            _pending.Clear();
             inputString = _queuedText;
             _queuedText = "";
         }
 
         public static string inputString { get; private set; }
-        public static Vector3 mousePosition { get; set; }
+        public static Vector3 mousePosition { get; internal set; }
         public static bool multiTouchEnabled { get; set; }
         public static bool mousePresent { get { return true; } }
         public static bool touchSupported { get { return false; } }
@@ -79,28 +99,31 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return _touches[index]; }
 
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return _down.Contains(key); }
+        public static bool GetKey(KeyCode key) { return _held.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
         public static bool anyKeyDown { get { return _down.Count > 0; } }
-        public static bool anyKey { get { return _down.Count > 0; } }
+        public static bool anyKey { get { return _held.Count > 0; } }
 
         public static bool GetMouseButtonDown(int button) { return _down.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButton(int button) { return _down.Contains(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButton(int button) { return _held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return _up.Contains(KeyCode.Mouse0 + button); }
 
         public static float GetAxis(string axisName) { return 0f; }
         public static float GetAxisRaw(string axisName) { return 0f; }
         public static bool GetButtonDown(string buttonName) { return buttonName == "Submit" && _down.Contains(KeyCode.Return) || buttonName == "Cancel" && _down.Contains(KeyCode.Escape); }
-        public static bool GetButton(string buttonName) { return GetButtonDown(buttonName); }
-        public static bool GetButtonUp(string buttonName) { return false; }
+        public static bool GetButton(string buttonName) { return buttonName == "Submit" && _held.Contains(KeyCode.Return) || buttonName == "Cancel" && _held.Contains(KeyCode.Escape); }
+        public static bool GetButtonUp(string buttonName) { return buttonName == "Submit" && _up.Contains(KeyCode.Return) || buttonName == "Cancel" && _up.Contains(KeyCode.Escape); }
 
         internal static void Reset()
         {
-            _queued.Clear();
+            _held.Clear();
             _down.Clear();
             _up.Clear();
+            _pending.Clear();
+            _releaseAfter.Clear();
             _touches.Clear();
             _queuedText = "";
+            mousePosition = Vector3.zero;
         }
     }
 }

@@ -71,6 +71,16 @@ namespace UnityEngine
             for (int i = 0; i < count; i++) Engine.Frame();
         }
 
+        // Input for tests that need more than the console's key presses: a key or mouse button held down until it
+        // is released, and the mouse moved. Each takes effect when the next frame starts.
+        public static void HoldKey(KeyCode key) { Input.Hold(key); }
+
+        public static void ReleaseKey(KeyCode key) { Input.Release(key); }
+
+        public static void PressKey(KeyCode key) { Input.Press(key); }
+
+        public static void MoveMouse(Vector2 position) { Input.mousePosition = position; }
+
         // Runs one console command and returns what the console prints for it.
         public static string Execute(string line)
         {

@@ -67,6 +67,8 @@ namespace UnityEngine
             return o;
         }
 
+        internal static T Placeholder<T>(string name) where T : Object { return (T)Placeholder(typeof(T), name); }
+
         internal static bool IsPlaceholderType(Type t)
         {
             return typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Object) && !typeof(Component).IsAssignableFrom(t)

@@ -61,6 +61,24 @@ namespace UnityEngine
 
         public void Apply() { }
 
+        // Replaces the texture with the PNG image in data.
+        public bool LoadImage(byte[] data)
+        {
+            int w, h;
+            Color32[] colors = Png.Decode(data, out w, out h);
+            if (colors == null) return false;
+            Resize(w, h);
+            for (int i = 0; i < colors.Length; i++) _pixels[i] = colors[i];
+            return true;
+        }
+
+        public byte[] EncodeToPNG()
+        {
+            Color32[] colors = new Color32[_pixels.Length];
+            for (int i = 0; i < colors.Length; i++) colors[i] = _pixels[i];
+            return Png.Encode(colors, width, height);
+        }
+
         public void Apply(bool updateMipmaps) { }
     }
 

@@ -114,6 +114,25 @@ namespace UnityEngine
 
         #endregion
 
+        // Puts another transform in this one's place, as the engine does when a UI component turns an object's
+        // Transform into a RectTransform.
+        internal void ReplaceWith(Transform replacement)
+        {
+            replacement._gameObject = _gameObject;
+            replacement._localPosition = _localPosition;
+            replacement._localRotation = _localRotation;
+            replacement._localScale = _localScale;
+            replacement._parent = _parent;
+            if (_parent != null) _parent._children[_parent._children.IndexOf(this)] = replacement;
+            foreach (Transform child in _children)
+            {
+                child._parent = replacement;
+                replacement._children.Add(child);
+            }
+            _children.Clear();
+            _destroyed = true;
+        }
+
         #region Local and world values
 
         public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; hasChanged = true; } }

@@ -1,6 +1,4 @@
 using LanleVan.Extensions;
-using LanleVan.Framework.Input;
-using LanleVan.Framework.Input.GUIControls;
 using LanleVan.Framework.DebugConsole;
 using UnityEngine;
 

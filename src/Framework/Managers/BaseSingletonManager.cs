@@ -29,7 +29,7 @@ namespace LanleVan.Framework.Managers
         public bool ErrorDetected { get; protected set; }
         public string ErrorDescription { get; protected set; }
 
-        public string ObjectName
+        public virtual string ObjectName
         {
             get { return typeof(T).Name; }
         }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JsonFx.Json;
+using LanleVan.Framework;
+using LanleVan.Framework.InputManagement;
 using LanleVan.Framework.IO;
 using LanleVan.Framework.Level;
 using LanleVan.Framework.Localization;
@@ -116,6 +118,14 @@ namespace Game.Tests.Framework
             PluginInfo<ScriptableObjectInfo> settings = plugins.GetPlugins<ScriptableObjectInfo>().Single(p => p.Type == typeof(AudioClipSettingsObject));
             Assert.Equal("Assets/Resources/Audio/AudioClipSettings.asset", settings.Attributes[0].Path);
             Assert.Contains(plugins.GetPlugins<ScriptableObjectInfo>(), p => p.Type == typeof(SoundCollection));
+        }
+    
+        [Fact]
+        public void PlatformInfoAnswersForTheDesktopPlayer()
+        {
+            Assert.Equal(InputManager.InputType.Mouse, PlatformInfo.Instance.PlatformInputType);
+            Assert.False(PlatformInfo.Instance.IsTouchDevice);
+            Assert.False(PlatformInfo.Instance.IsWebPlayer);
         }
     }
 }

@@ -42,6 +42,11 @@ namespace LanleVan.Framework.InputManagement.InputListeners
         private string activateMessage;
         private string deactivateMessage;
 
+        /// <summary>
+        /// The state the listener is in: OffProcess, PendingProcess or ActiveProcess.
+        /// </summary>
+        private Func<TrackedInput[], bool> updater;
+
         private float activationDelay;
 
         /// <summary>

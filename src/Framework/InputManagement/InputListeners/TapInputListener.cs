@@ -148,7 +148,7 @@ namespace LanleVan.Framework.InputManagement.InputListeners
 
                     Ray ray = Camera.main.ScreenPointToRay(position);
                     RaycastHit hit = new RaycastHit();
-                    if (Physics.Raycast(ray, out hit, float.MaxValue, this.layerMask))
+                    if (UnityEngine.Physics.Raycast(ray, out hit, float.MaxValue, this.layerMask))
                     {
                         // The object message goes first and carries the RaycastHit, so receivers
                         // get the hit point as well as the object.
