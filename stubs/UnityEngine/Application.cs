@@ -97,6 +97,14 @@ namespace UnityEngine
 
         public static void ExternalEval(string script) { }
 
+        // Nothing is rendered, so the screenshot is a blank image of the screen's size. A relative name is written
+        // under persistentDataPath, where the player keeps what it saves.
+        public static void CaptureScreenshot(string filename)
+        {
+            string path = Path.IsPathRooted(filename) ? filename : Path.Combine(persistentDataPath, filename);
+            File.WriteAllBytes(path, new Texture2D(Screen.width, Screen.height).EncodeToPNG());
+        }
+
         public static void Quit()
         {
             if (_quitting) return;

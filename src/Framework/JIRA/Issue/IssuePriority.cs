@@ -1,4 +1,3 @@
-using LanleVan.Framework.JIRA.User;
 
 namespace LanleVan.Framework.JIRA.Issue
 {

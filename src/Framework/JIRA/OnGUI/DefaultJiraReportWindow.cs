@@ -1,6 +1,5 @@
 namespace LanleVan.Framework.JIRA.OnGUI
 {
-	using LanleVan.Framework.JIRA.Plugins;
 	using UnityEngine;
 
 	public class DefaultJiraReportWindow : JIRAReportWindow

@@ -5,7 +5,6 @@ using LanleVan.Framework.OnGUI;
 using System.Collections;
 using System.Collections.Generic;
 using LanleVan.Framework.Extensions;
-using LanleVan.Framework.Generic.Events;
 using UnityEngine;
 
 namespace LanleVan.Framework.JIRA.OnGUI

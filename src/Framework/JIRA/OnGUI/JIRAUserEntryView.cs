@@ -1,5 +1,4 @@
 using UnityEngine;
-using LanleVan.Framework.JIRA.User;
 
 namespace LanleVan.Framework.JIRA.OnGUI
 {
