@@ -72,12 +72,9 @@ namespace JiraServer
                 {
                     context = _listener.GetContext();
                 }
-                catch (HttpListenerException)
+                catch (Exception)
                 {
-                    return;
-                }
-                catch (ObjectDisposedException)
-                {
+                    // The listener was closed.
                     return;
                 }
                 try
