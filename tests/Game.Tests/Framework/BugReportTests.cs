@@ -32,11 +32,12 @@ namespace Game.Tests.Framework
             _server.Dispose();
         }
 
+        // Runs frames until the window shows text and is done sending.
         static string RunUntil(string text)
         {
             Stopwatch clock = Stopwatch.StartNew();
             string screen = Player.Screen();
-            while (!screen.Contains(text) && clock.Elapsed < TimeSpan.FromSeconds(10))
+            while ((!screen.Contains(text) || screen.Contains("...")) && clock.Elapsed < TimeSpan.FromSeconds(10))
             {
                 Player.Frames(1);
                 Thread.Sleep(5);
