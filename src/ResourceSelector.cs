@@ -1,6 +1,4 @@
 using LanleVan.Framework.Managers;
-using LanleVan.Framework.Serialization.Parsers.JSON;
-using LanleVan.OrionTrail.Encounters;
 using LanleVan.OrionTrail.Game;
 using LanleVan.OrionTrail.Inventory;
 using LanleVan.OrionTrail.SO;

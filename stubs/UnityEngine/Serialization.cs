@@ -19,8 +19,9 @@ namespace UnityEngine
             FieldInfo[] fields;
             if (_fields.TryGetValue(type, out fields)) return fields;
             List<FieldInfo> list = new List<FieldInfo>();
-            if (type.IsValueType && type.Assembly == typeof(Object).Assembly)
-                list.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.Public));
+            if (type.Assembly == typeof(Object).Assembly && !typeof(Object).IsAssignableFrom(type))
+                list.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField), false)));
             else for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {

@@ -1,11 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening;
 using LanleVan.Framework.Configuration;
 using LanleVan.Framework.Managers;
 using LanleVan.Framework.Messenger;
 using LanleVan.Framework.Sound;
-using LanleVan.OrionTrail.Fleet;
 using LanleVan.OrionTrail.Inventory;
 using LanleVan.OrionTrail.Inventory.Data;
 using LanleVan.OrionTrail.SaveLoad;

@@ -1,9 +1,7 @@
-using DG.Tweening;
 using LanleVan.Framework.Managers;
 using LanleVan.Framework.Messenger;
 using LanleVan.OrionTrail.Inventory;
 using LanleVan.OrionTrail.Inventory.Data;
-using LanleVan.OrionTrail.Inventory.Logging;
 using LanleVan.OrionTrail.UI;
 using LanleVan.Vignette;
 using LanleVan.Vignette.Encounters;

@@ -1,19 +1,16 @@
 using LanleVan.Framework.Managers;
 using LanleVan.Framework.Messenger;
-using LanleVan.Framework.Serialization.Parsers.JSON;
 using LanleVan.Framework.Sound;
 using LanleVan.OrionTrail.Game;
 using LanleVan.OrionTrail.Inventory;
 using LanleVan.OrionTrail.SaveLoad;
 using LanleVan.OrionTrail.SO;
-using LanleVan.OrionTrail.TSX;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Ionic.Zip;
 
 namespace LanleVan.OrionTrail.UI
 {

@@ -6,7 +6,6 @@ using LanleVan.OrionTrail.Game;
 using LanleVan.OrionTrail.Inventory;
 using LanleVan.OrionTrail.SaveLoad;
 using LanleVan.OrionTrail.SO;
-using LanleVan.OrionTrail.TSX;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Definitions;
-using LanleVan.Framework.Graph.NodeViews;
 using LanleVan.Gameplay.OrionTrail.UI;
 using LanleVan.OrionTrail.Localization;
 using LanleVan.OrionTrail.UI;
@@ -20,6 +18,15 @@ namespace LanleVan.OrionTrail.Inventory.Data
     public class OTEncounter : InventoryItem
     {
         public override OutputRule OutputRule => OutputRule.Variable();
+
+        /// <summary>
+        /// The dice an encounter rolls with, by their ids in the settings' dice definitions.
+        /// </summary>
+        public static class EncouterDice
+        {
+            public const string Normal = SO.OTSettings.DiceDefinition.NORMAL;
+            public const string Away = SO.OTSettings.DiceDefinition.AWAY;
+        }
 
         [Tooltip("Set True if this is a skill check.")]
         public bool IsSkillCheck;

@@ -1,0 +1,9 @@
+namespace LanleVan.Vignette.Utility
+{
+    /// <summary>
+    /// What a paste into the graph editor produced.
+    /// </summary>
+    public class VignettePasteResult
+    {
+    }
+}
