@@ -108,7 +108,7 @@ public class ResourceSelector : Menu
         var d = new Dictionary<OutcomeTarget, Dictionary<StatType, int>>()
         {
             {
-                OutcomeTarget.Player, new Dictionary<StatType, int>()
+                OutcomeTarget.Ship, new Dictionary<StatType, int>()
                 {
                     {
                         stat,

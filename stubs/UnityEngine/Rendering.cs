@@ -102,6 +102,23 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; }
         public Texture mainTexture { get; set; }
+
+        readonly System.Collections.Generic.Dictionary<string, Texture> _textures = new System.Collections.Generic.Dictionary<string, Texture>();
+
+        public void SetTexture(string propertyName, Texture texture) { _textures[propertyName] = texture; }
+
+        public Texture GetTexture(string propertyName)
+        {
+            Texture texture;
+            return _textures.TryGetValue(propertyName, out texture) ? texture : null;
+        }
+    }
+
+    // Gizmos are drawn in the editor's scene view, which the player does not have.
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
     public sealed class Mesh : Object

@@ -135,7 +135,7 @@ public class MainApplication : MonoBehaviour {
 
     }
     
-    public static void ReloadMainScene(int loadLevel)
+    public static void ReloadMainScene(int loadLevel = 1)
     {
         GlobalManager.ShutdownAll();
 

@@ -382,7 +382,7 @@ namespace LanleVan.OrionTrail.Game
 				t.gameObject.SetActive(false);
 		}
 
-		internal static void FadeInCanvasGroup(CanvasGroup canvasGroup, float delay, float timeToComplete, MonoBehaviour coroutineBehaviour, string completeMessage = "", bool valid = false)
+		internal static void FadeInCanvasGroup(CanvasGroup canvasGroup, float delay, float timeToComplete, MonoBehaviour coroutineBehaviour = null, string completeMessage = "", bool valid = false)
 		{
 			if (coroutineBehaviour == null)
 				coroutineBehaviour = TransitionManager.Instance;

@@ -96,7 +96,7 @@ namespace LanleVan.OrionTrail.UI
         public AudioClip sfxAwayMissionEnd;
         public AudioClip sfxAwayMissionStatic;
 
-        public IEnumerator TransitionTeleporter(Sprite newSprite, Sprite backdropSprite, float delay, float totalTime, System.Action callback, bool start = true)
+        public IEnumerator TransitionTeleporter(Sprite newSprite, Sprite backdropSprite, float delay, float totalTime, System.Action callback = null, bool start = true)
         {
             yield return new WaitForSeconds(delay);
 

@@ -1,6 +1,7 @@
 namespace LanleVan.OrionTrail.UI {
     using LanleVan.Framework.Managers;
     using LanleVan.Framework.Sound;
+    using LanleVan.OrionTrail.Game;
     using LanleVan.OrionTrail.SaveLoad;
     using UnityEngine;
     using UnityEngine.UI;

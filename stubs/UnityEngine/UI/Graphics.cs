@@ -115,6 +115,8 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         public RectTransform content { get; set; }
+        public bool horizontal { get; set; }
+        public bool vertical { get; set; }
         public float verticalNormalizedPosition { get; set; }
         public float horizontalNormalizedPosition { get; set; }
     }

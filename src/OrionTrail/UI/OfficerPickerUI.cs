@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using LanleVan.OrionTrail.Game;
+using LanleVan.OrionTrail.Inventory;
+using LanleVan.OrionTrail.Inventory.Data;
+using UnityEngine;
+
+namespace LanleVan.OrionTrail.UI
+{
+    /// <summary>
+    /// Offers officers on cards. For the captain the player picks one; for the crew, three; for an away mission,
+    /// the officer who leads it. Each captain and crew member picked is renamed through the rename screen.
+    /// </summary>
+    public class OfficerPickerUI : Menu
+    {
+        public const int OFFICERS_TO_PICK = 3;
+
+        public OfficerCard cardPrototype;
+
+        private enum Mode
+        {
+            Captain,
+            Officers,
+            AwayMission
+        }
+
+        private Mode _mode;
+        private List<Officer> _offered = new List<Officer>();
+        private readonly List<OfficerCard> _cards = new List<OfficerCard>();
+        private int _picked;
+
+        public void SetOfficerPicker(List<Officer> officers)
+        {
+            _offered = officers;
+            foreach (OfficerCard card in _cards)
+            {
+                Destroy(card.gameObject);
+            }
+            _cards.Clear();
+            cardPrototype.gameObject.SetActive(false);
+            foreach (Officer officer in officers)
+            {
+                OfficerCard card = Instantiate(cardPrototype, cardPrototype.transform.parent);
+                card.name = officer.name;
+                card.SetData(officer, OnOfficerPicked);
+                card.CardBtn.name = officer.name;
+                card.CardBtn.onClick.AddListener(card.OnBtnPressed);
+                card.gameObject.SetActive(true);
+                _cards.Add(card);
+            }
+        }
+
+        public void SetForCaptains()
+        {
+            _mode = Mode.Captain;
+            _picked = 0;
+        }
+
+        public void SetForOfficers(OTEncounter encounter)
+        {
+            _mode = encounter != null ? Mode.AwayMission : Mode.Officers;
+            _picked = 0;
+        }
+
+        private void OnOfficerPicked(Officer officer)
+        {
+            OfficerCard card = _cards.Find(c => c._data == officer);
+            if (card != null)
+            {
+                card.gameObject.SetActive(false);
+            }
+            switch (_mode)
+            {
+                case Mode.Captain:
+                    PlayerManager.Instance.SetCurrentCaptain(officer);
+                    Rename(officer, "Name your captain");
+                    Hide();
+                    GameManager.Instance.FSM.Request(GameManager.GameState.PickingOfficers);
+                    break;
+                case Mode.Officers:
+                    PlayerManager.Instance.AddOfficer(officer);
+                    Rename(officer, "Name your officer");
+                    if (++_picked >= OFFICERS_TO_PICK || _picked >= _offered.Count)
+                    {
+                        Hide();
+                    }
+                    break;
+                case Mode.AwayMission:
+                    EncounterManager.Instance.AwayMissionOfficer = officer;
+                    Hide();
+                    break;
+            }
+        }
+
+        private static void Rename(Officer officer, string heading)
+        {
+            CustomNameUI rename = UIManager.Instance.CustomNameUI;
+            rename.AddItemToQueue(officer, heading);
+            if (!rename.IsDisplayed)
+            {
+                rename.Show();
+            }
+        }
+    }
+}
