@@ -51,7 +51,16 @@ namespace UnityEngine
             while (!Application._quitting && (line = input.ReadLine()) != null)
             {
                 if (line.Trim().Length == 0) continue;
-                output.Write(Execute(line));
+                try
+                {
+                    output.Write(Execute(line));
+                }
+                catch (Exception e)
+                {
+                    // As the engine does with an exception thrown by a handler: log it and go on.
+                    Debug.LogException(e);
+                    output.Write(Screen());
+                }
             }
             return 0;
         }

@@ -125,7 +125,8 @@ namespace UnityEngine
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 if (owner._fillDepth >= MaxDepth || t.IsAbstract && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour)) return null;
-                GameObject child = new GameObject(name);
+                // The game's scene objects sit on its canvases, so they are laid out by RectTransforms.
+                GameObject child = new GameObject(name, typeof(RectTransform));
                 child._standIn = true;
                 child._fillDepth = owner._fillDepth + 1;
                 child.transform.SetParent(owner.transform, false);

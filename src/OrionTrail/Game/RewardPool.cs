@@ -55,13 +55,13 @@ namespace LanleVan.OrionTrail.Game
 
             for (int quantity = numberRewards; quantity > 0; --quantity)
             {
-                int randomValue = UnityEngine.Random.Range(0, numUniqueItems + 1);
+                int randomValue = UnityEngine.Random.Range(0, numUniqueItems);
                 int min = 0;
 
                 //Give out random rewards
                 for (int i = 0; i < rewardSetList.Count; ++i)
                 {
-                    if (rewardSetList[i].chanceValue + min <= randomValue)
+                    if (randomValue < rewardSetList[i].chanceValue + min)
                     {
                         if (rewardSetList[i].item != null)
                             rewardedItems.Add(rewardSetList[i].item);

@@ -17,6 +17,12 @@ namespace LanleVan.OrionTrail.UI
 
         private readonly List<Button> _buttons = new List<Button>();
 
+        protected override void Awake()
+        {
+            base.Awake();
+            missionButtonPrototype.gameObject.SetActive(false);
+        }
+
         public void SetMissionPicker(int rank)
         {
             foreach (Button button in _buttons)

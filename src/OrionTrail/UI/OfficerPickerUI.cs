@@ -28,6 +28,12 @@ namespace LanleVan.OrionTrail.UI
         private readonly List<OfficerCard> _cards = new List<OfficerCard>();
         private int _picked;
 
+        protected override void Awake()
+        {
+            base.Awake();
+            cardPrototype.gameObject.SetActive(false);
+        }
+
         public void SetOfficerPicker(List<Officer> officers)
         {
             _offered = officers;

@@ -16,10 +16,9 @@ namespace LanleVan.OrionTrail.UI
         public override void Show()
         {
             base.Show();
-            _waitingForKey = true;
             pressAnyKeyText.text = "Press any key";
-            pressAnyKeyText.gameObject.SetActive(true);
-            playButton.gameObject.SetActive(false);
+            pressAnyKeyText.gameObject.SetActive(_waitingForKey);
+            playButton.gameObject.SetActive(!_waitingForKey && !GameManager.InstanceExists || !_waitingForKey && GameManager.Instance.FSM.CurrentState == GameManager.GameState.ShowingTitleScreen);
             playButton.onClick.RemoveListener(OnPlayClicked);
             playButton.onClick.AddListener(OnPlayClicked);
         }

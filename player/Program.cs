@@ -1,0 +1,51 @@
+// The start: the host's part of running the game. No scene files exist, so each scene of the build is registered
+// as code that creates its root objects (1 = the main game, 2 = the credits); then the console is handed to the
+// engine stand-in's player loop, which loads scene 1.
+using System;
+using LanleVan.Gameplay.OrionTrail.Game;
+using LanleVan.OrionTrail;
+using LanleVan.OrionTrail.Game;
+using LanleVan.OrionTrail.Inventory;
+using LanleVan.OrionTrail.UI;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Program
+    {
+        public const int MainScene = 1;
+        public const int CreditsScene = 2;
+
+        public static int Main(string[] args)
+        {
+            RegisterScenes();
+            return UnityEngine.Player.Run(MainScene, Console.In, Console.Out);
+        }
+
+        public static void RegisterScenes()
+        {
+            UnityEngine.Player.RegisterScene(MainScene, "Game", CreateMainScene);
+            UnityEngine.Player.RegisterScene(CreditsScene, "Credits", () => UnityEngine.Player.SceneObject("Credits", typeof(CreditsBehaviour)));
+        }
+
+        static void CreateMainScene()
+        {
+            UnityEngine.Player.SceneObject("Music", typeof(AudioSource), typeof(OrionTrailMusic));
+            UnityEngine.Player.SceneObject("Steam", typeof(OTSteamScript));
+            UnityEngine.Player.SceneObject("ColorFlash", typeof(ColorFlashBehaviour));
+            MainApplication app = UnityEngine.Player.SceneObject("MainApplication", typeof(MainApplication)).GetComponent<MainApplication>();
+
+            // The trade post's panels, one per resource, as the scene lays them out.
+            StatType[] resources = { StatType.Food, StatType.Fuel, StatType.Crew, StatType.Hull };
+            ResourceSelectorPanel[] panels = new ResourceSelectorPanel[resources.Length];
+            for (int i = 0; i < resources.Length; i++)
+            {
+                GameObject panel = new GameObject(resources[i] + "Panel");
+                panel.transform.SetParent(app.ResourceSelector.transform, false);
+                panels[i] = panel.AddComponent<ResourceSelectorPanel>();
+                panels[i].stats = resources[i];
+            }
+            app.ResourceSelector.resourcePanels = panels;
+        }
+    }
+}
