@@ -46,6 +46,30 @@ namespace Player
                 panels[i].stats = resources[i];
             }
             app.ResourceSelector.resourcePanels = panels;
+            LayOutMainMenu(app.MainMenu);
+        }
+
+        // A prefab as the scene references it: an inactive object carrying the component.
+        static GameObject Prefab<T>(string name) where T : Component
+        {
+            GameObject prefab = new GameObject(name, typeof(RectTransform));
+            prefab.SetActive(false);
+            prefab.AddComponent<T>();
+            return prefab;
+        }
+
+        // The HUD's slots: the captain and three officers with their hearts, and the equipment.
+        static void LayOutMainMenu(MainMenu menu)
+        {
+            GameObject officerCard = Prefab<OfficerCard>("OfficerCard");
+            GameObject equipmentCard = Prefab<EquipmentCard>("EquipmentCard");
+            foreach (UILocator locator in UnityEngine.Player.Layout(menu, "cardLocators", 4))
+                locator.Prefabs = new[] { officerCard };
+            foreach (OfficerPortraitHealth portrait in UnityEngine.Player.Layout(menu, "officerPortraits", 4))
+                UnityEngine.Player.Layout(portrait, "health", 3, portrait.officerImage.gameObject);
+            foreach (UILocator locator in UnityEngine.Player.Layout(menu, "equipmentCardLocators", 3))
+                locator.Prefabs = new[] { equipmentCard };
+            UnityEngine.Player.Layout(menu, "equipmentPortraits", 3);
         }
     }
 }

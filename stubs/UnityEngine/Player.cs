@@ -42,6 +42,19 @@ namespace UnityEngine
             return go;
         }
 
+        // The host's part of laying out a scene: an array field of owner sized as the scene has it, each element made
+        // as the stand-in makes scene objects (children of under, or of owner's object).
+        public static Array Layout(object owner, string field, int count, GameObject under = null)
+        {
+            FieldInfo info = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            Type element = info.FieldType.GetElementType();
+            GameObject parent = under ?? (owner is Component ? ((Component)owner).gameObject : null);
+            Array array = Array.CreateInstance(element, count);
+            for (int i = 0; i < count; i++) array.SetValue(SceneFill.MakeElement(element, field + i, parent), i);
+            info.SetValue(owner, array);
+            return array;
+        }
+
         public static int Run(int scene, TextReader input, TextWriter output)
         {
             Output = output;

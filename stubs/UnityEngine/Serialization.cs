@@ -117,6 +117,9 @@ namespace UnityEngine
             }
         }
 
+        // An element of an array field that a scene lays out, made as the stand-in makes scene objects.
+        internal static object MakeElement(Type t, string name, GameObject owner) { return Make(t, name, owner, 0); }
+
         static object Make(Type t, string name, GameObject owner, int nesting)
         {
             if (t == typeof(string)) return "";
