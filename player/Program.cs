@@ -2,6 +2,7 @@
 // as code that creates its root objects (1 = the main game, 2 = the credits); then the console is handed to the
 // engine stand-in's player loop, which loads scene 1.
 using System;
+using System.Reflection;
 using LanleVan.Gameplay.OrionTrail.Game;
 using LanleVan.OrionTrail;
 using LanleVan.OrionTrail.Game;
@@ -47,6 +48,18 @@ namespace Player
             }
             app.ResourceSelector.resourcePanels = panels;
             LayOutMainMenu(app.MainMenu);
+            LayOutPlanetCard(app.StarMapManager);
+        }
+
+        // A planet card's three threat markers sit in a group inside a panel.
+        static void LayOutPlanetCard(StarMapManager starMap)
+        {
+            PlanetCard card = (PlanetCard)typeof(StarMapManager).GetField("planetCardPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(starMap);
+            GameObject panel = new GameObject("threatPanel", typeof(RectTransform));
+            panel.transform.SetParent(card.transform, false);
+            GameObject group = new GameObject("threats", typeof(RectTransform));
+            group.transform.SetParent(panel.transform, false);
+            UnityEngine.Player.Layout(card, "difficultyImages", 3, group);
         }
 
         // A prefab as the scene references it: an inactive object carrying the component.

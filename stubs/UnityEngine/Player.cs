@@ -47,11 +47,12 @@ namespace UnityEngine
         public static Array Layout(object owner, string field, int count, GameObject under = null)
         {
             FieldInfo info = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            Type element = info.FieldType.GetElementType();
+            Type element = info.FieldType.IsArray ? info.FieldType.GetElementType() : info.FieldType.GetGenericArguments()[0];
             GameObject parent = under ?? (owner is Component ? ((Component)owner).gameObject : null);
             Array array = Array.CreateInstance(element, count);
             for (int i = 0; i < count; i++) array.SetValue(SceneFill.MakeElement(element, field + i, parent), i);
-            info.SetValue(owner, array);
+            if (info.FieldType.IsArray) info.SetValue(owner, array);
+            else info.SetValue(owner, Activator.CreateInstance(info.FieldType, array));
             return array;
         }
 
