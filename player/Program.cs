@@ -9,6 +9,7 @@ using LanleVan.OrionTrail.Game;
 using LanleVan.OrionTrail.Inventory;
 using LanleVan.OrionTrail.UI;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -49,6 +50,26 @@ namespace Player
             app.ResourceSelector.resourcePanels = panels;
             LayOutMainMenu(app.MainMenu);
             LayOutPlanetCard(app.StarMapManager);
+
+            // The star map's first child holds the map's planets and ticks.
+            GameObject mapContent = new GameObject("MapContent", typeof(RectTransform));
+            mapContent.transform.SetParent(app.StarMapManager.transform, false);
+            mapContent.transform.SetAsFirstSibling();
+            LayOutBridge(app.BridgeManager);
+        }
+
+        // The bridge's captain and three officer seats, each able to show a body of every race.
+        static void LayOutBridge(BridgeManager bridge)
+        {
+            GameObject[] bodies = new GameObject[Enum.GetValues(typeof(VisualOfficerRace)).Length];
+            for (int i = 0; i < bodies.Length; i++)
+            {
+                bodies[i] = Prefab<Image>(((VisualOfficerRace)i).ToString());
+                bodies[i].AddComponent<Animator>();
+            }
+            bridge.captainLocator.Prefabs = bodies;
+            foreach (OfficerUILocator seat in UnityEngine.Player.Layout(bridge, "officerLocators", 3))
+                seat.Prefabs = bodies;
         }
 
         // A planet card's three threat markers sit in a group inside a panel.
@@ -65,7 +86,7 @@ namespace Player
         // A prefab as the scene references it: an inactive object carrying the component.
         static GameObject Prefab<T>(string name) where T : Component
         {
-            GameObject prefab = new GameObject(name, typeof(RectTransform));
+            GameObject prefab = UnityEngine.Player.SceneObject(name);
             prefab.SetActive(false);
             prefab.AddComponent<T>();
             return prefab;

@@ -139,10 +139,10 @@ namespace LanleVan.OrionTrail.Game
         /// </summary>
         public void Reset()
         {
-            CurrentEquipment = null;
+            CurrentEquipment = new List<Equipment>();
             CurrentCaptain = null;
             CurrentOfficers.Clear();
-            CurrentShip = null;
+            SetCurrentShip(InventoryManager.Instance.Ships.GetItem(0));
 
             ResetStats();
         }

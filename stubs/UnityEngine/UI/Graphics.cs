@@ -9,7 +9,14 @@ namespace UnityEngine.UI
         Color _color = Color.white;
 
         public virtual Color color { get { return _color; } set { _color = value; } }
-        public virtual Material material { get; set; }
+        Material _material;
+
+        // Without one of its own, a graphic draws with the default material.
+        public virtual Material material
+        {
+            get { return _material ?? (_material = new Material()); }
+            set { _material = value; }
+        }
         public bool raycastTarget { get; set; }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
