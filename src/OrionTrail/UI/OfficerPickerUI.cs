@@ -8,7 +8,8 @@ namespace LanleVan.OrionTrail.UI
 {
     /// <summary>
     /// Offers officers on cards. For the captain the player picks one; for the crew, three; for an away mission,
-    /// the officer who leads it. Each captain and crew member picked is renamed through the rename screen.
+    /// the officer who leads it. Each captain and crew member picked is renamed through the rename screen, and
+    /// the picker closes once they all are.
     /// </summary>
     public class OfficerPickerUI : Menu
     {
@@ -27,6 +28,7 @@ namespace LanleVan.OrionTrail.UI
         private List<Officer> _offered = new List<Officer>();
         private readonly List<OfficerCard> _cards = new List<OfficerCard>();
         private int _picked;
+        private readonly List<Officer> _renaming = new List<Officer>();
 
         protected override void Awake()
         {
@@ -74,21 +76,19 @@ namespace LanleVan.OrionTrail.UI
             {
                 card.gameObject.SetActive(false);
             }
+            officer.CustomName = string.Empty;
             switch (_mode)
             {
                 case Mode.Captain:
                     PlayerManager.Instance.SetCurrentCaptain(officer);
+                    _renaming.Add(officer);
                     Rename(officer, "Name your captain");
-                    Hide();
-                    GameManager.Instance.FSM.Request(GameManager.GameState.PickingOfficers);
                     break;
                 case Mode.Officers:
                     PlayerManager.Instance.AddOfficer(officer);
+                    _renaming.Add(officer);
                     Rename(officer, "Name your officer");
-                    if (++_picked >= OFFICERS_TO_PICK || _picked >= _offered.Count)
-                    {
-                        Hide();
-                    }
+                    _picked++;
                     break;
                 case Mode.AwayMission:
                     EncounterManager.Instance.AwayMissionOfficer = officer;
@@ -97,11 +97,31 @@ namespace LanleVan.OrionTrail.UI
             }
         }
 
-        private static void Rename(Officer officer, string heading)
+        /// <summary>
+        /// Once the captain, or all the officers, are picked and renamed, the picker closes.
+        /// </summary>
+        private void Update()
+        {
+            bool picked = _mode == Mode.Captain ? _renaming.Count > 0 : _mode == Mode.Officers && (_picked >= OFFICERS_TO_PICK || _picked >= _offered.Count);
+            if (!picked || _renaming.Exists(o => string.IsNullOrEmpty(o.CustomName)))
+            {
+                return;
+            }
+            _renaming.Clear();
+            UIManager.Instance.CustomNameUI.Hide();
+            Hide();
+            if (_mode == Mode.Captain)
+            {
+                GameManager.Instance.FSM.Request(GameManager.GameState.PickingOfficers);
+            }
+        }
+
+        // Queues the officer on the rename screen, and brings it up when nobody else waits there.
+        private void Rename(Officer officer, string heading)
         {
             CustomNameUI rename = UIManager.Instance.CustomNameUI;
             rename.AddItemToQueue(officer, heading);
-            if (!rename.IsDisplayed)
+            if (_renaming.FindAll(o => string.IsNullOrEmpty(o.CustomName)).Count == 1)
             {
                 rename.Show();
             }
