@@ -99,15 +99,15 @@ namespace UnityEngine
                     object made = Make(ft, field.Name, owner, nesting);
                     if (made != null) field.SetValue(target, made);
                 }
-                else if (ft.IsArray)
+                else if (ft.IsArray || Serialization.IsList(ft))
                 {
-                    Array array = (Array)value;
-                    Type element = ft.GetElementType();
-                    for (int i = 0; i < array.Length; i++)
+                    IList array = (IList)value;
+                    Type element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                    for (int i = 0; i < array.Count; i++)
                     {
-                        object item = array.GetValue(i);
+                        object item = array[i];
                         if (item == null || (item is Object && !(Object)item))
-                            array.SetValue(Make(element, field.Name + i, owner, nesting), i);
+                            array[i] = Make(element, field.Name + i, owner, nesting);
                         else if (!typeof(Object).IsAssignableFrom(element) && Serialization.IsSerializableClass(element) && !element.IsValueType && nesting < MaxNesting)
                             FillFields(item, element, owner, nesting + 1);
                     }

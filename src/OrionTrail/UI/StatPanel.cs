@@ -23,7 +23,13 @@ namespace LanleVan.OrionTrail.UI
         }
 
         public StatItem statItem;
-        public List<StatDisplay> displays = new List<StatDisplay>();
+        public List<StatDisplay> displays = new List<StatDisplay>
+        {
+            new StatDisplay { stat = StatType.Food, warningValue = 8, criticalValue = 3 },
+            new StatDisplay { stat = StatType.Fuel, warningValue = 4, criticalValue = 1 },
+            new StatDisplay { stat = StatType.Crew, warningValue = 4, criticalValue = 1 },
+            new StatDisplay { stat = StatType.Hull, warningValue = 4, criticalValue = 2 },
+        };
 
         private void Awake()
         {
