@@ -11,7 +11,7 @@ using LanleVan.OrionTrail.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Player
+namespace Host
 {
     public static class Program
     {

@@ -1,0 +1,62 @@
+using System;
+using System.Linq;
+using LanleVan.Framework.Managers;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Game
+{
+    public class StartTests : IDisposable
+    {
+        public StartTests()
+        {
+            Player.Reset();
+            Environment.SetEnvironmentVariable("UNITY_RANDOM_SEED", null);
+            UnityEngine.Random.InitState(3);
+            LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Initialize();
+            LanleVan.OrionTrail.SaveLoad.SaveLoadManager.createAndStoreDefault();
+            global::Host.Program.RegisterScenes();
+            Player.Load(global::Host.Program.MainScene);
+        }
+
+        public void Dispose()
+        {
+            GlobalManager.ShutdownAll();
+            Player.Reset();
+        }
+
+        static string Run(params string[] commands)
+        {
+            string screen = "";
+            foreach (string command in commands) screen = Player.Execute(command);
+            return screen;
+        }
+
+        [Fact]
+        public void ANewGameRunsFromTheTitleToTheOpeningTradePost()
+        {
+            Assert.Contains("[Text] pressAnyKeyText: Press any key", Run("wait 1"));
+            Assert.Contains("[Button] Mission0_KeplerGate", Run("key Space", "click playButton"));
+
+            string captains = Run("click Mission0_KeplerGate");
+            string captain = captains.Split('\n').First(l => l.StartsWith("[Button] Captain_")).Substring(9);
+            Assert.Equal(3, captains.Split('\n').Count(l => l.StartsWith("[Button] Captain_")));
+
+            Assert.Contains("[Text] heading: Name your captain", Run("click " + captain));
+            string officers = Run("type field Vega", "call CustomNameUI.OnConfirmClicked");
+            string[] picks = officers.Split('\n').Where(l => l.StartsWith("[Button] Officer_")).Select(l => l.Substring(9)).ToArray();
+            Assert.Equal(9, picks.Length);
+            foreach (string officer in picks.Take(3)) Run("click " + officer, "call CustomNameUI.OnConfirmClicked");
+
+            string tradePost = Run("wait 15");
+            Assert.Contains("[Text] creditsText: 20", tradePost);
+            Assert.Equal("Vega", LanleVan.OrionTrail.Game.PlayerManager.Instance.CurrentCaptain.CustomName);
+            int fuel = LanleVan.OrionTrail.Game.PlayerManager.Instance.Fuel;
+            Assert.Contains("[Text] value: Fuel: ", tradePost);
+
+            string bought = Run("call ResourceSelector.IncreaseStat FuelPanel");
+            Assert.Equal(fuel + 1, LanleVan.OrionTrail.Game.PlayerManager.Instance.Fuel);
+            Assert.Contains("[Text] creditsText: 19", bought);
+        }
+    }
+}
