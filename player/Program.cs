@@ -81,6 +81,11 @@ namespace Host
             GameObject group = new GameObject("threats", typeof(RectTransform));
             group.transform.SetParent(panel.transform, false);
             UnityEngine.Player.Layout(card, "difficultyImages", 3, group);
+
+            // Its "set course" button, on the panel that a click on the planet opens.
+            card.setCourseGameObject.transform.SetParent(card.descriptionPanel, false);
+            Button setCourse = card.setCourseGameObject.AddComponent<Button>();
+            setCourse.onClick.AddPersistentListener(card, "TravelTo");
         }
 
         // A prefab as the scene references it: an inactive object carrying the component.

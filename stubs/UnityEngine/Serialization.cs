@@ -229,6 +229,12 @@ namespace UnityEngine
         {
             foreach (FieldInfo field in Serialization.Fields(type))
                 field.SetValue(target, CopyValue(field.GetValue(source), field.FieldType, map));
+            // The engine's own components (Text, Image, Button, ...) keep their state as well.
+            for (Type t = type; t != null && t.Assembly == typeof(Object).Assembly && t != typeof(MonoBehaviour)
+                                && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsInitOnly && typeof(Component).IsAssignableFrom(type))
+                        field.SetValue(target, CopyValue(field.GetValue(source), field.FieldType, map));
         }
 
         static object CopyValue(object value, Type type, Dictionary<Object, Object> map)

@@ -4,13 +4,44 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
+    // A handler a scene wires to an event: a method of an object, called with the event's arguments. Instantiate
+    // copies it pointing into the copy.
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+    }
+
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> _listeners = new List<Delegate>();
 
+        [SerializeField]
+        internal List<PersistentCall> _persistentCalls = new List<PersistentCall>();
+
         public void RemoveAllListeners() { _listeners.Clear(); }
 
+        // The host's part of building a scene: wires a handler as the scene would hold it.
+        public void AddPersistentListener(Object target, string methodName)
+        {
+            _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        }
+
+        public int GetPersistentEventCount() { return _persistentCalls.Count; }
+
         internal Delegate[] Snapshot() { return _listeners.ToArray(); }
+
+        protected void InvokePersistent(object[] args)
+        {
+            foreach (PersistentCall call in _persistentCalls.ToArray())
+            {
+                if (call.target == null) continue;
+                System.Reflection.MethodInfo method = call.target.GetType().GetMethod(call.methodName,
+                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                method.Invoke(call.target, method.GetParameters().Length == 0 ? null : args);
+            }
+        }
     }
 
     [Serializable]
@@ -21,6 +52,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent(new object[0]);
             foreach (Delegate d in Snapshot()) ((UnityAction)d)();
         }
     }
@@ -33,6 +65,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent(new object[] { arg0 });
             foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0);
         }
     }
@@ -45,6 +78,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1)
         {
+            InvokePersistent(new object[] { arg0, arg1 });
             foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1);
         }
     }
