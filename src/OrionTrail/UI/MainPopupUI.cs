@@ -48,7 +48,18 @@ namespace LanleVan.OrionTrail.UI
                 : encounter.foodResource ? Inventory.StatType.Food
                 : encounter.crewResource ? Inventory.StatType.Crew
                 : encounter.shieldResource ? Inventory.StatType.Hull : Inventory.StatType.NONE;
-            Game.UIManager.Instance.ResourceSelect.BringIn(onSale, credits);
+            ResourceSelector tradePost = Game.UIManager.Instance.ResourceSelect;
+            tradePost.OnHideCallback = OnTradePostLeft;
+            tradePost.BringIn(onSale, credits);
+        }
+
+        // Leaving the trade post ends its encounter: the ship travels on.
+        private void OnTradePostLeft()
+        {
+            Game.UIManager.Instance.ResourceSelect.OnHideCallback = null;
+            Game.UIManager.Instance.EncounterUI.Hide();
+            Hide();
+            Game.GameManager.Instance.FSM.Request(Game.GameManager.GameState.Traveling);
         }
     }
 }
