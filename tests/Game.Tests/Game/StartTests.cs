@@ -50,6 +50,8 @@ namespace Game.Tests.Game
 
             string tradePost = Run("wait 15");
             Assert.Contains("[Text] creditsText: 20", tradePost);
+            Assert.Contains("[Text] title: Launch Depot", tradePost);
+            Assert.Equal(3, LanleVan.OrionTrail.Game.PlayerManager.Instance.CurrentOfficers.Count);
             Assert.Equal("Vega", LanleVan.OrionTrail.Game.PlayerManager.Instance.CurrentCaptain.CustomName);
             int fuel = LanleVan.OrionTrail.Game.PlayerManager.Instance.Fuel;
             Assert.Contains("[Text] value: Fuel: ", tradePost);
