@@ -9,11 +9,12 @@ namespace LanleVan.OrionTrail.UI
 {
     /// <summary>
     /// Turns an outcome's effects into the changes to apply to each target, scaled by the dice's gain and loss
-    /// multipliers, and shows them with a line per target.
+    /// multipliers, and shows them: a line each, and a result line (icon, sign and amount) for each change.
     /// </summary>
     public class EncounterEffectsUI : MonoBehaviour
     {
         public Text effectsText;
+        public EncounterResultUIEffectSet[] effectSets = new EncounterResultUIEffectSet[6];
         public CanvasGroup group;
 
         public Dictionary<OutcomeTarget, Dictionary<StatType, int>> ParseAndSetImages(List<OutcomeEffect> effects, List<InventoryItem> rewardedItems, OTSettings.DiceDefinition dice)
@@ -41,12 +42,21 @@ namespace LanleVan.OrionTrail.UI
             }
 
             List<string> lines = new List<string>();
+            int shown = 0;
             foreach (KeyValuePair<OutcomeTarget, Dictionary<StatType, int>> target in result)
             {
                 foreach (KeyValuePair<StatType, int> change in target.Value)
                 {
                     lines.Add(target.Key + " " + change.Key + " " + (change.Value > 0 ? "+" : string.Empty) + change.Value);
+                    if (shown < effectSets.Length)
+                    {
+                        effectSets[shown++].SetInfo(change.Key, change.Value);
+                    }
                 }
+            }
+            while (shown < effectSets.Length)
+            {
+                effectSets[shown++].Hide();
             }
             foreach (InventoryItem item in rewardedItems)
             {

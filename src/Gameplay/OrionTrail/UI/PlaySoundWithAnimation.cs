@@ -11,12 +11,12 @@ namespace LanleVan.Gameplay.OrionTrail.UI {
 
         public void PlayClipAtIndex(int index)
         {
-
+            PlayClip(clipsToPlay[index]);
         }
 
         public void PlayClip(AudioClip clip)
         {
-           
+            SoundManager.Play2DClip(clip, null, SaveLoadManager.SFXVolume);
         }
 
 
