@@ -55,7 +55,33 @@ namespace Host
             GameObject mapContent = new GameObject("MapContent", typeof(RectTransform));
             mapContent.transform.SetParent(app.StarMapManager.transform, false);
             mapContent.transform.SetAsFirstSibling();
+
+            // The out-of-fuel call for help and its distress signal are hidden until the fuel runs out.
+            app.StarMapManager.noFuelBtn.gameObject.SetActive(false);
+            ((GameObject)typeof(StarMapManager).GetField("noFuelSOS", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app.StarMapManager)).SetActive(false);
             LayOutBridge(app.BridgeManager);
+            LayOutChoiceButtons(app.EncounterUI);
+        }
+
+        // Each choice button carries its icons on panels of their own, and answers a click with the choice.
+        static void LayOutChoiceButtons(EncounterUI encounter)
+        {
+            foreach (OTButton button in encounter.choiceButtons)
+            {
+                EncounterButton choice = button.gameObject.AddComponent<EncounterButton>();
+                Panel(choice.resourceTargetImage.transform, "targetPanel");
+                Transform gain = Panel(choice.resourceGainImage.transform, "gainPanel");
+                choice.resourcePlusImage.transform.SetParent(gain, false);
+                button.onClick.AddPersistentListener(encounter, "OnChoiceButtonClick", button);
+            }
+        }
+
+        static Transform Panel(Transform content, string name)
+        {
+            GameObject panel = new GameObject(name, typeof(RectTransform));
+            panel.transform.SetParent(content.parent, false);
+            content.SetParent(panel.transform, false);
+            return panel.transform;
         }
 
         // The bridge's captain and three officer seats, each able to show a body of every race.

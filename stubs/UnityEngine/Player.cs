@@ -267,6 +267,8 @@ namespace UnityEngine
             {
                 return null;
             }
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+                return Resources.Loaded.FirstOrDefault(asset => asset && asset.name == arg && type.IsInstanceOfType(asset));
             GameObject named = Engine.GameObjects.Where(go => !go._destroyed && go.name == arg)
                 .OrderBy(go => go.activeInHierarchy ? 0 : 1).FirstOrDefault();
             if (named == null) return null;

@@ -118,6 +118,8 @@ namespace UnityEngine
 
         internal static void Reset() { _cache.Clear(); }
 
+        internal static IEnumerable<Object> Loaded { get { return _cache.Values; } }
+
         static string FindFile(string path)
         {
             string full = Path.Combine(Root, path);

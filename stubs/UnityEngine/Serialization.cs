@@ -136,7 +136,17 @@ namespace UnityEngine
                 if (t == typeof(GameObject)) return child;
                 if (typeof(Transform).IsAssignableFrom(t)) return t.IsInstanceOfType(child.transform) ? child.transform : null;
                 if (t.IsAbstract) return child.transform;
-                return child.AddComponent(t);
+                Component made = child.AddComponent(t);
+                // A button or toggle comes with its label, as the editor makes them.
+                if (made is UI.Button || made is UI.Toggle)
+                {
+                    GameObject label = new GameObject("Text", typeof(RectTransform));
+                    label._standIn = true;
+                    label._fillDepth = child._fillDepth + 1;
+                    label.transform.SetParent(child.transform, false);
+                    label.AddComponent<UI.Text>();
+                }
+                return made;
             }
             if (typeof(ScriptableObject).IsAssignableFrom(t))
             {

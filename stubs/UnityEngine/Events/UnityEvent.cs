@@ -11,6 +11,7 @@ namespace UnityEngine.Events
     {
         public Object target;
         public string methodName;
+        public Object argument;
     }
 
     public abstract class UnityEventBase
@@ -25,7 +26,13 @@ namespace UnityEngine.Events
         // The host's part of building a scene: wires a handler as the scene would hold it.
         public void AddPersistentListener(Object target, string methodName)
         {
-            _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+            AddPersistentListener(target, methodName, null);
+        }
+
+        // A handler called with an object the scene names, in place of the event's arguments.
+        public void AddPersistentListener(Object target, string methodName, Object argument)
+        {
+            _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
         public int GetPersistentEventCount() { return _persistentCalls.Count; }
@@ -39,7 +46,8 @@ namespace UnityEngine.Events
                 if (call.target == null) continue;
                 System.Reflection.MethodInfo method = call.target.GetType().GetMethod(call.methodName,
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-                method.Invoke(call.target, method.GetParameters().Length == 0 ? null : args);
+                object[] values = method.GetParameters().Length == 0 ? null : call.argument != null ? new object[] { call.argument } : args;
+                method.Invoke(call.target, values);
             }
         }
     }
