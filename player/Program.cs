@@ -61,6 +61,16 @@ namespace Host
             ((GameObject)typeof(StarMapManager).GetField("noFuelSOS", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app.StarMapManager)).SetActive(false);
             LayOutBridge(app.BridgeManager);
             LayOutChoiceButtons(app.EncounterUI);
+            SetUpProbabilityDrive(app.EncounterUI);
+        }
+
+        // The dice roller's timing: some twenty bleeps, slowing down towards the end.
+        static void SetUpProbabilityDrive(EncounterUI encounter)
+        {
+            ProbabilityDriveAnimationInfo drive = (ProbabilityDriveAnimationInfo)typeof(EncounterUI)
+                .GetField("probabilityDriveAnimationInfo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(encounter);
+            drive.randomizerRange = new ClampedInt(15, 25, 20);
+            drive.randomizerTimingCurve = new[] { AnimationCurve.Linear(0f, 0.02f, 1f, 0.2f) };
         }
 
         // Each choice button carries its icons on panels of their own, and answers a click with the choice.
@@ -74,6 +84,8 @@ namespace Host
                 choice.resourcePlusImage.transform.SetParent(gain, false);
                 button.onClick.AddPersistentListener(encounter, "OnChoiceButtonClick", button);
             }
+            OTButton movingOn = (OTButton)typeof(EncounterUI).GetField("movingOnButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(encounter);
+            movingOn.onClick.AddPersistentListener(encounter, "GoToResults");
         }
 
         static Transform Panel(Transform content, string name)
