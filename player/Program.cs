@@ -56,8 +56,9 @@ namespace Host
             mapContent.transform.SetParent(app.StarMapManager.transform, false);
             mapContent.transform.SetAsFirstSibling();
 
-            // The out-of-fuel call for help and its distress signal are hidden until the fuel runs out.
+            // The out-of-fuel call for help and its distress signal are hidden until the fuel runs out; the call sends the signal.
             app.StarMapManager.noFuelBtn.gameObject.SetActive(false);
+            app.StarMapManager.noFuelBtn.onClick.AddPersistentListener(app.StarMapManager, "OnSOSActivated");
             ((GameObject)typeof(StarMapManager).GetField("noFuelSOS", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app.StarMapManager)).SetActive(false);
             LayOutBridge(app.BridgeManager);
             LayOutChoiceButtons(app.EncounterUI);

@@ -61,27 +61,47 @@ namespace Game.Tests.Game
             Assert.Contains("[Text] creditsText: 19", bought);
         }
 
-        [Fact]
-        public void AfterTheTradePostTheShipTravelsToAnEncounterAndOnAgain()
+        static void ReachTheTradePost()
         {
             Run("wait 1", "key Space", "click playButton", "click Mission0_KeplerGate");
             Run("click Captain_MaraVoss", "call CustomNameUI.OnConfirmClicked");
             foreach (string officer in new[] { "Officer_Cobble", "Officer_Slab", "Officer_TevAnori" })
                 Run("click " + officer, "call CustomNameUI.OnConfirmClicked");
             Run("wait 15");
+        }
+
+        [Fact]
+        public void AfterTheTradePostTheShipTravelsToAnEncounterAndOnAgain()
+        {
+            ReachTheTradePost();
             while (LanleVan.OrionTrail.Game.UIManager.Instance.ResourceSelect.Credits > 0)
                 Run("call ResourceSelector.IncreaseStat FoodPanel");
             Run("call ResourceSelector.OnLaunchPressed", "wait 3");
             Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Traveling, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
 
+            int fuelBefore = LanleVan.OrionTrail.Game.PlayerManager.Instance.Fuel;
             string arrived = Run("call StarMapManager.OpenPlanetPanel M0_VestaDrift", "call PlanetCard.TravelTo", "wait 10");
             Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Encounter, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
             Assert.Contains("[Button] choiceButtons0", arrived);
+            Assert.True(LanleVan.OrionTrail.Game.PlayerManager.Instance.Fuel < fuelBefore);
 
             string rolled = Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3");
             Assert.Contains("[Button] spinnerButton: CONTINUE", rolled);
             Run("click movingOnButton", "wait 5");
             Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Traveling, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
+        }
+
+        [Fact]
+        public void WithoutFuelTheCallForHelpBringsTheDistressEncounter()
+        {
+            ReachTheTradePost();
+            while (LanleVan.OrionTrail.Game.PlayerManager.Instance.Fuel > 0)
+                Run("call ResourceSelector.DecreaseStat FuelPanel");
+            Assert.Contains("[Button] noFuelBtn", Run("call ResourceSelector.OnLaunchPressed", "wait 3"));
+
+            string distress = Run("click noFuelBtn", "wait 20");
+            Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Encounter, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
+            Assert.Contains("[Text] title: Drifting Comet", distress);
         }
     }
 }
