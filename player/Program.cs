@@ -148,6 +148,29 @@ namespace Host
             foreach (UILocator locator in UnityEngine.Player.Layout(menu, "equipmentCardLocators", 3))
                 locator.Prefabs = new[] { equipmentCard };
             UnityEngine.Player.Layout(menu, "equipmentPortraits", 3);
+
+            // The static noise between the bridge and the away team shows on a panel of its own.
+            Transform noise = (Transform)typeof(MainMenu).GetField("staticTransform", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+            GameObject noisePanel = new GameObject("staticPanel", typeof(RectTransform));
+            noisePanel.transform.SetParent(menu.transform, false);
+            noise.SetParent(noisePanel.transform, false);
+            noisePanel.SetActive(false);
+
+            // The away team's display: the officer's spot and one per redshirt, each redshirt with a body of its own, their names, and the officer's picture on a panel with the hearts.
+            AwayMissionDisplay away = menu.awayMissionDisplay;
+            GameObject officerPanel = new GameObject("officerPanel", typeof(RectTransform));
+            officerPanel.transform.SetParent(away.teleporterGameObject.transform, false);
+            away.officerImage.transform.SetParent(officerPanel.transform, false);
+            GameObject[] redshirts = new GameObject[EncounterManager.AWAY_MISSION_TEAM_MAX];
+            for (int i = 0; i < redshirts.Length; i++)
+            {
+                redshirts[i] = Prefab<Image>("Redshirt" + i);
+                redshirts[i].AddComponent<Animator>();
+            }
+            foreach (OfficerUILocator spot in UnityEngine.Player.Layout(away, "redShirtImageComponents", redshirts.Length + 1, away.teleporterGameObject))
+                spot.Prefabs = redshirts;
+            UnityEngine.Player.Layout(away, "redShirtUISets", redshirts.Length, away.redShirtNamePanel);
+            UnityEngine.Player.Layout(away, "hearts", 3, away.officerImage.gameObject);
         }
     }
 }

@@ -456,6 +456,7 @@ namespace LanleVan.OrionTrail.Game {
 
             if (AwayMissionActive) {
                 if (currentRedShirtList != null && currentRedShirtList.Count > 0) {
+                    PlayerManager.Instance.Crew += currentRedShirtList.Count;
                     currentRedShirtList.Clear();
                     initialRedShirtList.Clear();
                 }
@@ -577,6 +578,7 @@ namespace LanleVan.OrionTrail.Game {
         public void Reset() {
             _currentEncounterIndex = 0;
             _currentMission = null;
+            AwayMissionOfficer = null;
             _totalTravelTime = 0f;
             _totalTimeTravelMax = Config.Get<MissionSettings>().TotalTravelTimeMaxRange.RandomFloat;
         }

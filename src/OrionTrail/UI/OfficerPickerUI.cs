@@ -76,7 +76,11 @@ namespace LanleVan.OrionTrail.UI
             {
                 card.gameObject.SetActive(false);
             }
-            officer.CustomName = string.Empty;
+            // A pick for the crew starts a rename; the away team keeps its names.
+            if (_mode != Mode.AwayMission)
+            {
+                officer.CustomName = string.Empty;
+            }
             switch (_mode)
             {
                 case Mode.Captain:

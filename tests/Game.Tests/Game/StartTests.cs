@@ -61,9 +61,9 @@ namespace Game.Tests.Game
             Assert.Contains("[Text] creditsText: 19", bought);
         }
 
-        static void ReachTheTradePost()
+        static void ReachTheTradePost(string mission = "Mission0_KeplerGate")
         {
-            Run("wait 1", "key Space", "click playButton", "click Mission0_KeplerGate");
+            Run("wait 1", "key Space", "click playButton", "click " + mission);
             Run("click Captain_MaraVoss", "call CustomNameUI.OnConfirmClicked");
             foreach (string officer in new[] { "Officer_Cobble", "Officer_Slab", "Officer_TevAnori" })
                 Run("click " + officer, "call CustomNameUI.OnConfirmClicked");
@@ -102,6 +102,25 @@ namespace Game.Tests.Game
             string distress = Run("click noFuelBtn", "wait 20");
             Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Encounter, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
             Assert.Contains("[Text] title: Drifting Comet", distress);
+        }
+
+        [Fact]
+        public void AnAwayTeamGoesDownWithItsOfficerAndTheSurvivorsComeBack()
+        {
+            LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank = 1;
+            ReachTheTradePost("Mission1_CorvidReach");
+            Run("call ResourceSelector.OnLaunchPressed", "wait 3", "call StarMapManager.OpenPlanetPanel M1_AshfallMoon", "call PlanetCard.TravelTo", "wait 10");
+            int crew = LanleVan.OrionTrail.Game.PlayerManager.Instance.Crew;
+
+            Assert.Contains("[Button] Officer_Slab", Run("click choiceButtons0", "wait 3"));
+            string down = Run("click Officer_Slab", "wait 5");
+            Assert.Contains("<color=#FDA509FF>Slab</color> and the redshirts beam", down);
+            Assert.Equal(crew - LanleVan.OrionTrail.Game.EncounterManager.AWAY_MISSION_TEAM_MAX, LanleVan.OrionTrail.Game.PlayerManager.Instance.Crew);
+
+            Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3", "click movingOnButton", "wait 10");
+            Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Traveling, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
+            Assert.Null(LanleVan.OrionTrail.Game.EncounterManager.Instance.AwayMissionOfficer);
+            Assert.True(LanleVan.OrionTrail.Game.PlayerManager.Instance.Crew > crew - LanleVan.OrionTrail.Game.EncounterManager.AWAY_MISSION_TEAM_MAX);
         }
     }
 }
