@@ -49,6 +49,7 @@ namespace Host
             }
             app.ResourceSelector.resourcePanels = panels;
             LayOutMainMenu(app.MainMenu);
+            LayOutGameOverScreen(app.GameOverScreen);
             LayOutPlanetCard(app.StarMapManager);
 
             // The star map's first child holds the map's planets and ticks.
@@ -137,6 +138,15 @@ namespace Host
         }
 
         // The HUD's slots: the captain and three officers with their hearts, and the equipment.
+        // The game over screen's figures, each a line of text that the run's count fills in.
+        static void LayOutGameOverScreen(GameOverScreen screen)
+        {
+            string[][] figures = { new[] { "spaceEncounterText", "Space encounters: {0}" }, new[] { "awayMissionsText", "Away missions: {0}" },
+                new[] { "eventText", "Events: {0}" }, new[] { "gravesText", "Graves: {0}" } };
+            foreach (string[] figure in figures)
+                ((Text)typeof(GameOverScreen).GetField(figure[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen)).text = figure[1];
+        }
+
         static void LayOutMainMenu(MainMenu menu)
         {
             GameObject officerCard = Prefab<OfficerCard>("OfficerCard");
@@ -156,7 +166,7 @@ namespace Host
             noise.SetParent(noisePanel.transform, false);
             noisePanel.SetActive(false);
 
-            // The away team's display: the officer's spot and one per redshirt, each redshirt with a body of its own, their names, and the officer's picture on a panel with the hearts.
+            // The away team's display: the officer's spot and one per redshirt, each redshirt with a body of its own, their names, and the officer's picture on a panel with the hearts; all hidden until a team goes down.
             AwayMissionDisplay away = menu.awayMissionDisplay;
             GameObject officerPanel = new GameObject("officerPanel", typeof(RectTransform));
             officerPanel.transform.SetParent(away.teleporterGameObject.transform, false);
@@ -171,6 +181,8 @@ namespace Host
                 spot.Prefabs = redshirts;
             UnityEngine.Player.Layout(away, "redShirtUISets", redshirts.Length, away.redShirtNamePanel);
             UnityEngine.Player.Layout(away, "hearts", 3, away.officerImage.gameObject);
+            away.teleporterGameObject.SetActive(false);
+            away.redShirtNamePanel.SetActive(false);
         }
     }
 }

@@ -64,8 +64,8 @@ namespace Game.Tests.Game
         static void ReachTheTradePost(string mission = "Mission0_KeplerGate")
         {
             Run("wait 1", "key Space", "click playButton", "click " + mission);
-            Run("click Captain_MaraVoss", "call CustomNameUI.OnConfirmClicked");
-            foreach (string officer in new[] { "Officer_Cobble", "Officer_Slab", "Officer_TevAnori" })
+            string offered = Run("click Captain_MaraVoss", "call CustomNameUI.OnConfirmClicked");
+            foreach (string officer in offered.Split('\n').Where(l => l.StartsWith("[Button] Officer_")).Select(l => l.Substring("[Button] ".Length)).Take(3).ToArray())
                 Run("click " + officer, "call CustomNameUI.OnConfirmClicked");
             Run("wait 15");
         }
@@ -109,18 +109,67 @@ namespace Game.Tests.Game
         {
             LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank = 1;
             ReachTheTradePost("Mission1_CorvidReach");
-            Run("call ResourceSelector.OnLaunchPressed", "wait 3", "call StarMapManager.OpenPlanetPanel M1_AshfallMoon", "call PlanetCard.TravelTo", "wait 10");
+            Run("call ResourceSelector.OnLaunchPressed", "wait 3", "call StarMapManager.OpenPlanetPanel M1_AshfallMoon", "call PlanetCard.TravelTo");
+            var fsm = LanleVan.OrionTrail.Game.GameManager.Instance.FSM;
+            for (int i = 0; i < 30 && !(fsm.CurrentState == LanleVan.OrionTrail.Game.GameManager.GameState.Encounter && LanleVan.OrionTrail.Game.EncounterManager.Instance.CurrentEncounter.IsAwayMission); i++)
+            {
+                Run("wait 1");
+                if (fsm.CurrentState == LanleVan.OrionTrail.Game.GameManager.GameState.Encounter && !LanleVan.OrionTrail.Game.EncounterManager.Instance.CurrentEncounter.IsAwayMission)
+                    Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3", "click movingOnButton");
+            }
             int crew = LanleVan.OrionTrail.Game.PlayerManager.Instance.Crew;
 
-            Assert.Contains("[Button] Officer_Slab", Run("click choiceButtons0", "wait 3"));
-            string down = Run("click Officer_Slab", "wait 5");
-            Assert.Contains("<color=#FDA509FF>Slab</color> and the redshirts beam", down);
+            var officer = LanleVan.OrionTrail.Game.PlayerManager.Instance.CurrentOfficers[0];
+            Assert.Contains("[Button] " + officer.name, Run("click choiceButtons0", "wait 3"));
+            string down = Run("click " + officer.name, "wait 5");
+            Assert.Contains("<color=#FDA509FF>" + officer.CustomName + "</color> and the redshirts beam", down);
             Assert.Equal(crew - LanleVan.OrionTrail.Game.EncounterManager.AWAY_MISSION_TEAM_MAX, LanleVan.OrionTrail.Game.PlayerManager.Instance.Crew);
 
-            Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3", "click movingOnButton", "wait 10");
+            AnswerEncounters();
             Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Traveling, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
             Assert.Null(LanleVan.OrionTrail.Game.EncounterManager.Instance.AwayMissionOfficer);
             Assert.True(LanleVan.OrionTrail.Game.PlayerManager.Instance.Crew > crew - LanleVan.OrionTrail.Game.EncounterManager.AWAY_MISSION_TEAM_MAX);
+        }
+
+        // Sets course for each destination in turn, answering each encounter on the way.
+        static void Fly(params string[] route)
+        {
+            var game = LanleVan.OrionTrail.Game.GameManager.Instance;
+            foreach (string destination in route)
+            {
+                Run("call StarMapManager.OpenPlanetPanel " + destination, "call PlanetCard.TravelTo");
+                for (int i = 0; i < 60 && !game.GameOver && (LanleVan.OrionTrail.Game.UIManager.Instance.StarMap.IsTraveling || game.FSM.CurrentState == LanleVan.OrionTrail.Game.GameManager.GameState.Encounter); i++)
+                {
+                    Run("wait 1");
+                    AnswerEncounters();
+                }
+            }
+        }
+
+        // Answers the encounter on screen, and each step after it, with the first choice; leaves a trade post as it is.
+        static void AnswerEncounters()
+        {
+            var game = LanleVan.OrionTrail.Game.GameManager.Instance;
+            for (int i = 0; i < 20 && !game.GameOver && game.FSM.CurrentState == LanleVan.OrionTrail.Game.GameManager.GameState.Encounter; i++)
+            {
+                if (LanleVan.OrionTrail.Game.EncounterManager.Instance.CurrentEncounter.BeginTradePost) Run("call ResourceSelector.OnLaunchPressed", "wait 3");
+                else Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3", "click movingOnButton", "wait 5");
+            }
+        }
+
+        [Fact]
+        public void ReachingTheGoalEndsTheRunOnTheGameOverScreenAndRaisesTheRank()
+        {
+            ReachTheTradePost();
+            while (LanleVan.OrionTrail.Game.UIManager.Instance.ResourceSelect.Credits > 0)
+                Run("call ResourceSelector.IncreaseStat FoodPanel");
+            Run("call ResourceSelector.OnLaunchPressed", "wait 3");
+            Fly("M0_VestaDrift", "M0_HaldenOutpost", "M0_KeplerGate");
+            string over = Run("wait 5");
+            Assert.True(LanleVan.OrionTrail.Game.GameManager.Instance.GameOver);
+            Assert.Contains("[Text] heading: Mission Successful!", over);
+            Assert.Contains("[Text] spaceEncounterText: Space encounters: ", over);
+            Assert.Equal(1, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank);
         }
     }
 }
