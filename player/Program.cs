@@ -138,13 +138,18 @@ namespace Host
         }
 
         // The HUD's slots: the captain and three officers with their hearts, and the equipment.
-        // The game over screen's figures, each a line of text that the run's count fills in.
+        // The game over screen's figures, each a line of text that the run's count fills in, and its button.
         static void LayOutGameOverScreen(GameOverScreen screen)
         {
             string[][] figures = { new[] { "spaceEncounterText", "Space encounters: {0}" }, new[] { "awayMissionsText", "Away missions: {0}" },
                 new[] { "eventText", "Events: {0}" }, new[] { "gravesText", "Graves: {0}" } };
             foreach (string[] figure in figures)
                 ((Text)typeof(GameOverScreen).GetField(figure[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen)).text = figure[1];
+
+            // Its one button carries on: to the main scene again, or to the credits.
+            GameObject next = new GameObject("continueButton", typeof(RectTransform));
+            next.transform.SetParent(screen.transform, false);
+            next.AddComponent<OTButton>();
         }
 
         static void LayOutMainMenu(MainMenu menu)

@@ -158,7 +158,7 @@ namespace Game.Tests.Game
         }
 
         [Fact]
-        public void ReachingTheGoalEndsTheRunOnTheGameOverScreenAndRaisesTheRank()
+        public void ReachingTheGoalShowsTheGameOverScreenRaisesTheRankAndContinuesToTheMissions()
         {
             ReachTheTradePost();
             while (LanleVan.OrionTrail.Game.UIManager.Instance.ResourceSelect.Credits > 0)
@@ -170,6 +170,7 @@ namespace Game.Tests.Game
             Assert.Contains("[Text] heading: Mission Successful!", over);
             Assert.Contains("[Text] spaceEncounterText: Space encounters: ", over);
             Assert.Equal(1, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank);
+            Assert.Contains("[Button] Mission1_CorvidReach", Run("click continueButton", "wait 5"));
         }
     }
 }
