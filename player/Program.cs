@@ -50,6 +50,7 @@ namespace Host
             app.ResourceSelector.resourcePanels = panels;
             LayOutMainMenu(app.MainMenu);
             LayOutGameOverScreen(app.GameOverScreen);
+            WireOptions(app.OptionsMenu);
             LayOutPlanetCard(app.StarMapManager);
 
             // The star map's first child holds the map's planets and ticks.
@@ -138,6 +139,16 @@ namespace Host
         }
 
         // The HUD's slots: the captain and three officers with their hearts, and the equipment.
+        // The options' controls answer as the scene wires them.
+        static void WireOptions(OptionsMenu options)
+        {
+            options.sfxSlider.onValueChanged.AddPersistentListener(options, "AdjustSFXVolume", options.sfxSlider);
+            options.bgmSlider.onValueChanged.AddPersistentListener(options, "AdjustBGMVolume", options.bgmSlider);
+            options.fullScreenToggle.onValueChanged.AddPersistentListener(options, "OnToggleFullscreen");
+            options.mainMenuBtn.onClick.AddPersistentListener(options, "OnReturnToMainMenu");
+            options.resetSaveDataBtn.onClick.AddPersistentListener(options, "ShowResetDataConfirmation");
+        }
+
         // The game over screen's figures, each a line of text that the run's count fills in, and its button.
         static void LayOutGameOverScreen(GameOverScreen screen)
         {

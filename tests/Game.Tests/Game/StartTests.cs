@@ -172,5 +172,19 @@ namespace Game.Tests.Game
             Assert.Equal(1, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank);
             Assert.Contains("[Button] Mission1_CorvidReach", Run("click continueButton", "wait 5"));
         }
+
+        [Fact]
+        public void TheOptionsApplyAndSaveTheVolumesAndGoBackToTheMainMenu()
+        {
+            ReachTheTradePost();
+            Run("call ResourceSelector.OnLaunchPressed", "wait 3", "call MainMenu.ShowOptionsFromGame");
+            Run("type bgmSlider 0.3");
+            Assert.Equal(0.3f, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.MusicVolume, 3);
+            Run("call OptionsMenu.OnRequestHide");
+            Assert.Equal(0.3f, PlayerPrefs.GetFloat("OT_MusicVolume"), 3);
+
+            Run("call MainMenu.ShowOptionsFromGame");
+            Assert.Contains("[Text] pressAnyKeyText: Press any key", Run("click mainMenuBtn", "wait 3"));
+        }
     }
 }
