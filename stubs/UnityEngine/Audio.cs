@@ -1,6 +1,6 @@
 // Stand-in for Unity's audio: nothing is heard. An AudioSource plays its clip in time (unscaled, as the engine's
-// audio ignores timeScale): isPlaying turns false once the clip's length has passed unless it loops, time advances,
-// and volume, pitch and the other settings are kept.
+// audio ignores timeScale): isPlaying turns false once the clip's length has passed unless it loops, time advances
+// and goes back to 0 when the clip ends, and volume, pitch and the other settings are kept.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -110,7 +110,7 @@ namespace UnityEngine
             {
                 if (_clip == null || !_playing) return _offset;
                 float elapsed = Elapsed;
-                return loop && _clip.length > 0f ? elapsed % _clip.length : Mathf.Min(elapsed, _clip.length);
+                return loop && _clip.length > 0f ? elapsed % _clip.length : elapsed < _clip.length ? elapsed : 0f;
             }
             set
             {

@@ -170,6 +170,7 @@ namespace Game.Tests.Game
             Assert.Contains("[Text] heading: Mission Successful!", over);
             Assert.Contains("[Text] spaceEncounterText: Space encounters: ", over);
             Assert.Equal(1, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank);
+            Assert.Contains("StarMapComplete_0", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "steam_stats.json")));
             Assert.Contains("[Button] Mission1_CorvidReach", Run("click continueButton", "wait 5"));
         }
 
@@ -185,6 +186,24 @@ namespace Game.Tests.Game
 
             Run("call MainMenu.ShowOptionsFromGame");
             Assert.Contains("[Text] pressAnyKeyText: Press any key", Run("click mainMenuBtn", "wait 3"));
+        }
+
+        [Fact]
+        public void TheMissionsMusicPlaysItsListInOrderAtTheSavedVolume()
+        {
+            Run("wait 1", "key Space", "click playButton", "click Mission0_KeplerGate");
+            AudioSource music = (AudioSource)typeof(LanleVan.OrionTrail.OrionTrailMusic).GetField("source", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .GetValue(UnityEngine.Object.FindObjectOfType<LanleVan.OrionTrail.OrionTrailMusic>());
+            Assert.Equal(LanleVan.OrionTrail.SaveLoad.SaveLoadManager.MusicVolume, music.volume);
+            var played = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < 10; i++)
+            {
+                if (played.Count == 0 || played[played.Count - 1] != music.clip.name) played.Add(music.clip.name);
+                Run("wait 0.5");
+            }
+            int tracks = LanleVan.OrionTrail.Game.UIManager.Instance.StarMap.Mission.musicCollection.Length;
+            Assert.Equal(tracks, played.Distinct().Count());
+            Assert.Equal(played[0], played[tracks]);
         }
     }
 }
