@@ -27,7 +27,7 @@ namespace Host
         public static void RegisterScenes()
         {
             UnityEngine.Player.RegisterScene(MainScene, "Game", CreateMainScene);
-            UnityEngine.Player.RegisterScene(CreditsScene, "Credits", () => UnityEngine.Player.SceneObject("Credits", typeof(CreditsBehaviour)));
+            UnityEngine.Player.RegisterScene(CreditsScene, "Credits", CreateCreditsScene);
         }
 
         static void CreateMainScene()
@@ -139,6 +139,21 @@ namespace Host
         }
 
         // The HUD's slots: the captain and three officers with their hearts, and the equipment.
+        // The credits: one section of text that scrolls up from below the screen and out at the top.
+        static void CreateCreditsScene()
+        {
+            CreditsBehaviour credits = UnityEngine.Player.SceneObject("Credits", typeof(CreditsBehaviour)).GetComponent<CreditsBehaviour>();
+            credits.speed = 100f;
+            GameObject section = new GameObject("thanks", typeof(RectTransform));
+            section.transform.SetParent(credits.transform, false);
+            section.SetActive(false);
+            new GameObject("Text", typeof(RectTransform)).transform.SetParent(section.transform, false);
+            section.transform.GetChild(0).gameObject.AddComponent<Text>().text = "Thanks for playing";
+            CreditElement element = section.AddComponent<CreditElement>();
+            element.endPoint = 425f;
+            credits.creditSections = new[] { element };
+        }
+
         // The options' controls answer as the scene wires them.
         static void WireOptions(OptionsMenu options)
         {

@@ -205,5 +205,19 @@ namespace Game.Tests.Game
             Assert.Equal(tracks, played.Distinct().Count());
             Assert.Equal(played[0], played[tracks]);
         }
+
+        [Fact]
+        public void AfterTheFinalRankTheCreditsRollAndReturnToTheMainScene()
+        {
+            ReachTheTradePost();
+            LanleVan.OrionTrail.Game.UIManager.Instance.StarMap.Mission.Rank = 6;
+            Run("call ResourceSelector.OnLaunchPressed", "wait 3");
+            Fly("M0_VestaDrift", "M0_HaldenOutpost", "M0_KeplerGate");
+            Run("wait 5", "click continueButton", "wait 3");
+            Assert.Equal(global::Host.Program.CreditsScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+            Assert.Contains("[Text] Text: Thanks for playing", Run("wait 4"));
+            Assert.Contains("[Button] playButton", Run("wait 30"));
+            Assert.Equal(global::Host.Program.MainScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        }
     }
 }
