@@ -64,6 +64,7 @@ namespace Host
             ((GameObject)typeof(StarMapManager).GetField("noFuelSOS", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app.StarMapManager)).SetActive(false);
             LayOutBridge(app.BridgeManager);
             LayOutChoiceButtons(app.EncounterUI);
+            LayOutGravestone(app.EncounterUI, app.StarMapManager);
             SetUpProbabilityDrive(app.EncounterUI);
         }
 
@@ -89,6 +90,21 @@ namespace Host
             }
             OTButton movingOn = (OTButton)typeof(EncounterUI).GetField("movingOnButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(encounter);
             movingOn.onClick.AddPersistentListener(encounter, "GoToResults");
+        }
+
+        // The gravestone shows over the encounter when someone dies: hidden until then, with its name and epitaph, and a
+        // button that closes it and lets the ship fly on.
+        static void LayOutGravestone(EncounterUI encounter, StarMapManager starMap)
+        {
+            GameObject stone = encounter.gravestoneGameObject;
+            encounter.graveStoneName.transform.SetParent(stone.transform, false);
+            encounter.graveStoneText.transform.SetParent(stone.transform, false);
+            GameObject close = new GameObject("gravestoneButton", typeof(RectTransform));
+            close.transform.SetParent(stone.transform, false);
+            OTButton button = close.AddComponent<OTButton>();
+            button.onClick.AddPersistentListener(stone, "SetActive", false);
+            button.onClick.AddPersistentListener(starMap, "OnCloseGraveStone");
+            stone.SetActive(false);
         }
 
         static Transform Panel(Transform content, string name)

@@ -12,6 +12,8 @@ namespace UnityEngine.Events
         public Object target;
         public string methodName;
         public Object argument;
+        public bool usesBool;
+        public bool boolArgument;
     }
 
     public abstract class UnityEventBase
@@ -35,6 +37,12 @@ namespace UnityEngine.Events
             _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
+        // A handler called with a fixed true or false, as a scene wires GameObject.SetActive.
+        public void AddPersistentListener(Object target, string methodName, bool argument)
+        {
+            _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, usesBool = true, boolArgument = argument });
+        }
+
         public int GetPersistentEventCount() { return _persistentCalls.Count; }
 
         internal Delegate[] Snapshot() { return _listeners.ToArray(); }
@@ -46,7 +54,8 @@ namespace UnityEngine.Events
                 if (call.target == null) continue;
                 System.Reflection.MethodInfo method = call.target.GetType().GetMethod(call.methodName,
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-                object[] values = method.GetParameters().Length == 0 ? null : call.argument != null ? new object[] { call.argument } : args;
+                object[] values = method.GetParameters().Length == 0 ? null : call.usesBool ? new object[] { call.boolArgument }
+                    : call.argument != null ? new object[] { call.argument } : args;
                 method.Invoke(call.target, values);
             }
         }

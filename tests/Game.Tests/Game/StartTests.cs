@@ -219,5 +219,17 @@ namespace Game.Tests.Game
             Assert.Contains("[Button] playButton", Run("wait 30"));
             Assert.Equal(global::Host.Program.MainScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         }
+
+        [Fact]
+        public void AnOfficerWhoDiesInAnEncounterLeavesAGravestone()
+        {
+            ReachTheTradePost();
+            var officer = LanleVan.OrionTrail.Game.PlayerManager.Instance.CurrentOfficers[0];
+            string name = officer.CustomName;
+            LanleVan.OrionTrail.Game.PlayerManager.Instance.RemoveOfficer(officer, "Lost in the void.");
+            Assert.Contains("[Text] graveStoneName: " + name, Run("wait 2"));
+            Assert.Contains(LanleVan.OrionTrail.SaveLoad.SaveLoadManager.GetGravestones(), stone => stone.name == name && stone.message == "Lost in the void.");
+            Assert.DoesNotContain("graveStoneName", Run("click gravestoneButton"));
+        }
     }
 }
