@@ -231,5 +231,16 @@ namespace Game.Tests.Game
             Assert.Contains(LanleVan.OrionTrail.SaveLoad.SaveLoadManager.GetGravestones(), stone => stone.name == name && stone.message == "Lost in the void.");
             Assert.DoesNotContain("graveStoneName", Run("click gravestoneButton"));
         }
+
+        [Fact]
+        public void AGravestoneEncounterShowsTheStoneOfAnEarlierRun()
+        {
+            LanleVan.OrionTrail.SaveLoad.SaveLoadManager.AddGravestone(new LanleVan.OrionTrail.Inventory.Data.GraveStoneMessage { name = "Ensign Pell", message = "Went first." });
+            ReachTheTradePost();
+            Run("call ResourceSelector.OnLaunchPressed", "wait 3");
+            string first = Run("call EncounterManager.ShowCurrentEncounter Grave_MemorialBuoy");
+            string second = Run("call EncounterManager.ShowCurrentEncounter Grave_MemorialBuoy");
+            Assert.Contains("[Text] graveStoneName: Ensign Pell", first + second);
+        }
     }
 }
