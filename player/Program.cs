@@ -92,11 +92,12 @@ namespace Host
             movingOn.onClick.AddPersistentListener(encounter, "GoToResults");
         }
 
-        // The gravestone shows over the encounter when someone dies: hidden until then, with its name and epitaph, and a
+        // The gravestone shows over the screen when someone dies, in an encounter or on the way: hidden until then, with its name and epitaph, and a
         // button that closes it and lets the ship fly on.
         static void LayOutGravestone(EncounterUI encounter, StarMapManager starMap)
         {
             GameObject stone = encounter.gravestoneGameObject;
+            stone.transform.SetParent(encounter.transform.parent, false);
             encounter.graveStoneName.transform.SetParent(stone.transform, false);
             encounter.graveStoneText.transform.SetParent(stone.transform, false);
             GameObject close = new GameObject("gravestoneButton", typeof(RectTransform));

@@ -242,5 +242,19 @@ namespace Game.Tests.Game
             string second = Run("call EncounterManager.ShowCurrentEncounter Grave_MemorialBuoy");
             Assert.Contains("[Text] graveStoneName: Ensign Pell", first + second);
         }
+
+        [Fact]
+        public void TheCaptainsDeathEndsTheRunOnTheGameOverScreen()
+        {
+            ReachTheTradePost();
+            Run("call ResourceSelector.OnLaunchPressed", "wait 3");
+            var captain = LanleVan.OrionTrail.Game.PlayerManager.Instance.CurrentCaptain;
+            LanleVan.OrionTrail.Game.PlayerManager.Instance.RemoveOfficer(captain, "Went down with the ship.");
+            Assert.Contains("[Text] graveStoneName: " + captain.CustomName, Run("wait 2"));
+            string over = Run("click gravestoneButton", "wait 5");
+            Assert.True(LanleVan.OrionTrail.Game.GameManager.Instance.GameOver);
+            Assert.Contains("[Text] heading: Mission failed...", over);
+            Assert.Equal(0, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank);
+        }
     }
 }
