@@ -61,7 +61,7 @@ namespace Host
             // The out-of-fuel call for help and its distress signal are hidden until the fuel runs out; the call sends the signal.
             app.StarMapManager.noFuelBtn.gameObject.SetActive(false);
             app.StarMapManager.noFuelBtn.onClick.AddPersistentListener(app.StarMapManager, "OnSOSActivated");
-            ((GameObject)typeof(StarMapManager).GetField("noFuelSOS", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app.StarMapManager)).SetActive(false);
+            SceneField<GameObject>(app.StarMapManager, "noFuelSOS").SetActive(false);
             LayOutBridge(app.BridgeManager);
             LayOutChoiceButtons(app.EncounterUI);
             LayOutGravestone(app.EncounterUI, app.StarMapManager);
@@ -71,8 +71,7 @@ namespace Host
         // The dice roller's timing: some twenty bleeps, slowing down towards the end.
         static void SetUpProbabilityDrive(EncounterUI encounter)
         {
-            ProbabilityDriveAnimationInfo drive = (ProbabilityDriveAnimationInfo)typeof(EncounterUI)
-                .GetField("probabilityDriveAnimationInfo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(encounter);
+            ProbabilityDriveAnimationInfo drive = SceneField<ProbabilityDriveAnimationInfo>(encounter, "probabilityDriveAnimationInfo");
             drive.randomizerRange = new ClampedInt(15, 25, 20);
             drive.randomizerTimingCurve = new[] { AnimationCurve.Linear(0f, 0.02f, 1f, 0.2f) };
         }
@@ -88,7 +87,7 @@ namespace Host
                 choice.resourcePlusImage.transform.SetParent(gain, false);
                 button.onClick.AddPersistentListener(encounter, "OnChoiceButtonClick", button);
             }
-            OTButton movingOn = (OTButton)typeof(EncounterUI).GetField("movingOnButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(encounter);
+            OTButton movingOn = SceneField<OTButton>(encounter, "movingOnButton");
             movingOn.onClick.AddPersistentListener(encounter, "GoToResults");
         }
 
@@ -106,6 +105,12 @@ namespace Host
             button.onClick.AddPersistentListener(stone, "SetActive", false);
             button.onClick.AddPersistentListener(starMap, "OnCloseGraveStone");
             stone.SetActive(false);
+        }
+
+        // A private field that the scene fills and the start reaches into.
+        static T SceneField<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
         static Transform Panel(Transform content, string name)
@@ -133,7 +138,7 @@ namespace Host
         // A planet card's three threat markers sit in a group inside a panel.
         static void LayOutPlanetCard(StarMapManager starMap)
         {
-            PlanetCard card = (PlanetCard)typeof(StarMapManager).GetField("planetCardPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(starMap);
+            PlanetCard card = SceneField<PlanetCard>(starMap, "planetCardPrefab");
             GameObject panel = new GameObject("threatPanel", typeof(RectTransform));
             panel.transform.SetParent(card.transform, false);
             GameObject group = new GameObject("threats", typeof(RectTransform));
@@ -187,7 +192,7 @@ namespace Host
             string[][] figures = { new[] { "spaceEncounterText", "Space encounters: {0}" }, new[] { "awayMissionsText", "Away missions: {0}" },
                 new[] { "eventText", "Events: {0}" }, new[] { "gravesText", "Graves: {0}" } };
             foreach (string[] figure in figures)
-                ((Text)typeof(GameOverScreen).GetField(figure[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen)).text = figure[1];
+                SceneField<Text>(screen, figure[0]).text = figure[1];
 
             // Its one button carries on: to the main scene again, or to the credits.
             GameObject next = new GameObject("continueButton", typeof(RectTransform));
@@ -208,7 +213,7 @@ namespace Host
             UnityEngine.Player.Layout(menu, "equipmentPortraits", 3);
 
             // The static noise between the bridge and the away team shows on a panel of its own.
-            Transform noise = (Transform)typeof(MainMenu).GetField("staticTransform", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+            Transform noise = SceneField<Transform>(menu, "staticTransform");
             GameObject noisePanel = new GameObject("staticPanel", typeof(RectTransform));
             noisePanel.transform.SetParent(menu.transform, false);
             noise.SetParent(noisePanel.transform, false);

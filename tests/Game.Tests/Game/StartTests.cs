@@ -115,7 +115,7 @@ namespace Game.Tests.Game
             {
                 Run("wait 1");
                 if (fsm.CurrentState == LanleVan.OrionTrail.Game.GameManager.GameState.Encounter && !LanleVan.OrionTrail.Game.EncounterManager.Instance.CurrentEncounter.IsAwayMission)
-                    Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3", "click movingOnButton");
+                    AnswerOnce();
             }
             int crew = LanleVan.OrionTrail.Game.PlayerManager.Instance.Crew;
 
@@ -153,8 +153,18 @@ namespace Game.Tests.Game
             for (int i = 0; i < 20 && !game.GameOver && game.FSM.CurrentState == LanleVan.OrionTrail.Game.GameManager.GameState.Encounter; i++)
             {
                 if (LanleVan.OrionTrail.Game.EncounterManager.Instance.CurrentEncounter.BeginTradePost) Run("call ResourceSelector.OnLaunchPressed", "wait 3");
-                else Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3", "click movingOnButton", "wait 5");
+                else
+                {
+                    AnswerOnce();
+                    Run("wait 5");
+                }
             }
+        }
+
+        // Picks the first choice, rolls the dice and moves on.
+        static void AnswerOnce()
+        {
+            Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3", "click movingOnButton");
         }
 
         [Fact]
