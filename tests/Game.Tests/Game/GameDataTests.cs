@@ -184,7 +184,7 @@ namespace Game.Tests.Game
             Assert.Contains(planets, e => e.IsGraveStone);
             Assert.NotNull(inventory.EncounterEvents.GetFuelEncounter(ref fuelIndex));
             Assert.True(inventory.RedShirt.names.Distinct().Count() >= 8);
-            Assert.Equal(3, Resources.LoadAll<OTMission>("Missions").Select(m => m.Rank).Distinct().Count());
+            Assert.Equal(Enumerable.Range(0, 7), Resources.LoadAll<OTMission>("Missions").Select(m => m.Rank).OrderBy(r => r));
         }
     }
 }

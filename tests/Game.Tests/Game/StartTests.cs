@@ -131,7 +131,7 @@ namespace Game.Tests.Game
             Assert.True(LanleVan.OrionTrail.Game.PlayerManager.Instance.Crew > crew - LanleVan.OrionTrail.Game.EncounterManager.AWAY_MISSION_TEAM_MAX);
         }
 
-        // Sets course for each destination in turn, answering each encounter on the way.
+        // Sets course for each destination in turn, answering each encounter and closing each gravestone on the way.
         static void Fly(params string[] route)
         {
             var game = LanleVan.OrionTrail.Game.GameManager.Instance;
@@ -140,7 +140,7 @@ namespace Game.Tests.Game
                 Run("call StarMapManager.OpenPlanetPanel " + destination, "call PlanetCard.TravelTo");
                 for (int i = 0; i < 60 && !game.GameOver && (LanleVan.OrionTrail.Game.UIManager.Instance.StarMap.IsTraveling || game.FSM.CurrentState == LanleVan.OrionTrail.Game.GameManager.GameState.Encounter); i++)
                 {
-                    Run("wait 1");
+                    if (Run("wait 1").Contains("[Button] gravestoneButton")) Run("click gravestoneButton");
                     AnswerEncounters();
                 }
             }
@@ -219,10 +219,10 @@ namespace Game.Tests.Game
         [Fact]
         public void AfterTheFinalRankTheCreditsRollAndReturnToTheMainScene()
         {
-            ReachTheTradePost();
-            LanleVan.OrionTrail.Game.UIManager.Instance.StarMap.Mission.Rank = 6;
+            LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank = 6;
+            ReachTheTradePost("Mission6_FarShore");
             Run("call ResourceSelector.OnLaunchPressed", "wait 3");
-            Fly("M0_VestaDrift", "M0_HaldenOutpost", "M0_KeplerGate");
+            Fly("M6_FarShore");
             Run("wait 5", "click continueButton", "wait 3");
             Assert.Equal(global::Host.Program.CreditsScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
             Assert.Contains("[Text] Text: Thanks for playing", Run("wait 4"));
@@ -265,6 +265,21 @@ namespace Game.Tests.Game
             Assert.True(LanleVan.OrionTrail.Game.GameManager.Instance.GameOver);
             Assert.Contains("[Text] heading: Mission failed...", over);
             Assert.Equal(0, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank);
+        }
+
+        [Fact]
+        public void StarvationTakesTheOfficersThenTheCaptainAndEndsTheRun()
+        {
+            ReachTheTradePost();
+            var player = LanleVan.OrionTrail.Game.PlayerManager.Instance;
+            while (player.Food > 0) Run("call ResourceSelector.DecreaseStat FoodPanel");
+            while (player.Crew > 0) Run("call ResourceSelector.DecreaseStat CrewPanel");
+            Run("call ResourceSelector.OnLaunchPressed", "wait 3");
+            Fly("M0_CinderReach", "M0_HaldenOutpost");
+            string over = Run("wait 5");
+            Assert.Empty(player.CurrentOfficers);
+            Assert.True(LanleVan.OrionTrail.Game.GameManager.Instance.GameOver);
+            Assert.Contains("[Text] heading: Mission failed...", over);
         }
     }
 }
