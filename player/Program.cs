@@ -50,7 +50,7 @@ namespace Host
             app.ResourceSelector.resourcePanels = panels;
             LayOutMainMenu(app.MainMenu);
             LayOutGameOverScreen(app.GameOverScreen);
-            WireOptions(app.OptionsMenu);
+            WireOptions(app.OptionsMenu, app.TitleMenuUI);
             LayOutPlanetCard(app.StarMapManager);
 
             // The star map's first child holds the map's planets and ticks.
@@ -177,13 +177,27 @@ namespace Host
         }
 
         // The options' controls answer as the scene wires them.
-        static void WireOptions(OptionsMenu options)
+        static void WireOptions(OptionsMenu options, TitleMenuUI title)
         {
             options.sfxSlider.onValueChanged.AddPersistentListener(options, "AdjustSFXVolume", options.sfxSlider);
             options.bgmSlider.onValueChanged.AddPersistentListener(options, "AdjustBGMVolume", options.bgmSlider);
             options.fullScreenToggle.onValueChanged.AddPersistentListener(options, "OnToggleFullscreen");
             options.mainMenuBtn.onClick.AddPersistentListener(options, "OnReturnToMainMenu");
             options.resetSaveDataBtn.onClick.AddPersistentListener(options, "ShowResetDataConfirmation");
+            options.pdSpeedLabels = new[] { "Slow", "Normal", "Fast" };
+            options.pdBtnMinus.onClick.AddPersistentListener(options, "AdjustProbabilityDriveSpeed", -1);
+            options.pdBtnPlus.onClick.AddPersistentListener(options, "AdjustProbabilityDriveSpeed", 1);
+
+            // The reset asks first: its confirmation is hidden until then.
+            GameObject confirm = new GameObject("resetConfirmButton", typeof(RectTransform));
+            confirm.transform.SetParent(options.resetDataConfirmationGroup.transform, false);
+            confirm.AddComponent<Button>().onClick.AddPersistentListener(options, "OnResetDataConfirm");
+            options.resetDataConfirmationGroup.gameObject.SetActive(false);
+
+            // The title screen opens the options, the only place that offers the reset.
+            GameObject open = new GameObject("optionsButton", typeof(RectTransform));
+            open.transform.SetParent(title.transform, false);
+            open.AddComponent<Button>().onClick.AddPersistentListener(options, "Show");
         }
 
         // The game over screen's figures, each a line of text that the run's count fills in, and its button.

@@ -14,6 +14,8 @@ namespace UnityEngine.Events
         public Object argument;
         public bool usesBool;
         public bool boolArgument;
+        public bool usesInt;
+        public int intArgument;
     }
 
     public abstract class UnityEventBase
@@ -43,6 +45,12 @@ namespace UnityEngine.Events
             _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, usesBool = true, boolArgument = argument });
         }
 
+        // A handler called with a fixed number, as a scene wires a step button.
+        public void AddPersistentListener(Object target, string methodName, int argument)
+        {
+            _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, usesInt = true, intArgument = argument });
+        }
+
         public int GetPersistentEventCount() { return _persistentCalls.Count; }
 
         internal Delegate[] Snapshot() { return _listeners.ToArray(); }
@@ -55,7 +63,7 @@ namespace UnityEngine.Events
                 System.Reflection.MethodInfo method = call.target.GetType().GetMethod(call.methodName,
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                 object[] values = method.GetParameters().Length == 0 ? null : call.usesBool ? new object[] { call.boolArgument }
-                    : call.argument != null ? new object[] { call.argument } : args;
+                    : call.usesInt ? new object[] { call.intArgument } : call.argument != null ? new object[] { call.argument } : args;
                 method.Invoke(call.target, values);
             }
         }

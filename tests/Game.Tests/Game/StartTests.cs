@@ -199,6 +199,22 @@ namespace Game.Tests.Game
         }
 
         [Fact]
+        public void AtTheTitleTheOptionsSetTheScreenAndTheDriveSpeedAndResetTheSaveData()
+        {
+            LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank = 2;
+            string options = Run("wait 1", "key Space", "click optionsButton", "click fullScreenToggle", "call OptionsMenu.NextResolution", "click pdBtnPlus");
+            Assert.Contains("[Text] pdSpeedTextComponent: Fast", options);
+            Run("call OptionsMenu.OnRequestHide");
+            Assert.Contains("[Text] resolutionText: " + Screen.width + " x " + Screen.height, options);
+            Assert.False(Screen.fullScreen);
+            Assert.Equal(0, PlayerPrefs.GetInt("OT_FullScreen"));
+            Assert.Equal(2, PlayerPrefs.GetInt("OT_PDSpeedIndex"));
+
+            Assert.Contains("[Text] pdSpeedTextComponent: Normal", Run("click optionsButton", "click resetSaveDataBtn", "click resetConfirmButton"));
+            Assert.Equal(0, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank);
+        }
+
+        [Fact]
         public void TheMissionsMusicPlaysItsListInOrderAtTheSavedVolume()
         {
             Run("wait 1", "key Space", "click playButton", "click Mission0_KeplerGate");
