@@ -62,6 +62,8 @@ namespace Host
             app.StarMapManager.noFuelBtn.gameObject.SetActive(false);
             app.StarMapManager.noFuelBtn.onClick.AddPersistentListener(app.StarMapManager, "OnSOSActivated");
             SceneField<GameObject>(app.StarMapManager, "noFuelSOS").SetActive(false);
+            // Setting off, the ship holds still a second, then the first stretch's supplies are used.
+            typeof(StarMapManager).GetField("defaultFreezeDelay", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(app.StarMapManager, -1f);
             LayOutBridge(app.BridgeManager);
             LayOutChoiceButtons(app.EncounterUI);
             LayOutGravestone(app.EncounterUI, app.StarMapManager);

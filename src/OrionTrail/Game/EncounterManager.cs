@@ -476,7 +476,7 @@ namespace LanleVan.OrionTrail.Game {
 
             StartCoroutine(UIManager.Instance.MainMenu.StaticNoiseTransition(EndEncounter, 10, 2.0f / 90.0f, 1.5f));
         }
-        void EndEncounter() {
+        public void EndEncounter() {
             GameManager.Instance.FSM.Request(GameManager.GameState.Traveling);
             UIManager.Instance.MainMenu.awayMissionDisplay.ReturnOfficerToBridge();
             CurrentOutcome = null;

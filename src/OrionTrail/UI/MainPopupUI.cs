@@ -57,9 +57,7 @@ namespace LanleVan.OrionTrail.UI
         private void OnTradePostLeft()
         {
             Game.UIManager.Instance.ResourceSelect.OnHideCallback = null;
-            Game.UIManager.Instance.EncounterUI.Hide();
-            Hide();
-            Game.GameManager.Instance.FSM.Request(Game.GameManager.GameState.Traveling);
+            Game.EncounterManager.Instance.EndEncounter();
         }
     }
 }

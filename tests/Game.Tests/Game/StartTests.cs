@@ -15,6 +15,7 @@ namespace Game.Tests.Game
             UnityEngine.Random.InitState(3);
             LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Initialize();
             LanleVan.OrionTrail.SaveLoad.SaveLoadManager.createAndStoreDefault();
+            LanleVan.OrionTrail.Game.MainApplication.goToLevelSelect = false;
             global::Host.Program.RegisterScenes();
             Player.Load(global::Host.Program.MainScene);
         }
@@ -179,6 +180,7 @@ namespace Game.Tests.Game
             Assert.True(LanleVan.OrionTrail.Game.GameManager.Instance.GameOver);
             Assert.Contains("[Text] heading: Mission Successful!", over);
             Assert.Contains("[Text] spaceEncounterText: Space encounters: ", over);
+            Assert.DoesNotContain("[Text] eventText: Events: 0", over);
             Assert.Equal(1, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank);
             Assert.Contains("StarMapComplete_0", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "steam_stats.json")));
             Assert.Contains("[Button] Mission1_CorvidReach", Run("click continueButton", "wait 5"));
@@ -261,12 +263,15 @@ namespace Game.Tests.Game
         [Fact]
         public void AGravestoneEncounterShowsTheStoneOfAnEarlierRun()
         {
-            LanleVan.OrionTrail.SaveLoad.SaveLoadManager.AddGravestone(new LanleVan.OrionTrail.Inventory.Data.GraveStoneMessage { name = "Ensign Pell", message = "Went first." });
+            LanleVan.OrionTrail.SaveLoad.SaveLoadManager.AddGravestone(new LanleVan.OrionTrail.Inventory.Data.GraveStoneMessage { name = "Ensign Tarrow", message = "Went first." });
+            Dispose();
+            global::Host.Program.RegisterScenes();
+            Player.Load(global::Host.Program.MainScene);
             ReachTheTradePost();
             Run("call ResourceSelector.OnLaunchPressed", "wait 3");
             string first = Run("call EncounterManager.ShowCurrentEncounter Grave_MemorialBuoy");
             string second = Run("call EncounterManager.ShowCurrentEncounter Grave_MemorialBuoy");
-            Assert.Contains("[Text] graveStoneName: Ensign Pell", first + second);
+            Assert.Contains("[Text] graveStoneName: Ensign Tarrow", first + second);
         }
 
         [Fact]
@@ -294,6 +299,7 @@ namespace Game.Tests.Game
             Fly("M0_CinderReach", "M0_HaldenOutpost");
             string over = Run("wait 5");
             Assert.Empty(player.CurrentOfficers);
+            Assert.All(LanleVan.OrionTrail.SaveLoad.SaveLoadManager.GetGravestones(), stone => Assert.NotEqual("Died by default.", stone.message));
             Assert.True(LanleVan.OrionTrail.Game.GameManager.Instance.GameOver);
             Assert.Contains("[Text] heading: Mission failed...", over);
         }
