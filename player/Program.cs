@@ -62,7 +62,7 @@ namespace Host
             app.StarMapManager.noFuelBtn.gameObject.SetActive(false);
             app.StarMapManager.noFuelBtn.onClick.AddPersistentListener(app.StarMapManager, "OnSOSActivated");
             SceneField<GameObject>(app.StarMapManager, "noFuelSOS").SetActive(false);
-            // Setting off, the ship holds still a second, then the first stretch's supplies are used.
+            // Setting off again after an encounter on the way, the ship holds still a second, then pays for the stretch it broke off.
             typeof(StarMapManager).GetField("defaultFreezeDelay", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(app.StarMapManager, -1f);
             LayOutBridge(app.BridgeManager);
             LayOutChoiceButtons(app.EncounterUI);
