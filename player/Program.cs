@@ -54,8 +54,7 @@ namespace Host
             LayOutPlanetCard(app.StarMapManager);
 
             // The star map's first child holds the map's planets and ticks.
-            GameObject mapContent = new GameObject("MapContent", typeof(RectTransform));
-            mapContent.transform.SetParent(app.StarMapManager.transform, false);
+            GameObject mapContent = Child(app.StarMapManager.transform, "MapContent");
             mapContent.transform.SetAsFirstSibling();
 
             // The out-of-fuel call for help and its distress signal are hidden until the fuel runs out; the call sends the signal.
@@ -101,8 +100,7 @@ namespace Host
             stone.transform.SetParent(encounter.transform.parent, false);
             encounter.graveStoneName.transform.SetParent(stone.transform, false);
             encounter.graveStoneText.transform.SetParent(stone.transform, false);
-            GameObject close = new GameObject("gravestoneButton", typeof(RectTransform));
-            close.transform.SetParent(stone.transform, false);
+            GameObject close = Child(stone.transform, "gravestoneButton");
             OTButton button = close.AddComponent<OTButton>();
             button.onClick.AddPersistentListener(stone, "SetActive", false);
             button.onClick.AddPersistentListener(starMap, "OnCloseGraveStone");
@@ -115,10 +113,17 @@ namespace Host
             return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
+        // An empty object of the canvas under a parent.
+        static GameObject Child(Transform parent, string name)
+        {
+            GameObject child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent, false);
+            return child;
+        }
+
         static Transform Panel(Transform content, string name)
         {
-            GameObject panel = new GameObject(name, typeof(RectTransform));
-            panel.transform.SetParent(content.parent, false);
+            GameObject panel = Child(content.parent, name);
             content.SetParent(panel.transform, false);
             return panel.transform;
         }
@@ -141,10 +146,8 @@ namespace Host
         static void LayOutPlanetCard(StarMapManager starMap)
         {
             PlanetCard card = SceneField<PlanetCard>(starMap, "planetCardPrefab");
-            GameObject panel = new GameObject("threatPanel", typeof(RectTransform));
-            panel.transform.SetParent(card.transform, false);
-            GameObject group = new GameObject("threats", typeof(RectTransform));
-            group.transform.SetParent(panel.transform, false);
+            GameObject panel = Child(card.transform, "threatPanel");
+            GameObject group = Child(panel.transform, "threats");
             UnityEngine.Player.Layout(card, "difficultyImages", 3, group);
 
             // Its "set course" button, on the panel that a click on the planet opens.
@@ -162,17 +165,14 @@ namespace Host
             return prefab;
         }
 
-        // The HUD's slots: the captain and three officers with their hearts, and the equipment.
         // The credits: one section of text that scrolls up from below the screen and out at the top.
         static void CreateCreditsScene()
         {
             CreditsBehaviour credits = UnityEngine.Player.SceneObject("Credits", typeof(CreditsBehaviour)).GetComponent<CreditsBehaviour>();
             credits.speed = 100f;
-            GameObject section = new GameObject("thanks", typeof(RectTransform));
-            section.transform.SetParent(credits.transform, false);
+            GameObject section = Child(credits.transform, "thanks");
             section.SetActive(false);
-            new GameObject("Text", typeof(RectTransform)).transform.SetParent(section.transform, false);
-            section.transform.GetChild(0).gameObject.AddComponent<Text>().text = "Thanks for playing";
+            Child(section.transform, "Text").AddComponent<Text>().text = "Thanks for playing";
             CreditElement element = section.AddComponent<CreditElement>();
             element.endPoint = 425f;
             credits.creditSections = new[] { element };
@@ -191,14 +191,12 @@ namespace Host
             options.pdBtnPlus.onClick.AddPersistentListener(options, "AdjustProbabilityDriveSpeed", 1);
 
             // The reset asks first: its confirmation is hidden until then.
-            GameObject confirm = new GameObject("resetConfirmButton", typeof(RectTransform));
-            confirm.transform.SetParent(options.resetDataConfirmationGroup.transform, false);
+            GameObject confirm = Child(options.resetDataConfirmationGroup.transform, "resetConfirmButton");
             confirm.AddComponent<Button>().onClick.AddPersistentListener(options, "OnResetDataConfirm");
             options.resetDataConfirmationGroup.gameObject.SetActive(false);
 
             // The title screen opens the options, the only place that offers the reset.
-            GameObject open = new GameObject("optionsButton", typeof(RectTransform));
-            open.transform.SetParent(title.transform, false);
+            GameObject open = Child(title.transform, "optionsButton");
             open.AddComponent<Button>().onClick.AddPersistentListener(options, "Show");
         }
 
@@ -211,11 +209,11 @@ namespace Host
                 SceneField<Text>(screen, figure[0]).text = figure[1];
 
             // Its one button carries on: to the main scene again, or to the credits.
-            GameObject next = new GameObject("continueButton", typeof(RectTransform));
-            next.transform.SetParent(screen.transform, false);
+            GameObject next = Child(screen.transform, "continueButton");
             next.AddComponent<OTButton>();
         }
 
+        // The HUD's slots: the captain and three officers with their hearts, and the equipment.
         static void LayOutMainMenu(MainMenu menu)
         {
             GameObject officerCard = Prefab<OfficerCard>("OfficerCard");
@@ -230,15 +228,13 @@ namespace Host
 
             // The static noise between the bridge and the away team shows on a panel of its own.
             Transform noise = SceneField<Transform>(menu, "staticTransform");
-            GameObject noisePanel = new GameObject("staticPanel", typeof(RectTransform));
-            noisePanel.transform.SetParent(menu.transform, false);
+            GameObject noisePanel = Child(menu.transform, "staticPanel");
             noise.SetParent(noisePanel.transform, false);
             noisePanel.SetActive(false);
 
             // The away team's display: the officer's spot and one per redshirt, each redshirt with a body of its own, their names, and the officer's picture on a panel with the hearts; all hidden until a team goes down.
             AwayMissionDisplay away = menu.awayMissionDisplay;
-            GameObject officerPanel = new GameObject("officerPanel", typeof(RectTransform));
-            officerPanel.transform.SetParent(away.teleporterGameObject.transform, false);
+            GameObject officerPanel = Child(away.teleporterGameObject.transform, "officerPanel");
             away.officerImage.transform.SetParent(officerPanel.transform, false);
             GameObject[] redshirts = new GameObject[EncounterManager.AWAY_MISSION_TEAM_MAX];
             for (int i = 0; i < redshirts.Length; i++)
