@@ -46,8 +46,15 @@ namespace Host
                 panel.transform.SetParent(app.ResourceSelector.transform, false);
                 panels[i] = panel.AddComponent<ResourceSelectorPanel>();
                 panels[i].stats = resources[i];
+                panels[i].buyButton.GetComponentInChildren<Text>().text = "Buy " + resources[i];
+                panels[i].buyButton.onClick.AddPersistentListener(app.ResourceSelector, "IncreaseStat", panels[i]);
+                panels[i].sellButton.GetComponentInChildren<Text>().text = "Sell " + resources[i];
+                panels[i].sellButton.onClick.AddPersistentListener(app.ResourceSelector, "DecreaseStat", panels[i]);
             }
             app.ResourceSelector.resourcePanels = panels;
+            // The launch leaves the trade post, and its trades are weighed against the HUD's resources.
+            app.ResourceSelector.leaveButton.onClick.AddPersistentListener(app.ResourceSelector, "OnLaunchPressed");
+            app.ResourceSelector.referencedStatPanel = app.MainMenu.statPanel;
             LayOutMainMenu(app.MainMenu);
             LayOutGameOverScreen(app.GameOverScreen);
             WireOptions(app.OptionsMenu, app.TitleMenuUI);
@@ -77,11 +84,12 @@ namespace Host
             drive.randomizerTimingCurve = new[] { AnimationCurve.Linear(0f, 0.02f, 1f, 0.2f) };
         }
 
-        // Each choice button carries its icons on panels of their own, and answers a click with the choice.
+        // Each choice button sits in the choices' group, carries its icons on panels of their own, and answers a click with the choice.
         static void LayOutChoiceButtons(EncounterUI encounter)
         {
             foreach (OTButton button in encounter.choiceButtons)
             {
+                button.transform.SetParent(encounter.choiceGameObject.transform, false);
                 EncounterButton choice = button.gameObject.AddComponent<EncounterButton>();
                 Panel(choice.resourceTargetImage.transform, "targetPanel");
                 Transform gain = Panel(choice.resourceGainImage.transform, "gainPanel");
@@ -128,9 +136,10 @@ namespace Host
             return panel.transform;
         }
 
-        // The bridge's captain and three officer seats, each able to show a body of every race.
+        // The bridge's captain and three officer seats, each able to show a body of every race, and a body for each of the ten crew it seats.
         static void LayOutBridge(BridgeManager bridge)
         {
+            UnityEngine.Player.Layout(bridge, "redShirtGameObjects", 10);
             GameObject[] bodies = new GameObject[Enum.GetValues(typeof(VisualOfficerRace)).Length];
             for (int i = 0; i < bodies.Length; i++)
             {
@@ -175,6 +184,8 @@ namespace Host
             Child(section.transform, "Text").AddComponent<Text>().text = "Thanks for playing";
             CreditElement element = section.AddComponent<CreditElement>();
             element.endPoint = 425f;
+            // The last section has no next one to start, so its midPoint lies beyond its endPoint.
+            element.midPoint = float.PositiveInfinity;
             credits.creditSections = new[] { element };
         }
 
@@ -207,6 +218,16 @@ namespace Host
                 new[] { "eventText", "Events: {0}" }, new[] { "gravesText", "Graves: {0}" } };
             foreach (string[] figure in figures)
                 SceneField<Text>(screen, figure[0]).text = figure[1];
+            // The resources gained and lost and the deaths, each a number in the order the run's count writes them.
+            string[] values = { "gainedFood", "gainedCrew", "gainedFuel", "gainedHull", "lostFood", "lostCrew", "lostFuel", "lostHull", "redshirtDeaths", "officerDeaths" };
+            foreach (string value in values)
+                SceneField<System.Collections.Generic.List<Text>>(screen, "valueTextFields").Add(Child(screen.transform, value).AddComponent<Text>());
+
+            // One casualty's name and epitaph in the scrolling obituary, copied for each redshirt lost.
+            GameObject casualty = Child(screen.orbituaryFitter, "casualty");
+            Child(casualty.transform, "casualtyName").AddComponent<Text>();
+            Child(casualty.transform, "casualtyEpitaph").AddComponent<Text>();
+            SceneField<System.Collections.Generic.List<GameObject>>(screen, "orbituaryCasualtyNameSets").Add(casualty);
 
             // Its one button carries on: to the main scene again, or to the credits.
             GameObject next = Child(screen.transform, "continueButton");

@@ -57,9 +57,14 @@ namespace Game.Tests.Game
             int fuel = LanleVan.OrionTrail.Game.PlayerManager.Instance.Fuel;
             Assert.Contains("[Text] value: Fuel: ", tradePost);
 
-            string bought = Run("call ResourceSelector.IncreaseStat FuelPanel");
+            string bought = Run("click \"Buy Fuel\"");
             Assert.Equal(fuel + 1, LanleVan.OrionTrail.Game.PlayerManager.Instance.Fuel);
             Assert.Contains("[Text] creditsText: 19", bought);
+            Assert.Contains("[Text] creditsText: 23", Run("click \"Sell Crew\"", "click \"Sell Crew\"", "click \"Sell Crew\"", "click \"Sell Crew\""));
+            Assert.Equal(6, LanleVan.OrionTrail.Game.UIManager.Instance.Bridge.redShirtGameObjects.Count(body => body.activeSelf));
+            Assert.StartsWith("no control named", Run("click leaveButton"));
+            Run("click \"Sell Crew\"", "click \"Sell Crew\"");
+            Assert.StartsWith("no control named", Run("click \"Sell Crew\""));
         }
 
         static void ReachTheTradePost(string mission = "Mission0_KeplerGate")
@@ -75,9 +80,8 @@ namespace Game.Tests.Game
         public void AfterTheTradePostTheShipTravelsToAnEncounterAndOnAgain()
         {
             ReachTheTradePost();
-            while (LanleVan.OrionTrail.Game.UIManager.Instance.ResourceSelect.Credits > 0)
-                Run("call ResourceSelector.IncreaseStat FoodPanel");
-            Run("call ResourceSelector.OnLaunchPressed", "wait 3");
+            for (int credit = 0; credit < 20; credit++) Run("click \"Buy Food\"");
+            Run("click leaveButton", "wait 3");
             Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Traveling, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
 
             int fuelBefore = LanleVan.OrionTrail.Game.PlayerManager.Instance.Fuel;
@@ -88,6 +92,7 @@ namespace Game.Tests.Game
 
             string rolled = Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3");
             Assert.Contains("[Button] spinnerButton: CONTINUE", rolled);
+            Assert.StartsWith("no control named", Run("click choiceButtons1"));
             Run("click movingOnButton", "wait 5");
             Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Traveling, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
         }
@@ -106,9 +111,11 @@ namespace Game.Tests.Game
         }
 
         [Fact]
-        public void AnAwayTeamGoesDownWithItsOfficerAndTheSurvivorsComeBack()
+        public void AnAwayTeamGoesDownWithItsOfficerAndTheRedshirtItLostIsNamedWhenTheGoalIsReached()
         {
             LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank = 1;
+            // A run whose away mission loses a redshirt.
+            UnityEngine.Random.InitState(7);
             ReachTheTradePost("Mission1_CorvidReach");
             Run("call ResourceSelector.OnLaunchPressed", "wait 3", "call StarMapManager.OpenPlanetPanel M1_AshfallMoon", "call PlanetCard.TravelTo");
             var fsm = LanleVan.OrionTrail.Game.GameManager.Instance.FSM;
@@ -130,6 +137,16 @@ namespace Game.Tests.Game
             Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Traveling, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
             Assert.Null(LanleVan.OrionTrail.Game.EncounterManager.Instance.AwayMissionOfficer);
             Assert.True(LanleVan.OrionTrail.Game.PlayerManager.Instance.Crew > crew - LanleVan.OrionTrail.Game.EncounterManager.AWAY_MISSION_TEAM_MAX);
+            var lost = Assert.Single(LanleVan.OrionTrail.Game.TrackingManager.GetRedShirtDeaths());
+
+            Fly("M1_Brinewell", "M1_CorvidReach");
+            string over = Run("wait 5");
+            Assert.Contains("[Text] congratText: Against every reasonable expectation", over);
+            Assert.Matches(@"\[Text\] playerTitleText: \w", over);
+            Assert.Contains("[Text] casualtyName: " + lost.name, over);
+            Assert.Contains("[Text] redshirtDeaths: 1", over);
+            Assert.Matches(@"\[Text\] gainedFuel: [1-9]", over);
+            Assert.Equal(2, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank);
         }
 
         // Sets course for each destination in turn, answering each encounter and closing each gravestone on the way.
@@ -241,11 +258,16 @@ namespace Game.Tests.Game
             ReachTheTradePost("Mission6_FarShore");
             Run("call ResourceSelector.OnLaunchPressed", "wait 3");
             Fly("M6_FarShore");
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback onLog = (message, stackTrace, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            Application.logMessageReceived += onLog;
             Run("wait 5", "click continueButton", "wait 3");
             Assert.Equal(global::Host.Program.CreditsScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
             Assert.Contains("[Text] Text: Thanks for playing", Run("wait 4"));
             Assert.Contains("[Button] playButton", Run("wait 30"));
+            Application.logMessageReceived -= onLog;
             Assert.Equal(global::Host.Program.MainScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+            Assert.Empty(exceptions);
         }
 
         [Fact]
