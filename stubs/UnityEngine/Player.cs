@@ -231,6 +231,9 @@ namespace UnityEngine
             MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
             if (method == null) return "no public method " + methodName + " of " + typeName + " taking " + args.Length + " arguments";
+            // A generic method (Toggle<T>() where T : Window) runs closed over its constraints.
+            if (method.ContainsGenericParameters)
+                method = method.MakeGenericMethod(method.GetGenericArguments().Select(t => t.GetGenericParameterConstraints().FirstOrDefault() ?? typeof(object)).ToArray());
             object instance = null;
             if (!method.IsStatic)
             {

@@ -143,9 +143,7 @@ namespace Game.Tests.Framework
         [Fact]
         public void TheSoundDebugWindowShowsAVolumeSliderForEachCategory()
         {
-            SoundDebugWindow.Toggle<SoundDebugWindow>();
-            Player.Frames(1);
-            string screen = Player.Screen();
+            string screen = Player.Execute("call SoundDebugWindow.Toggle");
 
             Assert.Contains("[GUI Label] Audio", screen);
             Assert.Contains("[GUI Slider] Global Volume: 1", screen);
