@@ -1,7 +1,8 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, Event). Nothing is drawn: each
 // OnGUI pass records its labels, buttons, toggles, sliders and text fields for the console screen. A click typed at
 // the console makes that button return true (or that toggle flip, or that grid cell be chosen) in the next pass;
-// typed text goes into the text field named by GUI.SetNextControlName or, failing that, by the label before it.
+// typed text goes into the text field named by GUI.SetNextControlName or, failing that, by the label before it, and a
+// typed number into the slider after its label.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -176,6 +177,10 @@ namespace UnityEngine
 
         internal static float Slider(float value)
         {
+            string typed;
+            float number;
+            if (GUI.enabled && _lastLabel != null && _typed.Remove(_lastLabel, out typed)
+                && float.TryParse(typed, NumberStyles.Float, CultureInfo.InvariantCulture, out number)) value = number;
             Add("GUI Slider", _lastLabel, value.ToString("0.##", CultureInfo.InvariantCulture));
             return value;
         }

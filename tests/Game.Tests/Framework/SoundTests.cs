@@ -141,13 +141,17 @@ namespace Game.Tests.Framework
         }
 
         [Fact]
-        public void TheSoundDebugWindowShowsAVolumeSliderForEachCategory()
+        public void TheSoundDebugWindowShowsAVolumeSliderForEachCategoryAndSetsATypedVolume()
         {
             string screen = Player.Execute("call SoundDebugWindow.Toggle");
 
             Assert.Contains("[GUI Label] Audio", screen);
             Assert.Contains("[GUI Slider] Global Volume: 1", screen);
             Assert.Contains("[GUI Slider] Music Volume: 1", screen);
+
+            Assert.Contains("[GUI Slider] Music Volume: 0.5", Player.Execute("type \"Music Volume\" 0.5"));
+            Assert.Equal(0.5f, SoundManager.GetVolume(AudioTypes.Music));
+            SoundManager.Volume(AudioTypes.Music, 1f);
             SoundDebugWindow.Close();
         }
     }
