@@ -51,8 +51,16 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static bool isWebPlayer { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
-        // The stand-in runs the desktop build, so it answers as the Windows player that the game was built for.
-        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
+        // The stand-in runs the desktop build, so it answers as the Windows player that the game was built for, unless
+        // UNITY_PLATFORM names another (e.g. Android, to take a phone's paths).
+        public static RuntimePlatform platform
+        {
+            get
+            {
+                RuntimePlatform named;
+                return Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), true, out named) ? named : RuntimePlatform.WindowsPlayer;
+            }
+        }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's Input: the console player presses keys and mouse buttons; a press lasts one frame.
+// Stand-in for Unity's Input: the console player presses keys and mouse buttons; a press lasts one frame, and so does
+// a fed touch.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -48,7 +49,8 @@ namespace UnityEngine
         // Changes asked for between frames; they take effect when the next frame starts.
         static readonly List<KeyValuePair<KeyCode, bool>> _pending = new List<KeyValuePair<KeyCode, bool>>();
         static readonly Dictionary<KeyCode, int> _releaseAfter = new Dictionary<KeyCode, int>();
-        static readonly List<Touch> _touches = new List<Touch>();
+        static List<Touch> _touches = new List<Touch>();
+        static List<Touch> _fedTouches = new List<Touch>();
         static string _queuedText = "";
 
         static Input()
@@ -69,6 +71,8 @@ namespace UnityEngine
 
         internal static void Release(KeyCode key) { _pending.Add(new KeyValuePair<KeyCode, bool>(key, false)); }
 
+        internal static void Feed(Touch touch) { _fedTouches.Add(touch); }
+
         static void NextFrame()
         {
             _down = new HashSet<KeyCode>();
@@ -85,6 +89,8 @@ namespace UnityEngine
                 if (!change.Value && _held.Remove(change.Key)) _up.Add(change.Key);
             }
             _pending.Clear();
+            _touches = _fedTouches;
+            _fedTouches = new List<Touch>();
             inputString = _queuedText;
             _queuedText = "";
         }
@@ -122,6 +128,7 @@ namespace UnityEngine
             _pending.Clear();
             _releaseAfter.Clear();
             _touches.Clear();
+            _fedTouches.Clear();
             _queuedText = "";
             mousePosition = Vector3.zero;
         }

@@ -95,7 +95,7 @@ namespace UnityEngine
         }
 
         // Input for tests that need more than the console's key presses: a key or mouse button held down until it
-        // is released, and the mouse moved. Each takes effect when the next frame starts.
+        // is released, the mouse moved, and a touch fed for one frame. Each takes effect when the next frame starts.
         public static void HoldKey(KeyCode key) { Input.Hold(key); }
 
         public static void ReleaseKey(KeyCode key) { Input.Release(key); }
@@ -103,6 +103,8 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) { Input.Press(key); }
 
         public static void MoveMouse(Vector2 position) { Input.mousePosition = position; }
+
+        public static void FeedTouch(Touch touch) { Input.Feed(touch); }
 
         // Runs one console command and returns what the console prints for it.
         public static string Execute(string line)

@@ -81,5 +81,23 @@ namespace Game.Tests.Framework
 
             Assert.Equal(new[] { "on (100.0, 100.0)", "off" }, _messages);
         }
+
+        [Fact]
+        public void OnAPhoneATouchIsATap()
+        {
+            GlobalManager.ShutdownAll();
+            System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", "Android");
+            GlobalManager.Register<InputManager>(new GameObject("_managers"));
+            System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
+            Listen(new TapInputListener("Tap"));
+
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Stationary, TouchPhase.Ended })
+            {
+                Player.FeedTouch(new Touch { fingerId = 4, phase = phase, position = new Vector2(200, 100) });
+                Player.Frames(1);
+            }
+
+            Assert.Equal(new[] { "tap (200.0, 100.0)" }, _messages);
+        }
     }
 }
