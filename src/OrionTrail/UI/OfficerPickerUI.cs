@@ -71,6 +71,10 @@ namespace LanleVan.OrionTrail.UI
 
         private void OnOfficerPicked(Officer officer)
         {
+            if (_renaming.Exists(o => string.IsNullOrEmpty(o.CustomName)) || _picked >= OFFICERS_TO_PICK)
+            {
+                return;
+            }
             OfficerCard card = _cards.Find(c => c._data == officer);
             if (card != null)
             {

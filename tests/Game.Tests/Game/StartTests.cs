@@ -43,11 +43,11 @@ namespace Game.Tests.Game
             string captain = captains.Split('\n').First(l => l.StartsWith("[Button] Captain_")).Substring(9);
             Assert.Equal(3, captains.Split('\n').Count(l => l.StartsWith("[Button] Captain_")));
 
-            Assert.Contains("[Text] heading: Name your captain", Run("click " + captain));
+            Assert.Contains("[Text] heading: Name your captain", Run("click " + captain, "click " + captains.Split('\n').Last(l => l.StartsWith("[Button] Captain_")).Substring(9)));
             string officers = Run("type field Vega", "call CustomNameUI.OnConfirmClicked");
             string[] picks = officers.Split('\n').Where(l => l.StartsWith("[Button] Officer_")).Select(l => l.Substring(9)).ToArray();
             Assert.Equal(9, picks.Length);
-            foreach (string officer in picks.Take(3)) Run("click " + officer, "call CustomNameUI.OnConfirmClicked");
+            foreach (string officer in picks.Take(3)) Run("click " + officer, "click " + picks[3], "call CustomNameUI.OnConfirmClicked");
 
             string tradePost = Run("wait 15");
             Assert.Contains("[Text] creditsText: 20", tradePost);
