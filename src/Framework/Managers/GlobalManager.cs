@@ -12,11 +12,14 @@ namespace LanleVan.Framework.Managers
     public static class GlobalManager
     {
         private static readonly List<IBaseManager> _managers = new List<IBaseManager>();
+        private static IBaseManager[] _beforeLoad = new IBaseManager[0];
 
+        // A manager hears only the loads that begin after it registers (a load begins as the old scene unloads):
+        // one registered while a scene loads, as MainApplication's are, does not hear that load.
         static GlobalManager()
         {
-            SceneManager.sceneUnloaded += scene => ForEach(m => m.OnLevelUnloadComplete());
-            SceneManager.sceneLoaded += (scene, mode) => ForEach(m => m.OnLevelLoadComplete());
+            SceneManager.sceneUnloaded += scene => { _beforeLoad = _managers.ToArray(); ForEach(m => m.OnLevelUnloadComplete()); };
+            SceneManager.sceneLoaded += (scene, mode) => ForEach(m => { if (Array.IndexOf(_beforeLoad, m) >= 0) m.OnLevelLoadComplete(); });
         }
 
         public static T Register<T>(GameObject go) where T : MonoBehaviour, IBaseManager

@@ -21,6 +21,11 @@ namespace Game.Tests.Framework
             Calls.Add("first shutdown");
             base.Shutdown();
         }
+
+        public override void OnLevelLoadComplete()
+        {
+            Calls.Add("first heard a load");
+        }
     }
 
     public class SecondTestManager : BaseSingletonManager<SecondTestManager>
@@ -78,6 +83,20 @@ namespace Game.Tests.Framework
             GlobalManager.Register<FailingTestManager>(new GameObject("_managers"));
 
             Assert.Equal(ManagerStatus.Failure, GlobalManager.CheckStatus());
+            GlobalManager.ShutdownAll();
+        }
+
+        [Fact]
+        public void AManagerRegisteredWhileASceneLoadsHearsOnlyTheLoadsAfter()
+        {
+            Player.RegisterScene(7, "managers", () =>
+            {
+                if (!FirstTestManager.InstanceExists) GlobalManager.Register<FirstTestManager>(new GameObject("_managers"));
+            });
+            Player.Load(7);
+            Player.Load(7);
+
+            Assert.Equal(new[] { "first:True", "first heard a load" }, FirstTestManager.Calls);
             GlobalManager.ShutdownAll();
         }
     }

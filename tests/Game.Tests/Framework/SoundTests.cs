@@ -111,6 +111,7 @@ namespace Game.Tests.Framework
                 hum.maxDistance = 10f;
                 hum.Play();
             });
+            Player.Load(7);
             GlobalManager.Register<AudioSourceDistanceCullingManager>(GameObject.Find("_managers"));
             Player.Load(7);
             AudioSource source = GameObject.Find("hum").GetComponent<AudioSource>();
