@@ -60,10 +60,14 @@ namespace LanleVan.OrionTrail.SaveLoad
         }
 
         /// <summary>
-        /// Reads what was saved, or stores the defaults on a first start. Calling it again reads the saved values again.
+        /// Reads what was saved, or stores the defaults on a first start, once: the values stay as they are at later calls.
         /// </summary>
         public static void Initialize()
         {
+            if (Initialized)
+            {
+                return;
+            }
             if (!PlayerPrefs.HasKey(RANK_KEY))
             {
                 createAndStoreDefault();

@@ -41,6 +41,7 @@ namespace Game.Tests.Game
             SaveLoadManager.Save();
 
             Player.Reset();
+            typeof(SaveLoadManager).GetProperty("Initialized").SetValue(null, false);
             SaveLoadManager.Initialize();
 
             Assert.Equal(2, SaveLoadManager.Rank);
@@ -122,6 +123,7 @@ namespace Game.Tests.Game
             GlobalManager.ShutdownAll();
 
             Player.Reset();
+            typeof(SaveLoadManager).GetProperty("Initialized").SetValue(null, false);
             SaveLoadManager.Initialize();
             GameObject managers = new GameObject("_managers");
             GlobalManager.Register<InventoryManager>(managers);

@@ -196,8 +196,9 @@ namespace Game.Tests.Game
             Run("call OptionsMenu.OnRequestHide");
             Assert.Equal(0.3f, PlayerPrefs.GetFloat("OT_MusicVolume"), 3);
 
-            Run("call MainMenu.ShowOptionsFromGame");
+            Run("call MainMenu.ShowOptionsFromGame", "type bgmSlider 0.25");
             Assert.Contains("[Text] pressAnyKeyText: Press any key", Run("click mainMenuBtn", "wait 3"));
+            Assert.Equal(0.25f, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.MusicVolume, 3);
         }
 
         [Fact]
