@@ -18,7 +18,7 @@ namespace LanleVan.OrionTrail.UI
             base.Show();
             pressAnyKeyText.text = "Press any key";
             pressAnyKeyText.gameObject.SetActive(_waitingForKey);
-            playButton.gameObject.SetActive(!_waitingForKey && !GameManager.InstanceExists || !_waitingForKey && GameManager.Instance.FSM.CurrentState == GameManager.GameState.ShowingTitleScreen);
+            playButton.gameObject.SetActive(!_waitingForKey && !GameManager.InstanceExists || !_waitingForKey && GameManager.Instance.FSM.NextState == GameManager.GameState.ShowingTitleScreen);
             playButton.onClick.RemoveListener(OnPlayClicked);
             playButton.onClick.AddListener(OnPlayClicked);
         }

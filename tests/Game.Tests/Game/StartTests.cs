@@ -37,7 +37,9 @@ namespace Game.Tests.Game
         public void ANewGameRunsFromTheTitleToTheOpeningTradePost()
         {
             Assert.Contains("[Text] pressAnyKeyText: Press any key", Run("wait 1"));
-            Assert.Contains("[Button] Mission0_KeplerGate", Run("key Space", "click playButton"));
+            string missions = Run("key Space", "click playButton");
+            Assert.Contains("[Button] Mission0_KeplerGate", missions);
+            Assert.DoesNotContain("[Button] playButton", missions);
 
             string captains = Run("click Mission0_KeplerGate");
             string captain = captains.Split('\n').First(l => l.StartsWith("[Button] Captain_")).Substring(9);
@@ -245,7 +247,7 @@ namespace Game.Tests.Game
             Run("wait 5", "click continueButton", "wait 3");
             Assert.Equal(global::Host.Program.CreditsScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
             Assert.Contains("[Text] Text: Thanks for playing", Run("wait 4"));
-            Assert.Contains("[Button] playButton", Run("wait 30"));
+            Assert.Contains("[Button] Mission0_KeplerGate", Run("wait 30"));
             Assert.Equal(global::Host.Program.MainScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         }
 
