@@ -160,7 +160,7 @@ namespace LanleVan.OrionTrail.Game
                 string statName;
                 if (change.Value > 0 && GainedStatNames.TryGetValue(change.Key, out statName))
                 {
-                    AddToSteamStat(statName, change.Value);
+                    AddToSteamStat(statName, 1);
                 }
             }
         }

@@ -70,6 +70,8 @@ namespace Game.Tests.Game
         public void TrackedEventsAddUpAndReachSteam()
         {
             GlobalManager.Register<TrackingManager>(_managers);
+            int fuelGains;
+            Steamworks.SteamUserStats.GetStat("gained_fuel", out fuelGains);
             TrackingManager.TrackEncounter(false, false);
             TrackingManager.TrackEncounter(true, false);
             TrackingManager.TrackEncounter(true, false);
@@ -99,6 +101,7 @@ namespace Game.Tests.Game
             string steam = File.ReadAllText(Path.Combine(Application.persistentDataPath, "steam_stats.json"));
             Assert.Contains("StarMapComplete_0", steam);
             Assert.Contains("\"total_atk\"", steam);
+            Assert.Contains("\"gained_fuel\": " + (fuelGains + 1), steam);
         }
 
         [Fact]
