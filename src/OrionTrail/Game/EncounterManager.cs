@@ -325,6 +325,7 @@ namespace LanleVan.OrionTrail.Game {
 
             StartCoroutine(DelayOfficerDeath(causeOfDeath, UIManager.Instance.StarMap.speed * 0.5f));
 
+            PlayerManager.Instance.CurrentEquipment.AddRange(rewards.ConvertAll(item => (Equipment)item));
             PlayerManager.Instance.UpdateNetStats();
 
             TrackingManager.TrackResourceInfo(whileTraveling, outcomeDict, causeOfDeath);
@@ -572,7 +573,7 @@ namespace LanleVan.OrionTrail.Game {
 
             }
 
-            ParseResults(delay, consumeValues, null, true);
+            ParseResults(delay, consumeValues, new List<InventoryItem>(), true);
             UIManager.Instance.MainMenu.UpdateHUD();
         }
         public void Reset() {

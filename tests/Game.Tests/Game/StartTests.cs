@@ -306,5 +306,13 @@ namespace Game.Tests.Game
             Assert.True(LanleVan.OrionTrail.Game.GameManager.Instance.GameOver);
             Assert.Contains("[Text] heading: Mission failed...", over);
         }
+
+        [Fact]
+        public void AnOutcomesRewardJoinsTheShipsEquipment()
+        {
+            ReachTheTradePost();
+            Run("call ResourceSelector.OnLaunchPressed", "wait 3", "call EncounterManager.ShowCurrentEncounter Event_DerelictProbe");
+            Assert.Contains("[Text] Name: Probe Sensor Array", Run("click choiceButtons1", "wait 3", "click movingOnButton"));
+        }
     }
 }
