@@ -37,17 +37,19 @@ namespace Game.Tests.Game
         public void ANewGameRunsFromTheTitleToTheOpeningTradePost()
         {
             Assert.Contains("[Text] pressAnyKeyText: Press any key", Run("wait 1"));
-            Assert.Contains("[Button] Mission0_KeplerGate", Run("key Space", "click playButton"));
+            string missions = Run("key Space", "click playButton");
+            Assert.Contains("[Button] Mission0_KeplerGate", missions);
+            Assert.DoesNotContain("[Button] playButton", missions);
 
             string captains = Run("click Mission0_KeplerGate");
             string captain = captains.Split('\n').First(l => l.StartsWith("[Button] Captain_")).Substring(9);
             Assert.Equal(3, captains.Split('\n').Count(l => l.StartsWith("[Button] Captain_")));
 
-            Assert.Contains("[Text] heading: Name your captain", Run("click " + captain));
+            Assert.Contains("[Text] heading: Name your captain", Run("click " + captain, "click " + captains.Split('\n').Last(l => l.StartsWith("[Button] Captain_")).Substring(9)));
             string officers = Run("type field Vega", "call CustomNameUI.OnConfirmClicked");
             string[] picks = officers.Split('\n').Where(l => l.StartsWith("[Button] Officer_")).Select(l => l.Substring(9)).ToArray();
             Assert.Equal(9, picks.Length);
-            foreach (string officer in picks.Take(3)) Run("click " + officer, "call CustomNameUI.OnConfirmClicked");
+            foreach (string officer in picks.Take(3)) Run("click " + officer, "click " + picks[3], "call CustomNameUI.OnConfirmClicked");
 
             string tradePost = Run("wait 15");
             Assert.Contains("[Text] creditsText: 20", tradePost);
@@ -213,8 +215,9 @@ namespace Game.Tests.Game
             Run("call OptionsMenu.OnRequestHide");
             Assert.Equal(0.3f, PlayerPrefs.GetFloat("OT_MusicVolume"), 3);
 
-            Run("call MainMenu.ShowOptionsFromGame");
+            Run("call MainMenu.ShowOptionsFromGame", "type bgmSlider 0.25");
             Assert.Contains("[Text] pressAnyKeyText: Press any key", Run("click mainMenuBtn", "wait 3"));
+            Assert.Equal(0.25f, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.MusicVolume, 3);
         }
 
         [Fact]
@@ -264,7 +267,7 @@ namespace Game.Tests.Game
             Run("wait 5", "click continueButton", "wait 3");
             Assert.Equal(global::Host.Program.CreditsScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
             Assert.Contains("[Text] Text: Thanks for playing", Run("wait 4"));
-            Assert.Contains("[Button] playButton", Run("wait 30"));
+            Assert.Contains("[Button] Mission0_KeplerGate", Run("wait 30"));
             Application.logMessageReceived -= onLog;
             Assert.Equal(global::Host.Program.MainScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
             Assert.Empty(exceptions);
@@ -324,6 +327,14 @@ namespace Game.Tests.Game
             Assert.All(LanleVan.OrionTrail.SaveLoad.SaveLoadManager.GetGravestones(), stone => Assert.NotEqual("Died by default.", stone.message));
             Assert.True(LanleVan.OrionTrail.Game.GameManager.Instance.GameOver);
             Assert.Contains("[Text] heading: Mission failed...", over);
+        }
+
+        [Fact]
+        public void AnOutcomesRewardJoinsTheShipsEquipment()
+        {
+            ReachTheTradePost();
+            Run("call ResourceSelector.OnLaunchPressed", "wait 3", "call EncounterManager.ShowCurrentEncounter Event_DerelictProbe");
+            Assert.Contains("[Text] Name: Probe Sensor Array", Run("click choiceButtons1", "wait 3", "click movingOnButton"));
         }
     }
 }
