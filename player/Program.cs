@@ -2,6 +2,7 @@
 // as code that creates its root objects (1 = the main game, 2 = the credits); then the console is handed to the
 // engine stand-in's player loop, which loads scene 1.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using LanleVan.Gameplay.OrionTrail.Game;
 using LanleVan.OrionTrail;
@@ -220,14 +221,15 @@ namespace Host
                 SceneField<Text>(screen, figure[0]).text = figure[1];
             // The resources gained and lost and the deaths, each a number in the order the run's count writes them.
             string[] values = { "gainedFood", "gainedCrew", "gainedFuel", "gainedHull", "lostFood", "lostCrew", "lostFuel", "lostHull", "redshirtDeaths", "officerDeaths" };
+            List<Text> valueTextFields = SceneField<List<Text>>(screen, "valueTextFields");
             foreach (string value in values)
-                SceneField<System.Collections.Generic.List<Text>>(screen, "valueTextFields").Add(Child(screen.transform, value).AddComponent<Text>());
+                valueTextFields.Add(Child(screen.transform, value).AddComponent<Text>());
 
             // One casualty's name and epitaph in the scrolling obituary, copied for each redshirt lost.
             GameObject casualty = Child(screen.orbituaryFitter, "casualty");
             Child(casualty.transform, "casualtyName").AddComponent<Text>();
             Child(casualty.transform, "casualtyEpitaph").AddComponent<Text>();
-            SceneField<System.Collections.Generic.List<GameObject>>(screen, "orbituaryCasualtyNameSets").Add(casualty);
+            SceneField<List<GameObject>>(screen, "orbituaryCasualtyNameSets").Add(casualty);
 
             // Its one button carries on: to the main scene again, or to the credits.
             GameObject next = Child(screen.transform, "continueButton");
