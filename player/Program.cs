@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using LanleVan.Gameplay.OrionTrail.Game;
+using LanleVan.Gameplay.OrionTrail.UI;
 using LanleVan.OrionTrail;
 using LanleVan.OrionTrail.Game;
 using LanleVan.OrionTrail.Inventory;
@@ -56,10 +57,13 @@ namespace Host
             // The launch leaves the trade post, and its trades are weighed against the HUD's resources.
             app.ResourceSelector.leaveButton.onClick.AddPersistentListener(app.ResourceSelector, "OnLaunchPressed");
             app.ResourceSelector.referencedStatPanel = app.MainMenu.statPanel;
+            // The rename screen's confirm button stores the typed name.
+            NewButton(app.CustomNameUI.transform, "confirmButton").onClick.AddPersistentListener(app.CustomNameUI, "OnConfirmClicked");
             LayOutMainMenu(app.MainMenu);
             LayOutGameOverScreen(app.GameOverScreen);
             WireOptions(app.OptionsMenu, app.TitleMenuUI);
             LayOutPlanetCard(app.StarMapManager);
+            LayOutPlanet(app.StarMapManager.defaultPlanet);
 
             // The star map's first child holds the map's planets and ticks.
             GameObject mapContent = Child(app.StarMapManager.transform, "MapContent");
@@ -160,10 +164,28 @@ namespace Host
             GameObject group = Child(panel.transform, "threats");
             UnityEngine.Player.Layout(card, "difficultyImages", 3, group);
 
-            // Its "set course" button, on the panel that a click on the planet opens.
+            // Its "set course" button, and a cancel button beside it, on the panel that a click on the planet opens.
             card.setCourseGameObject.transform.SetParent(card.descriptionPanel, false);
             Button setCourse = card.setCourseGameObject.AddComponent<Button>();
             setCourse.onClick.AddPersistentListener(card, "TravelTo");
+            NewButton(card.descriptionPanel, "cancelCourseButton").onClick.AddPersistentListener(card, "CancelTravel");
+        }
+
+        // A planet is its own button, enabled while the ship can set course for it; it is named as uncharted until the ship sees it.
+        static void LayOutPlanet(Planet planet)
+        {
+            UnityEngine.Object.DestroyImmediate(SceneField<OTButton>(planet, "button").gameObject);
+            typeof(Planet).GetField("button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(planet, planet.gameObject.AddComponent<OTButton>());
+            planet.displayName = "Planet";
+            planet.displayDescription = "A world on the ship's route.";
+            planet.mysteryDisplayName = "Uncharted planet";
+            planet.mysteryDescription = "Nothing is known of it yet.";
+        }
+
+        // A button of the canvas under a parent, without a label.
+        static Button NewButton(Transform parent, string name)
+        {
+            return Child(parent, name).AddComponent<Button>();
         }
 
         // A prefab as the scene references it: an inactive object carrying the component.
@@ -202,14 +224,23 @@ namespace Host
             options.pdBtnMinus.onClick.AddPersistentListener(options, "AdjustProbabilityDriveSpeed", -1);
             options.pdBtnPlus.onClick.AddPersistentListener(options, "AdjustProbabilityDriveSpeed", 1);
 
+            // The close button saves and hides them; the arrows beside the resolution step through the screen's resolutions.
+            NewButton(options.transform, "closeButton").onClick.AddPersistentListener(options, "OnRequestHide");
+            NewButton(options.transform, "previousResolutionButton").onClick.AddPersistentListener(options, "PreviousResolution");
+            NewButton(options.transform, "nextResolutionButton").onClick.AddPersistentListener(options, "NextResolution");
+
             // The reset asks first: its confirmation is hidden until then.
-            GameObject confirm = Child(options.resetDataConfirmationGroup.transform, "resetConfirmButton");
-            confirm.AddComponent<Button>().onClick.AddPersistentListener(options, "OnResetDataConfirm");
+            NewButton(options.resetDataConfirmationGroup.transform, "resetConfirmButton").onClick.AddPersistentListener(options, "OnResetDataConfirm");
             options.resetDataConfirmationGroup.gameObject.SetActive(false);
 
+            // So does the exit: the confirmation's yes sends the message it was shown with, and its no hides it.
+            NewButton(options.transform, "exitButton").onClick.AddPersistentListener(options, "ShowConfirmationWindow", "OnExitGame");
+            NewButton(options.confirmationGroup.transform, "confirmYesButton").onClick.AddPersistentListener(options, "OnConfirmationWindowConfirm");
+            NewButton(options.confirmationGroup.transform, "confirmNoButton").onClick.AddPersistentListener(options, "OnConfirmationWindowCancel");
+            options.confirmationGroup.gameObject.SetActive(false);
+
             // The title screen opens the options, the only place that offers the reset.
-            GameObject open = Child(title.transform, "optionsButton");
-            open.AddComponent<Button>().onClick.AddPersistentListener(options, "Show");
+            NewButton(title.transform, "optionsButton").onClick.AddPersistentListener(options, "Show");
         }
 
         // The game over screen's figures, each a line of text that the run's count fills in, and its button.
@@ -248,6 +279,11 @@ namespace Host
             foreach (UILocator locator in UnityEngine.Player.Layout(menu, "equipmentCardLocators", 3))
                 locator.Prefabs = new[] { equipmentCard };
             UnityEngine.Player.Layout(menu, "equipmentPortraits", 3);
+
+            // Its buttons open the options in the game, and open and close the crew and the equipment panels.
+            NewButton(menu.transform, "gameOptionsButton").onClick.AddPersistentListener(menu, "ShowOptionsFromGame");
+            NewButton(menu.transform, "crewButton").onClick.AddPersistentListener(menu, "OnRosterPanelToggle", true);
+            NewButton(menu.transform, "equipmentButton").onClick.AddPersistentListener(menu, "OnRosterPanelToggle", false);
 
             // The static noise between the bridge and the away team shows on a panel of its own.
             Transform noise = SceneField<Transform>(menu, "staticTransform");

@@ -328,6 +328,7 @@ namespace LanleVan.OrionTrail.UI {
             else {
                 this.equipmentPanelAnimator.SetBool ("Crew Roster Open", !equipStatus);
                 this.equipmentPanelAnimator.SetBool ("Crew Roster Close", equipStatus);
+                SoundManager.Play2DClip ((!equipStatus) ? panelOpenSFX : panelCloseSFX, null, SaveLoadManager.SFXVolume);
 
                 if (crewStatus && !equipStatus) {
                     this.crewPanelAnimator.SetBool ("Crew Roster Open", false);

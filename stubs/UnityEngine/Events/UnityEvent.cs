@@ -16,6 +16,7 @@ namespace UnityEngine.Events
         public bool boolArgument;
         public bool usesInt;
         public int intArgument;
+        public string stringArgument;
     }
 
     public abstract class UnityEventBase
@@ -30,7 +31,7 @@ namespace UnityEngine.Events
         // The host's part of building a scene: wires a handler as the scene would hold it.
         public void AddPersistentListener(Object target, string methodName)
         {
-            AddPersistentListener(target, methodName, null);
+            AddPersistentListener(target, methodName, (Object)null);
         }
 
         // A handler called with an object the scene names, in place of the event's arguments.
@@ -51,6 +52,12 @@ namespace UnityEngine.Events
             _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, usesInt = true, intArgument = argument });
         }
 
+        // A handler called with a fixed string, as a scene wires a message name.
+        public void AddPersistentListener(Object target, string methodName, string argument)
+        {
+            _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, stringArgument = argument });
+        }
+
         public int GetPersistentEventCount() { return _persistentCalls.Count; }
 
         internal Delegate[] Snapshot() { return _listeners.ToArray(); }
@@ -63,7 +70,7 @@ namespace UnityEngine.Events
                 System.Reflection.MethodInfo method = call.target.GetType().GetMethod(call.methodName,
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                 object[] values = method.GetParameters().Length == 0 ? null : call.usesBool ? new object[] { call.boolArgument }
-                    : call.usesInt ? new object[] { call.intArgument } : call.argument != null ? new object[] { call.argument } : args;
+                    : call.usesInt ? new object[] { call.intArgument } : call.stringArgument != null ? new object[] { call.stringArgument } : call.argument != null ? new object[] { call.argument } : args;
                 method.Invoke(call.target, values);
             }
         }

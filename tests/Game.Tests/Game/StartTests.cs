@@ -46,10 +46,10 @@ namespace Game.Tests.Game
             Assert.Equal(3, captains.Split('\n').Count(l => l.StartsWith("[Button] Captain_")));
 
             Assert.Contains("[Text] heading: Name your captain", Run("click " + captain, "click " + captains.Split('\n').Last(l => l.StartsWith("[Button] Captain_")).Substring(9)));
-            string officers = Run("type field Vega", "call CustomNameUI.OnConfirmClicked");
+            string officers = Run("type field Vega", "click confirmButton");
             string[] picks = officers.Split('\n').Where(l => l.StartsWith("[Button] Officer_")).Select(l => l.Substring(9)).ToArray();
             Assert.Equal(9, picks.Length);
-            foreach (string officer in picks.Take(3)) Run("click " + officer, "click " + picks[3], "call CustomNameUI.OnConfirmClicked");
+            foreach (string officer in picks.Take(3)) Run("click " + officer, "click " + picks[3], "click confirmButton");
 
             string tradePost = Run("wait 15");
             Assert.Contains("[Text] creditsText: 20", tradePost);
@@ -72,9 +72,9 @@ namespace Game.Tests.Game
         static void ReachTheTradePost(string mission = "Mission0_KeplerGate")
         {
             Run("wait 1", "key Space", "click playButton", "click " + mission);
-            string offered = Run("click Captain_MaraVoss", "call CustomNameUI.OnConfirmClicked");
+            string offered = Run("click Captain_MaraVoss", "click confirmButton");
             foreach (string officer in offered.Split('\n').Where(l => l.StartsWith("[Button] Officer_")).Select(l => l.Substring("[Button] ".Length)).Take(3).ToArray())
-                Run("click " + officer, "call CustomNameUI.OnConfirmClicked");
+                Run("click " + officer, "click confirmButton");
             Run("wait 15");
         }
 
@@ -87,10 +87,20 @@ namespace Game.Tests.Game
             Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Traveling, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
 
             int fuelBefore = LanleVan.OrionTrail.Game.PlayerManager.Instance.Fuel;
-            string arrived = Run("call StarMapManager.OpenPlanetPanel M0_VestaDrift", "call PlanetCard.TravelTo", "wait 10");
+            string panel = Run("click \"defaultPlanet(Clone)\"");
+            Assert.Contains("[Button] setCourseGameObject", panel);
+            Assert.Contains("[Text] Name: Uncharted planet", panel);
+            panel = Run("click cancelCourseButton");
+            Assert.DoesNotContain("[Button] setCourseGameObject", panel);
+            // The planets carry one name, so each click opens the next; a planet beyond the next stop offers no course.
+            for (int i = 0; i < 4 && !panel.Contains("[Button] setCourseGameObject"); i++) panel = Run("click \"defaultPlanet(Clone)\"");
+            string arrived = Run("click setCourseGameObject", "wait 10");
             Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Encounter, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
             Assert.Contains("[Button] choiceButtons0", arrived);
             Assert.True(LanleVan.OrionTrail.Game.PlayerManager.Instance.Fuel < fuelBefore);
+            // The start, the stop and the planet off its route are disabled, and the planet beyond the stop is named.
+            Assert.Equal(3, arrived.Split('\n').Count(l => l.StartsWith("[Button] defaultPlanet(Clone):  (disabled)")));
+            Assert.DoesNotContain("[Text] Name: Uncharted planet", arrived);
 
             string rolled = Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3");
             Assert.Contains("[Button] spinnerButton: CONTINUE", rolled);
@@ -206,27 +216,34 @@ namespace Game.Tests.Game
         }
 
         [Fact]
-        public void TheOptionsApplyAndSaveTheVolumesAndGoBackToTheMainMenu()
+        public void TheHudOpensOneRosterPanelAtATimeAndTheOptionsWhichSaveTheVolumesAndGoBackToTheMainMenu()
         {
             ReachTheTradePost();
-            Run("call ResourceSelector.OnLaunchPressed", "wait 3", "call MainMenu.ShowOptionsFromGame");
+            var menu = LanleVan.OrionTrail.Game.UIManager.Instance.MainMenu;
+            Run("call ResourceSelector.OnLaunchPressed", "wait 3", "click crewButton");
+            Assert.True(menu.crewPanelAnimator.GetBool("Crew Roster Open"));
+            Run("click equipmentButton");
+            Assert.False(menu.crewPanelAnimator.GetBool("Crew Roster Open"));
+            Assert.True(menu.equipmentPanelAnimator.GetBool("Crew Roster Open"));
+
+            Run("click gameOptionsButton");
             Run("type bgmSlider 0.3");
             Assert.Equal(0.3f, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.MusicVolume, 3);
-            Run("call OptionsMenu.OnRequestHide");
+            Assert.DoesNotContain("bgmSlider", Run("click closeButton"));
             Assert.Equal(0.3f, PlayerPrefs.GetFloat("OT_MusicVolume"), 3);
 
-            Run("call MainMenu.ShowOptionsFromGame", "type bgmSlider 0.25");
+            Run("click gameOptionsButton", "type bgmSlider 0.25");
             Assert.Contains("[Text] pressAnyKeyText: Press any key", Run("click mainMenuBtn", "wait 3"));
             Assert.Equal(0.25f, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.MusicVolume, 3);
         }
 
         [Fact]
-        public void AtTheTitleTheOptionsSetTheScreenAndTheDriveSpeedAndResetTheSaveData()
+        public void AtTheTitleTheOptionsSetTheScreenAndTheDriveSpeedResetTheSaveDataAndExitTheGame()
         {
             LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank = 2;
-            string options = Run("wait 1", "key Space", "click optionsButton", "click fullScreenToggle", "call OptionsMenu.NextResolution", "click pdBtnPlus");
+            string options = Run("wait 1", "key Space", "click optionsButton", "click fullScreenToggle", "click nextResolutionButton", "click pdBtnPlus");
             Assert.Contains("[Text] pdSpeedTextComponent: Fast", options);
-            Run("call OptionsMenu.OnRequestHide");
+            Run("click closeButton");
             Assert.Contains("[Text] resolutionText: " + Screen.width + " x " + Screen.height, options);
             Assert.False(Screen.fullScreen);
             Assert.Equal(0, PlayerPrefs.GetInt("OT_FullScreen"));
@@ -234,6 +251,14 @@ namespace Game.Tests.Game
 
             Assert.Contains("[Text] pdSpeedTextComponent: Normal", Run("click optionsButton", "click resetSaveDataBtn", "click resetConfirmButton"));
             Assert.Equal(0, LanleVan.OrionTrail.SaveLoad.SaveLoadManager.Rank);
+
+            Assert.Contains("[Button] confirmYesButton", Run("click exitButton"));
+            Assert.DoesNotContain("[Button] confirmYesButton", Run("click confirmNoButton"));
+            Run("click exitButton");
+            float asked = Time.time;
+            Run("click confirmYesButton", "wait 5");
+            // The game has quit: the player runs no more frames.
+            Assert.Equal(asked, Time.time);
         }
 
         [Fact]
