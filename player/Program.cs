@@ -171,7 +171,7 @@ namespace Host
             NewButton(card.descriptionPanel, "cancelCourseButton").onClick.AddPersistentListener(card, "CancelTravel");
         }
 
-        // A planet is its own button, enabled while the ship can set course for it; it is named as uncharted until the ship sees it.
+        // A planet is its own button, which the star map disables where the ship cannot go; it is named as uncharted until the ship sees it.
         static void LayOutPlanet(Planet planet)
         {
             UnityEngine.Object.DestroyImmediate(SceneField<OTButton>(planet, "button").gameObject);
