@@ -67,6 +67,7 @@ namespace LanleVan.Framework.InputManagement
                     } else {
                         // reset out "was enabled" so that we discard the input received on the first frame of enabling
                         wasEnabled = false;
+                        lastTime = Time.realtimeSinceStartup;
                     }
                 }
             }

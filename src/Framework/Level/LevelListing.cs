@@ -122,7 +122,7 @@ namespace LanleVan.Framework.Level
                         }
                     }
 
-                    if (include)
+                    if (include && Levels[i].Enabled)
                     {
                         filteredLevelNames.Add(Levels[i].LevelID);
                     }

@@ -245,8 +245,8 @@ namespace LanleVan.Framework.Localization {
             }
             var s = Utility.Utility.StripOutComments(textAsset.text);
             var reader = new JsonReader(s);
-            lastEditorFileName = fileName;
             lastEditorFileData = reader.Deserialize<Dictionary<string, string>>();
+            lastEditorFileName = fileName;
             if (lastEditorFileData.ContainsKey(desiredKey))
             {
                 return lastEditorFileData[desiredKey];
@@ -272,6 +272,10 @@ namespace LanleVan.Framework.Localization {
                 sw.Stop();
                 Log.Debug(null, "Loading of LocalizedText database took " + StringUtil.PrettyPrint(sw.Elapsed));
             }            
+            else if (_keysToDisplayText != null)
+            {
+                _keysToDisplayText.Clear();
+            }
 
             IsReady = true;
         }
@@ -359,7 +363,7 @@ namespace LanleVan.Framework.Localization {
 
                 for (var i = 0; i < list.Items.Length; i++)
                 {
-                    _keysToDisplayText.Add(list.Items[i].guid, list.Items[i].GetSourceText());
+                    _keysToDisplayText[list.Items[i].guid] = list.Items[i].GetSourceText();
                 }
             }
         }

@@ -54,7 +54,7 @@ namespace LanleVan.Framework.Localization {
 
         public void OnAfterDeserialize()
         {
-            guid = new Guid(guidAsString);
+            guid = string.IsNullOrEmpty(guidAsString) ? Guid.Empty : new Guid(guidAsString);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace LanleVan.Framework.Localization {
                   BindingFlags.Instance);
             foreach (var fieldInfo in fieldInfos)
             {
-                if (fieldInfo.FieldType.IsAssignableFrom(localizedTextType) && fieldInfo.GetValue(anyObject) == null)
+                if (localizedTextType.IsAssignableFrom(fieldInfo.FieldType) && fieldInfo.GetValue(anyObject) == null)
                 {
                     results.Add(fieldInfo.Name);
                 }

@@ -36,7 +36,7 @@ namespace LanleVan.Framework.Locator {
             for (var i = 0; i < components.Length; i++)
             {
                 var type = components[i].GetType();
-                if (type.IsAssignableFrom(typeof(PrefabLocatorProperty)))
+                if (typeof(PrefabLocatorProperty).IsAssignableFrom(type))
                 {
                     continue; // Skip core PrefabLocatorProperty components
                 }
@@ -50,7 +50,7 @@ namespace LanleVan.Framework.Locator {
                 for (var j = 0; j < fields.Length; j++)
                 {
                     var attribute = (PrefabLocatorPropertyAttribute)Attribute.GetCustomAttribute(fields[j], typeof(PrefabLocatorPropertyAttribute));
-                    if (attribute != null)
+                    if (attribute != null && !_propertySetters.ContainsKey(attribute.Guid))
                     {
                         _propertySetters.Add(attribute.Guid, new PropertySetter(components[i], fields[j]));
                     }

@@ -3,8 +3,8 @@
  * set time, fires the callback held by the PhysicsDetector base. During each physics step,
  * OnCollisionStay gathers one averaged normal per collision on an allowed layer and notes whether
  * any collider carries an allowed component. LateFixedUpdate then tests the gathered normals, sets
- * a per-frame flag and empties the list. Update turns the flag into a timed crush, and EarlyUpdate
- * resets the flag at the start of each frame.
+ * a per-frame flag and empties the list. Update turns the flag into a timed crush, and FixedUpdate
+ * resets the flag before each physics step, so a frame that runs no step keeps the last step's flag.
  */
 using System;
 using System.Collections.Generic;
@@ -78,7 +78,6 @@ namespace LanleVan.Framework.Physics
         // Use this for initialization
         void OnEnable()
         {
-            this.EnableEarlyUpdate(EarlyUpdate);
             // LateFixedUpdate must run after the step's OnCollisionStay calls, since it reads and
             // then clears the normals they add.
             this.EnableLateFixedUpdate(LateFixedUpdate);
@@ -90,7 +89,7 @@ namespace LanleVan.Framework.Physics
             Init(callback, layers, typeArray);
         }
 
-        void EarlyUpdate()
+        void FixedUpdate()
         {
             crushedThisFrame = false;
         }

@@ -247,6 +247,7 @@ namespace LanleVan.Framework.UnityGUI
             _keys.Clear();
             _elements.Clear();
             _elementToggles.Clear();
+            _selectedIndex = -1;
         }
 
         /// <summary>
@@ -348,6 +349,14 @@ namespace LanleVan.Framework.UnityGUI
             _keys.RemoveAt(index);
             _elements.RemoveAt(index);
             _elementToggles.RemoveAt(index);
+            if (_selectedIndex == index)
+            {
+                _selectedIndex = -1;
+            }
+            else if (_selectedIndex > index)
+            {
+                _selectedIndex--;
+            }
         }
         #endregion
 

@@ -33,8 +33,7 @@ namespace LanleVan.Framework.Utility
             children.Sort((a,b) => a.name.CompareTo(b.name));
 
             // Make the first object active
-            ActiveChildIndex = 0;
-            children[ActiveChildIndex].SetActive(true);
+            SetActiveChild(0);
 	    }
 
         public void SetActiveChild(int index)

@@ -41,6 +41,10 @@ namespace Game.Tests.Framework
             Assert.Equal("Welcome aboard, Captain Vega", localization.GetValueFormattedByName("menu.welcome", new { Rank = "Captain", Name = "Vega" }));
             Assert.Equal("UNLOCALIZED_menu.quit_UNLOCALIZED", localization.GetValue("menu.quit"));
             Assert.Equal("Game Over", localization.GetValue(new Guid("3f2504e0-4f89-11d3-9a0c-0305e82c3301"), null));
+
+            LocalizedText unsaved = ScriptableObject.CreateInstance<LocalizedText>();
+            unsaved.OnAfterDeserialize();
+            Assert.Equal(Guid.Empty, unsaved.guid);
         }
 
         [Fact]
@@ -82,6 +86,11 @@ namespace Game.Tests.Framework
             Assert.Equal("Assets/Scenes/Game.unity", listing.GetLevel("Game").Path);
             Assert.False(listing.ValidPath("Assets/Scenes/Test/Sandbox.unity"));
             Assert.True(listing.ValidPath("Assets/Scenes/Game.unity"));
+
+            LevelListing menus = ScriptableObject.CreateInstance<LevelListing>();
+            menus.Levels = new[] { new Level("Assets/Scenes/Loader.unity"), new Level("Assets/Scenes/Credits.unity") { Enabled = false } };
+            menus.CategoryFilters = new[] { new LevelListing.CategoryFilter(listing.CategoryFilters[0]) };
+            Assert.Equal(new[] { "Loader" }, menus.GetFilteredNames(0));
         }
 
         [Fact]
@@ -89,6 +98,7 @@ namespace Game.Tests.Framework
         {
             GameObject prefab = new GameObject("turret");
             Turret original = prefab.AddComponent<Turret>();
+            prefab.AddComponent<Turret>();
             GameObject spot = new GameObject("spot");
             spot.SetActive(false);
             PrefabLocator locator = spot.AddComponent<PrefabLocator>();

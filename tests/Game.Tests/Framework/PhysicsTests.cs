@@ -31,13 +31,15 @@ namespace Game.Tests.Framework
             GameObject floor = new GameObject("floor"), press = new GameObject("press");
             press.AddComponent<Crusher>();
 
-            for (int frame = 0; frame < 2; frame++)
+            for (int frame = 0; frame < 3; frame++)
             {
+                Time.timeScale = frame < 2 ? 1f : 0f; // the paused frame runs no physics step
                 crate.SendMessage("OnCollisionStay", Touch(floor, Vector3.down * 0.5f, Vector3.up));
                 crate.SendMessage("OnCollisionStay", Touch(press, Vector3.up * 0.5f, Vector3.down));
                 Player.Frames(1);
             }
             Assert.Equal(0, crushes);
+            Time.timeScale = 1f;
             for (int frame = 0; frame < 3; frame++)
             {
                 crate.SendMessage("OnCollisionStay", Touch(floor, Vector3.down * 0.5f, Vector3.up));

@@ -38,6 +38,12 @@ namespace Game.Tests.Framework
 
             list.SelectedKey = "fuel";
             Assert.Equal(new object[] { "crew", "fuel" }, selections);
+
+            list.SelectedKey = "crew";
+            list.Remove("fuel");
+            Assert.Equal("crew", list.SelectedKey);
+            list.Clear();
+            Assert.Null(list.SelectedKey);
         }
 
         [Fact]
