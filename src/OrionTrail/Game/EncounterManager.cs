@@ -379,7 +379,7 @@ namespace LanleVan.OrionTrail.Game {
             UIManager.Instance.MainMenu.UpdateHUD();
         }
         void RemoveRedShirt(int number, string causeOfDeath) {
-            while (number++ < 0) {
+            while (number++ < 0 && currentRedShirtList.Count > 0) {
                 if (DeadRedshirt.HasValue == true) {
                     Messenger.Send<int>("OnAwayMissionRedShirtDeath", DeadRedshirt.Value.index);
                     currentRedShirtList.Remove(DeadRedshirt.Value);
@@ -548,7 +548,7 @@ namespace LanleVan.OrionTrail.Game {
             int food = PlayerManager.Instance.Food;
             if (food > 0) {
                 if (consumeValues.ContainsKey(OutcomeTarget.Ship)) {
-                    consumeValues[OutcomeTarget.Ship].Add(StatType.Food, foodDef);
+                    consumeValues[OutcomeTarget.Ship].Add(StatType.Food, Mathf.Max(foodDef, -food));
                 }
                 else {
                     consumeValues.Add(OutcomeTarget.Ship,
@@ -563,7 +563,7 @@ namespace LanleVan.OrionTrail.Game {
                 }
                 else {
                     if (consumeValues.ContainsKey(OutcomeTarget.Ship)) {
-                        consumeValues[OutcomeTarget.Ship].Add(StatType.Crew, crewDef);
+                        consumeValues[OutcomeTarget.Ship].Add(StatType.Crew, Mathf.Max(crewDef, -crew));
                     }
                     else {
                         consumeValues.Add(OutcomeTarget.Ship,

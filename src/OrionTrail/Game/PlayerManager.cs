@@ -239,7 +239,7 @@ namespace LanleVan.OrionTrail.Game
             }
             //Set to default value and then apply statItems
             ClampedInt clampedInt = _grossStatDictionary[statType];
-            clampedInt.Value = CurrentCaptain[statType];
+            clampedInt.Value = CurrentCaptain != null ? CurrentCaptain[statType] : 0;
             if(CurrentShip != null)
                 clampedInt.Value += CurrentShip[statType];
             for(int i = 0; i < CurrentOfficers.Count; ++i)

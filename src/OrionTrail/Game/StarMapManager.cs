@@ -811,7 +811,7 @@ using System.Collections;
         {
             if (IsTraveling)
             {
-                travelFreeze = .5f;
+                travelFreeze = -.5f;
             }
         }
 

@@ -232,7 +232,7 @@ namespace LanleVan.OrionTrail.Game
 				yield return 0f;
 			}
 
-			transform.position = goalPos;
+			transform.localPosition = goalPos;
 
 			if (callback != null)
 				callback();
@@ -336,6 +336,8 @@ namespace LanleVan.OrionTrail.Game
 			t.eulerAngles = startingEuler;
 
 			yield return new WaitForSeconds(initialDelay);
+			if (clip != null)
+				SoundManager.Play2DClip(clip, null, SaveLoadManager.SFXVolume);
 
 			float time = 0f;
 			while (time <= timeToComplete)

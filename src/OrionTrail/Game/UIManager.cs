@@ -131,6 +131,7 @@ namespace LanleVan.OrionTrail.Game
         {
             MissionPicker.Hide();
             OfficerPicker.Hide();
+            ShipPicker.Hide();
             TitleMenuUI.Hide();
             CustomNameUI.Hide();
             OptionsMenu.Hide();

@@ -192,7 +192,7 @@ namespace LanleVan.OrionTrail.SO
         {
             if(string.IsNullOrEmpty(diceID))
             {
-                return GetOutcomeList("10");
+                return GetOutcomeList(DiceDefinition.NORMAL);
             }
             var index = Instance.diceDefinitionList.FindIndex(x => x.diceID == diceID);
             if (index < 0)

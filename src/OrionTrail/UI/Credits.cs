@@ -193,7 +193,7 @@ namespace LanleVan.OrionTrail.UI
 
                 // The check reads the latest started section's hasTextAsset, so the next section
                 // waits until that section's names are used up.
-                if (!activeTransforms[i].overMidPoint && !creditSections[currentIndex].hasTextAsset && activeTransforms[i].anchoredPositionY > activeTransforms[i].midPoint)
+                if (!activeTransforms[i].overMidPoint && currentIndex + 1 < creditSections.Length && !creditSections[currentIndex].hasTextAsset && activeTransforms[i].anchoredPositionY > activeTransforms[i].midPoint)
                 {
                     activeTransforms[i].overMidPoint = true;
                     activeTransforms.Add(creditSections[++currentIndex]);
@@ -202,7 +202,7 @@ namespace LanleVan.OrionTrail.UI
                 if (activeTransforms[i].anchoredPositionY > activeTransforms[i].endPoint)
                 {
                     activeTransforms[i].gameObject.SetActive(false);
-                    activeTransforms.RemoveAt(i);
+                    activeTransforms.RemoveAt(i--);
                 }
             }
 

@@ -10,12 +10,14 @@ namespace LanleVan.OrionTrail.UI {
         }
 
         public void FadeOut(float duration, Action callback) {
+            base.StopAllCoroutines();
             this.emptyImage.canvasRenderer.SetAlpha(0f);
             base.gameObject.SetActive(true);
             base.StartCoroutine(this.Fade(1f, duration, callback, true));
         }
 
         public void FadeIn(float duration, Action callback) {
+            base.StopAllCoroutines();
             base.StartCoroutine(this.Fade(0f, duration, callback, false));
         }
 

@@ -116,6 +116,14 @@ namespace Game.Tests.Game
         }
 
         [Fact]
+        public void StatsUpdateWhileNoCaptainIsSet()
+        {
+            PlayerManager.Instance.SetCurrentCaptain(null);
+
+            Assert.Equal(PlayerManager.Instance.Fuel, PlayerManager.Instance.GetCurrentValue(StatType.Fuel));
+        }
+
+        [Fact]
         public void TheRewardPoolPicksByWeight()
         {
             RewardPool pool = new RewardPool { utilize = true, maxRewards = new RangeStruct(new Vector2(1, 1)) };

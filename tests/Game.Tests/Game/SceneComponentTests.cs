@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using LanleVan.Framework.Managers;
 using LanleVan.Framework.Sound;
 using LanleVan.Gameplay.OrionTrail.UI;
@@ -57,6 +58,53 @@ namespace Game.Tests.Game
             Assert.Equal(7, EncounterManager.Instance.currentRedShirtList.Select(r => r.name).Distinct().Count());
             Assert.Equal(crew - 7, PlayerManager.Instance.Crew);
             Assert.Contains("[Text] RedShirtPercentText: 7 / 8", Player.Screen());
+        }
+
+        [Fact]
+        public void AnAwayTeamsCrewLossWithNoRedshirtsLeftHurtsOnlyTheOfficer()
+        {
+            PlayerManager.Instance.SetCurrentCaptain(InventoryManager.Instance.Captains.GetItem(0));
+            EncounterManager.Instance.AwayMissionOfficer = InventoryManager.Instance.Officers.GetItem(0);
+            EncounterManager.Instance.currentRedShirtList.Clear();
+
+            EncounterManager.Instance.ParseResults(0f, new Dictionary<OutcomeTarget, Dictionary<StatType, int>>
+            {
+                { OutcomeTarget.AwayMissionOfficer, new Dictionary<StatType, int> { { StatType.Crew, -2 } } }
+            }, new List<InventoryItem>());
+
+            Assert.Empty(EncounterManager.Instance.currentRedShirtList);
+        }
+
+        [Fact]
+        public void AMoveEndsAtItsGoalInItsParentsSpace()
+        {
+            Transform moved = new GameObject("moved").transform;
+            moved.SetParent(new GameObject("panel").transform);
+            moved.parent.position = new Vector3(100f, 0f, 0f);
+            typeof(TransitionManager).GetMethod("MoveTransition", BindingFlags.Static | BindingFlags.NonPublic, new[] { typeof(Transform), typeof(Vector3), typeof(Vector3), typeof(float) })
+                .Invoke(null, new object[] { moved, Vector3.zero, Vector3.up * 10f, 0.5f });
+            Player.Wait(1f);
+
+            Assert.Equal(Vector3.up * 10f, moved.localPosition);
+        }
+
+        [Fact]
+        public void TheCreditsLastSectionPassesItsMidpointAndTheCreditsEnd()
+        {
+            var exceptions = new List<string>();
+            Application.LogCallback onLog = (message, stackTrace, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            Application.logMessageReceived += onLog;
+            CreditsBehaviour credits = Player.SceneObject("credits", typeof(CreditsBehaviour)).GetComponent<CreditsBehaviour>();
+            credits.speed = 400f;
+            GameObject section = new GameObject("thanks", typeof(RectTransform));
+            section.SetActive(false);
+            credits.creditSections = new[] { section.AddComponent<CreditElement>() };
+            credits.creditSections[0].endPoint = 425f;
+            Player.Wait(8f);
+            Application.logMessageReceived -= onLog;
+
+            Assert.Empty(exceptions);
+            Assert.True(credits == null);
         }
 
         [Fact]

@@ -137,7 +137,7 @@ namespace LanleVan.OrionTrail.Inventory.Data
 	[NodeViewAttribute(typeof(OTEncounter))]
 	public class OTEncounterNodeView : VignetteNodeView
 	{
-		protected override Color DefaultColor { get { return new Color(238, 233, 233, 255); } }
+		protected override Color DefaultColor { get { return new Color32(238, 233, 233, 255); } }
 
 		public override void Draw(Rect rect)
 		{
