@@ -70,6 +70,7 @@ namespace LanleVan.Framework.Sound
 			double sqrDist;
 			foreach(AudioSource sound in _audioSourcesToCheck)
 			{
+				if(sound == null) continue;
 				sourcePos = sound.gameObject.transform.position;
 				// Squares are compared to skip a square root. Example: listener at the origin,
 				// source at (30, 40, 0), so sqrDist is 2500 against maxDistance 40 squared, 1600,

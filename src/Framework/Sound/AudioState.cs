@@ -84,7 +84,7 @@ namespace LanleVan.Framework.Sound
 			// becomes position 15.
 			if(this.Sequence.HasSameClips(sequence) && this.Percent > 0)
 			{
-				StartVolume = Source.volume; //Continue from the current fade value
+				StartVolume = (TargetVolume - StartVolume) * Percent + StartVolume; //Continue from the current fade value
 
 				//Start the new sequence at the correct continuous offset
 				position = (Source.clip == sequence.opening) ? Source.time : Source.time + sequence.OpeningLength;
@@ -191,8 +191,8 @@ namespace LanleVan.Framework.Sound
 			
 			StartTime = Time.time;
 			fadeIn = duration;
+			TargetVolume = (TargetVolume - StartVolume) * Percent + StartVolume;
 			StartVolume = 0;
-			TargetVolume = Source.volume;
 
 			Log.Debug(this.Source, "Fade out: {0}, {1} -> {2} over {3}",
 			          this.Sequence.ToString(), TargetVolume, StartVolume, fadeIn);

@@ -133,7 +133,7 @@ namespace LanleVan.Framework.Sound
         {
             if(GetCurrentMusic() == clip && !force)
             {
-                Log.Debug(BaseSingletonManager<SoundManager>.Instance.gameObject, "Already playing music " + clip.name);
+                Log.Debug(BaseSingletonManager<SoundManager>.Instance.gameObject, "Already playing music " + (clip == null ? "null" : clip.name));
                 return;
             }
 
@@ -255,7 +255,9 @@ namespace LanleVan.Framework.Sound
                 }
                 else if (followData.go == null)
                 {
-                    StopClip(followData.source.clip);
+                    followData.source.Stop();
+                    _followAudioSourcesToAudioData.Remove(followData.source);
+                    _followAudioData.RemoveAt(i--);
                 }
 
             }
@@ -447,7 +449,7 @@ namespace LanleVan.Framework.Sound
 
         IEnumerator InvokeWhenDone(AudioSource source, AudioClip clip, Action<AudioClip> doneCallback)
         {
-            while (source.isPlaying)
+            while (source.isPlaying && source.clip == clip)
             {
                 yield return null;
             }
@@ -632,6 +634,11 @@ namespace LanleVan.Framework.Sound
             AudioSource ret = _oneOffSources[_nextSource];
 
             ResetSource(ret);
+            if(_followAudioSourcesToAudioData.ContainsKey(ret))
+            {
+                _followAudioData.Remove(_followAudioSourcesToAudioData[ret]);
+                _followAudioSourcesToAudioData.Remove(ret);
+            }
 
             _nextSource++;
             if(_nextSource >= MAX_SOURCE)

@@ -8,12 +8,12 @@ namespace LanleVan.Framework.WebClient
     {
         public static Dictionary<string, string> Parse(string queryString)
         {
-            string[] pairs = queryString.Split('&');
+            string[] pairs = queryString.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
             for (int i = 0; i < pairs.Length; i++)
             {
-                string[] keyValue = pairs[i].Split('=');
-                dictionary[StripEncoding(keyValue[0])] = StripEncoding(keyValue[1]);
+                string[] keyValue = pairs[i].Split(new char[] { '=' }, 2);
+                dictionary[StripEncoding(keyValue[0])] = keyValue.Length > 1 ? StripEncoding(keyValue[1]) : string.Empty;
             }
             return dictionary;
         }

@@ -22,6 +22,7 @@ namespace LanleVan.Framework.WebClient
             }
             this.URL = url;
             this.ProtocalVersion = HttpMessageBase.DefaultProtocolVersion;
+            this.Headers["Host"] = url.Authority;
         }
 
         public Uri URL { get; private set; }

@@ -24,7 +24,7 @@ namespace LanleVan.Framework.WebClient
 
         public string ContentType
         {
-            get { return this.Headers["Content-Type"]; }
+            get { string value; return this.Headers.TryGetValue("Content-Type", out value) ? value : null; }
             set { this.Headers["Content-Type"] = value; }
         }
     }

@@ -51,6 +51,10 @@ namespace LanleVan.Framework.WebClient
             while (true)
             {
                 int size = _stream.Read(data, 0, DefaultBuffSize);
+                if (size == 0)
+                {
+                    throw new Exception("The connection closed before the end of the HTTP header!");
+                }
                 start = 0;
 
                 for (int i = 0; i < size; ++i)
@@ -67,8 +71,12 @@ namespace LanleVan.Framework.WebClient
 
                             if (lineInEx || lineEnd)
                             {
-                                // append remaining data
+                                // append remaining data, and drop the \r kept from the previous read
                                 lineBuffer.Append(Encoding.ASCII.GetString(data, start, i - start));
+                                if (lineInEx)
+                                {
+                                    lineBuffer.Length -= 1;
+                                }
 
                                 // adjust indices
                                 if (lineEnd)

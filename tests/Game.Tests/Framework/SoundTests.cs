@@ -86,6 +86,50 @@ namespace Game.Tests.Framework
         }
 
         [Fact]
+        public void MusicBelowFullVolumeRestartsAndFadesOutFromItsLevel()
+        {
+            SoundManager sound = SoundManager.Instance;
+            SoundManager.Volume(AudioTypes.Music, 0.5f);
+            AudioClip theme = Clip("theme", 30f);
+            sound.FadeToMusic(theme, 1f, 1f, 1f, 1f);
+            Player.Wait(2f);
+            AudioState state = sound.musicStateQueue.GetHeadElement();
+            sound.FadeToMusic(new MusicSequence(null, theme), 1f, 1f, 1f, 1f);
+            Player.Frames(1);
+            float restarted = state.Source.volume;
+            state.FadeOut(2f);
+            Player.Wait(1f);
+            SoundManager.Volume(AudioTypes.Music, 1f);
+
+            Assert.Equal(0.5f, restarted);
+            Assert.InRange(state.Source.volume, 0.2f, 0.3f);
+        }
+
+        [Fact]
+        public void AFollowingSoundStopsAloneWithItsObjectAndLeavesItsSourceWhenReused()
+        {
+            AudioClipSettings follow = new AudioClipSettings("engine", 1f);
+            follow.follow = true;
+            AudioClipSettingsManager.Instance.Add("engine", follow);
+            AudioClip engine = Clip("engine", 1f), ping = Clip("ping", 9f);
+            GameObject ship = new GameObject("ship"), probe = new GameObject("probe");
+            SoundManager.PlayClipAt(engine, ship);
+            SoundManager.PlayClipAt(engine, probe);
+            Object.Destroy(probe);
+            Player.Frames(2);
+            AudioSource first = GameObject.Find("AudioSource0").GetComponent<AudioSource>();
+            Assert.True(first.isPlaying);
+
+            Player.Wait(1f);
+            for (int i = 0; i < 29; i++)
+                SoundManager.Play2DClip(ping);
+            Object.Destroy(ship);
+            Player.Frames(2);
+            Assert.Same(ping, first.clip);
+            Assert.True(first.isPlaying);
+        }
+
+        [Fact]
         public void AClipsSettingsEntryChangesHowItPlays()
         {
             AudioClip boop = Clip("boopSFXClip", 1f);

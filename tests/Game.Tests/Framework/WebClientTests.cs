@@ -10,14 +10,10 @@ namespace Game.Tests.Framework
 {
     public class WebClientTests
     {
-        [Fact]
-        public async Task RequestReadsStatusHeadersAndBodyFromAServer()
+        // Answers one request with the response and closes, giving back the request it read.
+        static Task<string> Serve(TcpListener listener, string response)
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            string received = null;
-            Task server = Task.Run(() =>
+            return Task.Run(() =>
             {
                 using (TcpClient client = listener.AcceptTcpClient())
                 using (NetworkStream stream = client.GetStream())
@@ -26,15 +22,25 @@ namespace Game.Tests.Framework
                     StringBuilder request = new StringBuilder();
                     while (!request.ToString().Contains("\r\n\r\n"))
                         request.Append(Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length)));
-                    received = request.ToString();
-                    byte[] response = Encoding.ASCII.GetBytes("HTTP/1.1 404 Not Found\r\nContent-Type: text/plain\r\nContent-Length: 5\r\n\r\nnope!");
-                    stream.Write(response, 0, response.Length);
+                    byte[] data = Encoding.ASCII.GetBytes(response);
+                    stream.Write(data, 0, data.Length);
+                    return request.ToString();
                 }
             });
+        }
+
+        [Fact]
+        public async Task RequestReadsStatusHeadersAndBodyFromAServer()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            Task<string> server = Serve(listener, "HTTP/1.1 404 Not Found\r\ncontent-type: text/plain\r\ncontent-length: 5\r\n\r\nnope!");
 
             using (HttpClientRequest request = new HttpClientRequest("http://127.0.0.1:" + port + "/issues?id=7"))
             {
                 request.Headers["Accept"] = "text/plain";
+                Assert.Null(request.ContentType);
                 HttpClientResponse response = request.SendRequest();
                 byte[] body = new byte[16];
                 int read = response.ReadBody(body, 0, body.Length);
@@ -45,10 +51,28 @@ namespace Game.Tests.Framework
                 Assert.Equal(5, response.ContentLength);
                 Assert.Equal("nope!", Encoding.ASCII.GetString(body, 0, read));
             }
-            await server;
+            string received = await server;
             listener.Stop();
             Assert.StartsWith("GET http://127.0.0.1:" + port + "/issues?id=7 HTTP/1.1\r\n", received);
             Assert.Contains("Accept: text/plain\r\n", received);
+            Assert.Contains("Host: 127.0.0.1:" + port + "\r\n", received);
+        }
+
+        [Fact]
+        public async Task AResponseCutOffInItsHeaderFailsInsteadOfHanging()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Task<string> server = Serve(listener, "HTTP/1.1 200 OK\r\n");
+
+            using (HttpClientRequest request = new HttpClientRequest("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/"))
+            {
+                Task<HttpClientResponse> send = Task.Run(() => request.SendRequest());
+                Assert.Same(send, await Task.WhenAny(send, Task.Delay(5000)));
+                Assert.True(send.IsFaulted);
+            }
+            await server;
+            listener.Stop();
         }
 
         [Fact]
@@ -58,6 +82,10 @@ namespace Game.Tests.Framework
             Assert.Equal("Ship lost!", values["summary"]);
             Assert.Equal("OT-1", values["key"]);
             Assert.Throws<InvalidOperationException>(() => HtmlQueryString.StripEncoding("bad%2"));
+            values = HtmlQueryString.Parse("debug&token=YQ==");
+            Assert.Equal("", values["debug"]);
+            Assert.Equal("YQ==", values["token"]);
+            Assert.Empty(HtmlQueryString.Parse(""));
         }
     }
 }

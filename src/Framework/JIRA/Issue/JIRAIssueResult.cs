@@ -47,7 +47,7 @@ namespace LanleVan.Framework.JIRA.Issue
                     Success = true;
                     BugId = result.key;
                     string host = result.self, keyPath = string.Format("browse/{0}", BugId);
-                    var indexOfRest = host.IndexOf("rest");
+                    var indexOfRest = host.IndexOf("/rest/") + 1;
                     host = host.Substring(0, indexOfRest);
                     Url = host + keyPath;
                     Message = string.Format("{0} Created", BugId);
