@@ -71,6 +71,7 @@ namespace Game.Tests.Game
             {
                 { OutcomeTarget.AwayMissionOfficer, new Dictionary<StatType, int> { { StatType.Crew, -2 } } }
             }, new List<InventoryItem>());
+            Player.Wait(1f); // lets the results' flashes end, so that ShowingResults is false again for the next test
 
             Assert.Empty(EncounterManager.Instance.currentRedShirtList);
         }
