@@ -77,6 +77,7 @@ namespace Host
             typeof(StarMapManager).GetField("defaultFreezeDelay", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(app.StarMapManager, -1f);
             LayOutBridge(app.BridgeManager);
             LayOutChoiceButtons(app.EncounterUI);
+            LayOutSpinnerAndResults(app.EncounterUI);
             LayOutGravestone(app.EncounterUI, app.StarMapManager);
             SetUpProbabilityDrive(app.EncounterUI);
         }
@@ -103,6 +104,17 @@ namespace Host
             }
             OTButton movingOn = SceneField<OTButton>(encounter, "movingOnButton");
             movingOn.onClick.AddPersistentListener(encounter, "GoToResults");
+        }
+
+        // The dice roller's button and figures sit in the spinner's group, and the outcome's effects and moving-on button in the results' group,
+        // so each hides with its group, as at a trade post.
+        static void LayOutSpinnerAndResults(EncounterUI encounter)
+        {
+            foreach (string name in new[] { "spinnerButton", "spinnerStatImage", "spinnerStatBonusLabelText", "spinnerStatText", "diceGridGroup" })
+                SceneField<Component>(encounter, name).transform.SetParent(encounter.spinnerGameObject.transform, false);
+            SceneField<GameObject>(encounter, "encounterEffectObject").transform.SetParent(encounter.resultGameObject.transform, false);
+            encounter.Effects.transform.SetParent(encounter.resultGameObject.transform, false);
+            SceneField<OTButton>(encounter, "movingOnButton").transform.SetParent(encounter.resultGameObject.transform, false);
         }
 
         // The gravestone shows over the screen when someone dies, in an encounter or on the way: hidden until then, with its name and epitaph, and a

@@ -102,8 +102,10 @@ namespace Game.Tests.Game
             Assert.Equal(3, arrived.Split('\n').Count(l => l.StartsWith("[Button] defaultPlanet(Clone):  (disabled)")));
             Assert.DoesNotContain("[Text] Name: Uncharted planet", arrived);
 
-            string rolled = Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3");
-            Assert.Contains("[Button] spinnerButton: CONTINUE", rolled);
+            Assert.Contains("[Button] spinnerButton: CONTINUE", Run("click choiceButtons0", "wait 2", "click spinnerButton", "wait 8"));
+            string rolled = Run("click spinnerButton", "wait 3");
+            Assert.Contains("[Button] movingOnButton", rolled);
+            Assert.DoesNotContain("spinnerButton", rolled);
             Assert.StartsWith("no control named", Run("click choiceButtons1"));
             Run("click movingOnButton", "wait 5");
             Assert.Equal(LanleVan.OrionTrail.Game.GameManager.GameState.Traveling, LanleVan.OrionTrail.Game.GameManager.Instance.FSM.CurrentState);
@@ -194,7 +196,7 @@ namespace Game.Tests.Game
         // Picks the first choice, rolls the dice and moves on.
         static void AnswerOnce()
         {
-            Run("click choiceButtons0", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3", "click movingOnButton");
+            Run("click choiceButtons0", "wait 2", "click spinnerButton", "wait 8", "click spinnerButton", "wait 3", "click movingOnButton");
         }
 
         [Fact]
