@@ -105,14 +105,14 @@ public class ResourceSelector : Menu
         float statGain = Mathf.Abs(value);
         statGain *= GetStatValue(stat);
         
-        var d = new Dictionary<OutcomeTarget, Dictionary<StatType, int>>()
+        var outcomeDict = new Dictionary<OutcomeTarget, Dictionary<StatType, int>>()
         {
             {
                 OutcomeTarget.Ship, new Dictionary<StatType, int>()
                 {
                     {
                         stat,
-                        Mathf.RoundToInt(Mathf.Sign((float)cost)  * statGain)
+                        Mathf.RoundToInt(Mathf.Sign(cost)  * statGain)
                     }
                 }
             }
@@ -120,7 +120,7 @@ public class ResourceSelector : Menu
 
 		BaseSingletonManager<EncounterManager>.Instance.ParseResults(
 			0.1f,
-			d,
+			outcomeDict,
             new List<InventoryItem>(),
             false);
 

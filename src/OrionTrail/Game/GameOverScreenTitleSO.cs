@@ -30,7 +30,7 @@ namespace LanleVan.OrionTrail.Game
                                                           (x.outcomeB == mainOutcome && x.outcomeA == secondOutcome));  //B A
 
             //and the role that matches the last stat choices
-            int index2 = titleRoleList.FindIndex(x => (x.choiceA == mainChoice && x.choiceB == secondChoice) ||   //A B
+            int roleIndex = titleRoleList.FindIndex(x => (x.choiceA == mainChoice && x.choiceB == secondChoice) ||   //A B
                                                       (x.choiceB == mainChoice && x.choiceA == secondChoice));    //B A
 
             string title = string.Empty;
@@ -44,13 +44,13 @@ namespace LanleVan.OrionTrail.Game
                 title = titleAdjectiveList[index].adjective;
             }
 
-            if (index2 < 0)
+            if (roleIndex < 0)
             {
                 title = title + " " + defaultRole;
             }
             else
             {
-                title = title + " " + titleRoleList[index2].role;
+                title = title + " " + titleRoleList[roleIndex].role;
             }
 
             return title;

@@ -107,8 +107,7 @@ namespace LanleVan.OrionTrail.Game
             }
 
             //Tracking
-            string cause = causeOfDeath;
-            TrackingManager.TrackOfficerDeath(lostCaptain, officer.CustomName, cause, false);
+            TrackingManager.TrackOfficerDeath(lostCaptain, officer.CustomName, causeOfDeath, false);
 
             UpdateNetStats();
 
@@ -286,14 +285,14 @@ namespace LanleVan.OrionTrail.Game
                 return 0;
             }
 
-            int count = CurrentCaptain != null ? CurrentCaptain[type] : 0;
-            int count2 = 0;
+            int captainContribution = CurrentCaptain != null ? CurrentCaptain[type] : 0;
+            int officersContribution = 0;
             foreach (Officer officer in CurrentOfficers)
             {
-                count2 += officer[type];
+                officersContribution += officer[type];
             }
 
-            return count + count2;
+            return captainContribution + officersContribution;
         }
         /// <summary>
         /// Gets the final contribution after equipment boosts or penalties
@@ -357,18 +356,18 @@ namespace LanleVan.OrionTrail.Game
         }
         #endregion
 
-        internal void UpdateShipStat(StatType statType, int num)
+        internal void UpdateShipStat(StatType statType, int amount)
         {
-            CurrentShip.AdjustStatValue(statType, num);
+            CurrentShip.AdjustStatValue(statType, amount);
             UpdateNetStats();
 
-            if (num != 0)
+            if (amount != 0)
             {
-                string message = num.ToString();
+                string message = amount.ToString();
                 Vector3 startPos = Vector3.zero;
                 Vector3 endPos = Vector3.zero;
 
-                if (num > 0)
+                if (amount > 0)
                 {
                     message = message.Insert(0, "+");
                     startPos = UIManager.Instance.MainMenu.statPanel.GetStatPosition(statType);

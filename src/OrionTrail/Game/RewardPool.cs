@@ -35,7 +35,7 @@ namespace LanleVan.OrionTrail.Game
 
             int numberRewards = maxRewards.RandomInt;
             List<RewardSet> rewardSetList = new List<RewardSet>(possilbeRewards);
-            int numUniqueItems = GenerateMaxValue(rewardSetList);
+            int totalChance = GenerateMaxValue(rewardSetList);
 
             //Get all guaranteed rewards and remove them after
             for (int i = rewardSetList.Count - 1; i >= 0; --i)
@@ -47,7 +47,7 @@ namespace LanleVan.OrionTrail.Game
 
                     if (!rewardSetList[i].allowRepeat)
                     {
-                        numUniqueItems -= rewardSetList[i].chanceValue;
+                        totalChance -= rewardSetList[i].chanceValue;
                         rewardSetList.RemoveAt(i);
                     }
                 }
@@ -55,7 +55,7 @@ namespace LanleVan.OrionTrail.Game
 
             for (int quantity = numberRewards; quantity > 0; --quantity)
             {
-                int randomValue = UnityEngine.Random.Range(0, numUniqueItems);
+                int randomValue = UnityEngine.Random.Range(0, totalChance);
                 int min = 0;
 
                 //Give out random rewards
@@ -67,10 +67,9 @@ namespace LanleVan.OrionTrail.Game
                             rewardedItems.Add(rewardSetList[i].item);
                         if (!rewardSetList[i].allowRepeat)
                         {
-                            int temp = rewardSetList[i].chanceValue;
                             rewardSetList[i] = new RewardSet
                             {
-                                chanceValue = temp,
+                                chanceValue = rewardSetList[i].chanceValue,
                                 allowRepeat = true
                             };
                         }
@@ -86,13 +85,13 @@ namespace LanleVan.OrionTrail.Game
 
         private int GenerateMaxValue(List<RewardSet> rewardSetList)
         {
-            int numUniqueItems = 0;
+            int totalChance = 0;
             for (int i = 0; i < rewardSetList.Count; ++i)
             {
-                numUniqueItems += rewardSetList[i].chanceValue;
+                totalChance += rewardSetList[i].chanceValue;
             }
 
-            return numUniqueItems;
+            return totalChance;
         }
     }
 }

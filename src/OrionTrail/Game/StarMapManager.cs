@@ -138,12 +138,12 @@ using System.Collections;
 	        HideUnavalablePlanets();
 		}
 
-		void SetupRandomIntList(int p, int encounterTotal)
+		void SetupRandomIntList(int tickDistance, int encounterTotal)
 		{
-			if (encounterTotal > p)
+			if (encounterTotal > tickDistance)
 			{
 				Debug.LogWarning("There are more encounters requested than number of ticks!");
-				encounterTotal = p;
+				encounterTotal = tickDistance;
 			}
 			currentEncounterTicks = new List<int>();
 
@@ -270,19 +270,19 @@ using System.Collections;
             }
 
             float totalPercent = destination.extremePercent + destination.normalPercent + destination.hardPercent;
-			float test = UnityEngine.Random.value * totalPercent;
+			float roll = UnityEngine.Random.value * totalPercent;
 
 			// peel off extremes first
-			if (test < destination.extremePercent)
+			if (roll < destination.extremePercent)
 			{
 				oTEncounter.dice = "Extreme";
                 return;
             }
 
 			// re-assign the delta trail for the next peel
-			test -= destination.extremePercent;
+			roll -= destination.extremePercent;
 			// peel off the hards
-			if (test < destination.hardPercent)
+			if (roll < destination.hardPercent)
 			{
 				oTEncounter.dice = "Hard";
                 return;
@@ -438,10 +438,10 @@ using System.Collections;
 						// If we are at any encounter, show it
 						if (currentEncounterTicks.Contains(currentTick))
 						{
-							OTEncounter encounterA = GetRandomEvent();
-							DetermineDiceDifficulty(mission, encounterA);
+							OTEncounter randomEncounter = GetRandomEvent();
+							DetermineDiceDifficulty(mission, randomEncounter);
 							GameManager.Instance.FSM.Request(GameManager.GameState.Encounter);
-							EncounterManager.Instance.ShowCurrentEncounter(encounterA);
+							EncounterManager.Instance.ShowCurrentEncounter(randomEncounter);
 							isTraveling = false;
 							TrackingManager.TrackEncounter(true, false);
                             FocusOnTransform(ship.transform, Vector3.zero);

@@ -66,7 +66,7 @@ namespace LanleVan.OrionTrail.Game
 
 		private PopupTextBehaviour CreateNewText()
 		{
-			PopupTextBehaviour combatText = (PopupTextBehaviour)Instantiate(popupPrefab);
+			PopupTextBehaviour combatText = Instantiate(popupPrefab);
 			combatText.transform.SetParent(textParent);
 			combatText.transform.localScale = Vector3.one;
 			combatText.gameObject.SetActive(false);
@@ -326,9 +326,9 @@ namespace LanleVan.OrionTrail.Game
 			}
 		}
 
-		internal static void RotateTransition(Transform t, Vector3 vector3, float p, float p_2, AudioClip clip)
+		internal static void RotateTransition(Transform t, Vector3 startingEuler, float initialDelay, float timeToComplete, AudioClip clip)
 		{
-			Instance.StartCoroutine(Instance.IntRotateTransition(t, vector3, p, p_2, clip));
+			Instance.StartCoroutine(Instance.IntRotateTransition(t, startingEuler, initialDelay, timeToComplete, clip));
 		}
 
 		IEnumerator IntRotateTransition(Transform t, Vector3 startingEuler, float initialDelay, float timeToComplete, AudioClip clip)
@@ -352,9 +352,9 @@ namespace LanleVan.OrionTrail.Game
 			t.eulerAngles = Vector3.zero;
 		}
 
-		internal static void ScaleTransition(Transform transform, Vector3 vector3, float delay, float duration, bool closeOnFinish, AudioClip clip)
+		internal static void ScaleTransition(Transform transform, Vector3 startVector, float delay, float duration, bool closeOnFinish, AudioClip clip)
 		{
-			Instance.StartCoroutine(Instance.IntScaleTransition(transform, vector3, Vector3.one, delay, duration, closeOnFinish, clip));
+			Instance.StartCoroutine(Instance.IntScaleTransition(transform, startVector, Vector3.one, delay, duration, closeOnFinish, clip));
 		}
 
 		internal static void ScaleTransition(Transform transform, Vector3 startVector, Vector3 endVector, float delay, float duration, bool closeOnFinish, AudioClip clip)

@@ -89,7 +89,7 @@ namespace LanleVan.OrionTrail.Game
 
         public void ShowOfficerPicker(OTEncounter encounter)
         {
-            if (EncounterManager.Instance.AwayMissionActive || PlayerManager.Instance.CurrentOfficers == null || PlayerManager.Instance.CurrentOfficers.Count < 3)
+            if (EncounterManager.Instance.AwayMissionActive || PlayerManager.Instance.CurrentOfficers == null || PlayerManager.Instance.CurrentOfficers.Count < OfficerPickerUI.OFFICERS_TO_PICK)
             {
                 HideAll();
 

@@ -57,7 +57,7 @@ namespace LanleVan.OrionTrail.UI
 
             for (int i = 0; i < redShirtArray.Count; i += 1)
             {
-                if (i < 8)
+                if (i < MAX_RED_SHIRTS)
                 {
                     redShirtArray[i].gameObject.SetActive(true);
                     redShirtArray[i].sprite = emptyRedShirt;
@@ -91,7 +91,7 @@ namespace LanleVan.OrionTrail.UI
             redShirtArray[BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count - 1].sprite = redShirtSprite;
 
             removeRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == 0 ? false : true;
-            addRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == 8 ? false : true;
+            addRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == MAX_RED_SHIRTS ? false : true;
 
             BaseSingletonManager<PlayerManager>.Instance.Crew -= 1;
             BaseSingletonManager<UIManager>.Instance.MainMenu.UpdateHUD();
@@ -108,7 +108,7 @@ namespace LanleVan.OrionTrail.UI
             redShirtArray[BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count].sprite = emptyRedShirt;
 
             removeRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == 0 ? false : true;
-            addRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == 8 ? false : true;
+            addRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == MAX_RED_SHIRTS ? false : true;
 
             BaseSingletonManager<PlayerManager>.Instance.Crew += 1;
             BaseSingletonManager<UIManager>.Instance.MainMenu.UpdateHUD();

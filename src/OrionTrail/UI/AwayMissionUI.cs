@@ -45,18 +45,18 @@ namespace LanleVan.OrionTrail.UI
 
                 // Captain
                 redShirtImageComponents[0].enabled = false;
-                List<int> tmp0 = new List<int>();
+                List<int> prefabIndices = new List<int>();
                 for(int i = 0; i < redShirtImageComponents[1].Prefabs.Length; i += 1)
                 {
-                    tmp0.Add(i);
+                    prefabIndices.Add(i);
                 }
 
-                List<int> tmp1 = new List<int>();
-                while (tmp0.Count > 0)
+                List<int> shuffledIndices = new List<int>();
+                while (prefabIndices.Count > 0)
                 {
-                    int index = UnityEngine.Random.Range(0, tmp0.Count);
-                    tmp1.Add(tmp0[index]);
-                    tmp0.RemoveAt(index);
+                    int index = UnityEngine.Random.Range(0, prefabIndices.Count);
+                    shuffledIndices.Add(prefabIndices[index]);
+                    prefabIndices.RemoveAt(index);
                 }
 
                 for (int i = 0; i < redShirtUISets.Length; i += 1)
@@ -68,7 +68,7 @@ namespace LanleVan.OrionTrail.UI
                     {
                         // Randomize the image. Needs to be set before randomized animation
                         // Select random index
-                        redShirtImageComponents[i + 1].SetIndex(tmp1[i]);
+                        redShirtImageComponents[i + 1].SetIndex(shuffledIndices[i]);
 
                         Animator anim = redShirtImageComponents[i + 1].GetInstance<Animator>();
                         anim.SetInteger("away_index", -1);

@@ -157,11 +157,11 @@ namespace LanleVan.OrionTrail.UI
         {
             // For the first two seconds speed is 0 and the list is empty; the infinite endTimeLeft
             // keeps the empty-list countdown in Update from loading the level early.
-            var s = speed;
+            var savedSpeed = speed;
             speed = 0;
             endTimeLeft = float.PositiveInfinity;
             yield return new WaitForSeconds(2.0f);
-            speed = s;
+            speed = savedSpeed;
 
             activeTransforms.Add(creditSections[0]);
             endTimeLeft = endTime;

@@ -81,8 +81,7 @@ namespace LanleVan.OrionTrail.UI
             image.enabled = true;
 
             // The probability is scaled to a whole percent, e.g. 0.256 becomes "26%".
-            var str = string.Format("{0}%", Mathf.RoundToInt(p.Value*100));
-            this.riskDescription.text = str;
+            this.riskDescription.text = string.Format("{0}%", Mathf.RoundToInt(p.Value*100));
             this.riskDescription.color = OTSettings.GetRiskGradient(p.Value);
         }
 

@@ -236,9 +236,9 @@ namespace LanleVan.OrionTrail.UI {
                     awayMissionWarningText.text = string.Format("No officers available");
                     choiceButtons[0].interactable = false;
                 }
-                else if (PlayerManager.Instance.Crew < 8) {
+                else if (PlayerManager.Instance.Crew < EncounterManager.AWAY_MISSION_TEAM_MAX) {
                     awayMissionWarningText.transform.parent.gameObject.SetActive(true);
-                    awayMissionWarningText.text = string.Format("WARNING! Not enough Redshirts for a Full Away Team {0}/{1}", PlayerManager.Instance.Crew, 8);
+                    awayMissionWarningText.text = string.Format("WARNING! Not enough Redshirts for a Full Away Team {0}/{1}", PlayerManager.Instance.Crew, EncounterManager.AWAY_MISSION_TEAM_MAX);
                 }
             }
 
@@ -345,7 +345,7 @@ namespace LanleVan.OrionTrail.UI {
 
         bool _showingDescription;
 
-        internal void ShowEncounterResult(OTEncounterOutcome outcome, OTEncounterChoice choice, OTEncounter encounter, int bonus, int intResult, List<OTEncounterOutcomeType> outcomeTypes, List<OTEncounterOutcomeType> originalOutcomeTypes) {
+        internal void ShowEncounterResult(OTEncounterOutcome outcome, OTEncounterChoice choice, OTEncounter encounter, int bonus, int outcomeIndex, List<OTEncounterOutcomeType> outcomeTypes, List<OTEncounterOutcomeType> originalOutcomeTypes) {
             awayMissionWarningText.transform.parent.gameObject.SetActive(false);
             choiceGameObject.SetActive(false);
             spinnerGameObject.SetActive(true);
@@ -366,7 +366,7 @@ namespace LanleVan.OrionTrail.UI {
             if (choice.type == StatType.NONE || choice.type == StatType.Cancel) {
                 GoToResults();
             } else {
-                StartCoroutine(SetDiceFaces(choice.type, bonus, intResult, originalOutcomeTypes, outcomeTypes));
+                StartCoroutine(SetDiceFaces(choice.type, bonus, outcomeIndex, originalOutcomeTypes, outcomeTypes));
             }
         }
 
@@ -389,7 +389,7 @@ namespace LanleVan.OrionTrail.UI {
                 Transform diceGroupTransform = diceGridGroup.transform;
                 // mass-instantiate dice
                 for (int i = 0; i < 20; ++i) {
-                    Animator anim = ((GameObject)Instantiate(dicePrefab)).GetComponent<Animator>();
+                    Animator anim = Instantiate(dicePrefab).GetComponent<Animator>();
                     anim.transform.SetParent(diceGroupTransform);
 
                     diceGridGroupAnimators[i] = anim;
@@ -453,7 +453,7 @@ namespace LanleVan.OrionTrail.UI {
             }
         }
 
-        IEnumerator UpdateDiceFaces(List<Animator> dice, int bonus, List<OTEncounterOutcomeType> originalist, List<OTEncounterOutcomeType> updatedList, FlashOutcomeResult flash) {
+        IEnumerator UpdateDiceFaces(List<Animator> dice, int bonus, List<OTEncounterOutcomeType> originalList, List<OTEncounterOutcomeType> updatedList, FlashOutcomeResult flash) {
             rollerState = 0;
             spinnerButton.onClick.RemoveListener(GoToResults);
             spinnerButton.onClick.AddListener(BeginOrSkipRoll);
@@ -478,8 +478,8 @@ namespace LanleVan.OrionTrail.UI {
             yield return new WaitForSeconds(probabilityDriveAnimationInfo.initialDelay);
 
             int diceStateHash = Animator.StringToHash("dice_state");
-            for (int i = originalist.Count - 1; i >= 0; --i) {
-                if (originalist[i] == updatedList[i] || (originalist[i] != OTEncounterOutcomeType.Failure && updatedList[i] == OTEncounterOutcomeType.CriticalSuccess)) {
+            for (int i = originalList.Count - 1; i >= 0; --i) {
+                if (originalList[i] == updatedList[i] || (originalList[i] != OTEncounterOutcomeType.Failure && updatedList[i] == OTEncounterOutcomeType.CriticalSuccess)) {
                     continue;
                 }
 
@@ -508,8 +508,8 @@ namespace LanleVan.OrionTrail.UI {
             }
 
             // in case Redshirt are unable to survive
-            for (int i = originalist.Count - 1; i >= 0 && !EncounterManager.Instance.AwayMissionActive; --i) {
-                if (originalist[i] == updatedList[i] || updatedList[i] == OTEncounterOutcomeType.Success) {
+            for (int i = originalList.Count - 1; i >= 0 && !EncounterManager.Instance.AwayMissionActive; --i) {
+                if (originalList[i] == updatedList[i] || updatedList[i] == OTEncounterOutcomeType.Success) {
                     continue;
                 }
 
@@ -705,7 +705,7 @@ namespace LanleVan.OrionTrail.UI {
             }
         }
 
-        internal void ShowGraveStone(string p, string causeOfDeath, bool showGameOverOnClose = false) {
+        internal void ShowGraveStone(string graveName, string causeOfDeath, bool showGameOverOnClose = false) {
             if (gravestoneGameObject.gameObject.activeSelf) {
                 return;
             }
@@ -714,7 +714,7 @@ namespace LanleVan.OrionTrail.UI {
             MainPopupUI.Instance.Setup(string.Empty, string.Empty, null);
 
             gravestoneGameObject.SetActive(true);
-            graveStoneName.text = p;
+            graveStoneName.text = graveName;
             graveStoneText.text = causeOfDeath;
 
             if (showGameOverOnClose) {

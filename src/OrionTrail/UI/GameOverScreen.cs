@@ -90,18 +90,18 @@ namespace LanleVan.OrionTrail.UI {
             this.awayMissionsText.text = string.Format(this.awayMissionsText.text, awayMissionTotal);
             this.eventText.text = string.Format(this.eventText.text, encounterTotal);
             this.gravesText.text = string.Format(this.gravesText.text, gravesTotal);
-            StatType statType;
-            StatType statType2;
-            OTEncounterOutcomeType outcomeType;
-            OTEncounterOutcomeType outcomeType2;
-            TrackingManager.SetConclusionScreenText(this.valueTextFields, out outcomeType, out outcomeType2, out statType, out statType2);
+            StatType mainChoice;
+            StatType secondChoice;
+            OTEncounterOutcomeType mainOutcome;
+            OTEncounterOutcomeType secondOutcome;
+            TrackingManager.SetConclusionScreenText(this.valueTextFields, out mainOutcome, out secondOutcome, out mainChoice, out secondChoice);
             List<GraveStoneMessage> redShirtDeaths = TrackingManager.GetRedShirtDeaths();
             int deathIndex = 0;
             for(; deathIndex < redShirtDeaths.Count; deathIndex++) {
                 if(deathIndex >= this.orbituaryCasualtyNameSets.Count) {
-                    GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.orbituaryCasualtyNameSets[0]);
-                    gameObject.transform.SetParent(this.orbituaryCasualtyNameSets[0].transform.parent, false);
-                    this.orbituaryCasualtyNameSets.Add(gameObject);
+                    GameObject nameSet = UnityEngine.Object.Instantiate(this.orbituaryCasualtyNameSets[0]);
+                    nameSet.transform.SetParent(this.orbituaryCasualtyNameSets[0].transform.parent, false);
+                    this.orbituaryCasualtyNameSets.Add(nameSet);
                 }
                 this.SetCasualtyName(redShirtDeaths[deathIndex], this.orbituaryCasualtyNameSets[deathIndex]);
             }
@@ -116,11 +116,11 @@ namespace LanleVan.OrionTrail.UI {
             }
             BaseSingletonManager<UIManager>.Instance.MainMenu.ShowSuccessBridgeAnimation();
             OTSettings.SetGoodOutcome(this.congratText);
-            this.playerTitleText.text = this.gameOverTitleInformation.GetTitleAndRole(outcomeType, outcomeType2, statType, statType2);
+            this.playerTitleText.text = this.gameOverTitleInformation.GetTitleAndRole(mainOutcome, secondOutcome, mainChoice, secondChoice);
         }
-        private void SetCasualtyName(GraveStoneMessage grave, GameObject gameObject) {
-            gameObject.gameObject.SetActive(true);
-            Text[] componentsInChildren = gameObject.GetComponentsInChildren<Text>();
+        private void SetCasualtyName(GraveStoneMessage grave, GameObject nameSet) {
+            nameSet.gameObject.SetActive(true);
+            Text[] componentsInChildren = nameSet.GetComponentsInChildren<Text>();
             componentsInChildren[0].text = grave.name;
             componentsInChildren[1].text = grave.message;
         }
@@ -129,11 +129,11 @@ namespace LanleVan.OrionTrail.UI {
                 return;
             }
             float preferredHeight = LayoutUtility.GetPreferredHeight (this.orbituaryFitter);
-            float preferredHeight2 = LayoutUtility.GetPreferredHeight (this.orbituaryFitterParent);
+            float parentPreferredHeight = LayoutUtility.GetPreferredHeight (this.orbituaryFitterParent);
             Vector2 anchoredPosition = this.orbituaryFitter.anchoredPosition;
             anchoredPosition.y += Time.deltaTime * this.scrollSpeed;
             if(anchoredPosition.y > preferredHeight) {
-                anchoredPosition.y = -preferredHeight2;
+                anchoredPosition.y = -parentPreferredHeight;
             }
             this.orbituaryFitter.anchoredPosition = anchoredPosition;
         }
@@ -150,7 +150,7 @@ namespace LanleVan.OrionTrail.UI {
             this.goodOutcome = goodOutcome;
             this.headingString = reason;
             this.Show();
-            this.showCredits = (goodOutcome && BaseSingletonManager<UIManager>.Instance.StarMap.Mission.Rank == 6);
+            this.showCredits = (goodOutcome && BaseSingletonManager<UIManager>.Instance.StarMap.Mission.Rank == StarMapManager.FINAL_STAR_MAP_RANK);
         }
         [Serializable]
         public class GameOverColorSet {

@@ -163,7 +163,7 @@ namespace LanleVan.OrionTrail.UI {
             SoundManager.Play2DClip (this.awayMissionDisplay.sfxAwayMissionStatic, null, SaveLoadManager.SFXVolume);
             staticTransform.transform.parent.gameObject.SetActive (true);
             while (true) {
-                staticTransform.localPosition = new Vector3 ((float)Random.Range (-512, 512), (float)Random.Range (-512, 512), 0f);
+                staticTransform.localPosition = new Vector3 (Random.Range (-512, 512), Random.Range (-512, 512), 0f);
                 yield return new WaitForSeconds (delaysBetweenChange);
             }
         }
@@ -187,7 +187,7 @@ namespace LanleVan.OrionTrail.UI {
             SoundManager.Play2DClip (this.awayMissionDisplay.sfxAwayMissionStatic, null, SaveLoadManager.SFXVolume);
             this.staticTransform.transform.parent.gameObject.SetActive (true);
             while (count-- > 0) {
-                this.staticTransform.localPosition = new Vector3 ((float)Random.Range (-512, 512), (float)Random.Range (-512, 512), 0f);
+                this.staticTransform.localPosition = new Vector3 (Random.Range (-512, 512), Random.Range (-512, 512), 0f);
                 yield return new WaitForSeconds (delaysBetweenChange);
             }
             if (callback != null) {

@@ -133,9 +133,9 @@ namespace LanleVan.OrionTrail.UI
         public OTButton pdBtnMinus;
         public OTButton pdBtnPlus;
 
-        public void AdjustProbabilityDriveSpeed(int speed)
+        public void AdjustProbabilityDriveSpeed(int step)
         {
-            this.pdSpeedIndex = (pdSpeedLabels.Length + pdSpeedIndex + speed) % pdSpeedLabels.Length;
+            this.pdSpeedIndex = (pdSpeedLabels.Length + pdSpeedIndex + step) % pdSpeedLabels.Length;
             pdSpeedTextComponent.text = pdSpeedLabels[pdSpeedIndex];
             SaveLoadManager.PDSpeedIndex = pdSpeedIndex;
 

@@ -46,7 +46,7 @@ namespace LanleVan.OrionTrail.UI
                 {
                     return null;
                 }
-                _instance = (GameObject)Instantiate(Prefabs[Mathf.Clamp(_prefabIndex, 0, Prefabs.Length - 1)]);
+                _instance = Instantiate(Prefabs[Mathf.Clamp(_prefabIndex, 0, Prefabs.Length - 1)]);
                 _instance.transform.SetParent(transform, false);
                 _instance.transform.localPosition = offset;
                 _instance.SetActive(true);

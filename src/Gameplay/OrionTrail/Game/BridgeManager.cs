@@ -85,7 +85,7 @@ namespace LanleVan.Gameplay.OrionTrail.Game{
 		void AssignPalette(Officer officer, OfficerUILocator locator) {
 			locator.gameObject.SetActive(true);
 			Image image = locator.GetInstance<Image>();
-			Material newOfficerMat = (Material)Object.Instantiate(image.material);
+			Material newOfficerMat = Object.Instantiate(image.material);
 			if (officer.officerPalette != null) {
 				newOfficerMat.SetTexture("_PaletteTex", officer.officerPalette);
 			}
@@ -115,8 +115,8 @@ namespace LanleVan.Gameplay.OrionTrail.Game{
 		/// <summary>
 		/// Removes the Officer.
 		/// </summary>
-		internal void RemoveOfficer (int p) {
-			officerLocators[p].gameObject.SetActive (false);
+		internal void RemoveOfficer (int locatorIndex) {
+			officerLocators[locatorIndex].gameObject.SetActive (false);
 		}
 
 		/// <summary>

@@ -72,13 +72,13 @@ namespace LanleVan.OrionTrail.Inventory.Data
 
         internal Planet GetPlanet()
         {
-            Planet p = null;
+            Planet planet = null;
             if (planetPrefabs.Count > 0)
             {
                 int index = UnityEngine.Random.Range(0, planetPrefabs.Count);
-                p = planetPrefabs[index];
+                planet = planetPrefabs[index];
             }
-            return p;
+            return planet;
         }
 
         internal string GetName()
@@ -125,12 +125,12 @@ namespace LanleVan.OrionTrail.Inventory.Data
             return 0;
         }
 
-        internal string GetChoiceButtonText(string p, int i)
+        internal string GetChoiceButtonText(string originalText, int choiceIndex)
         {
             if (localizationFile == null)
-                return p;
+                return originalText;
 
-            return localizationFile.choices[i].buttonText;
+            return localizationFile.choices[choiceIndex].buttonText;
         }
     }
 
