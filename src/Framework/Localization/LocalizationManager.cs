@@ -108,8 +108,8 @@ namespace LanleVan.Framework.Localization {
         /// <remarks>Throws an exception if called before <see cref="SetLanguage"/>.</remarks>
         public string GetValue(string key)
         {
-            var hashedKey = PreLocalizationFilter(key);
-            return GetValue(key, string.Format(_DefaultValue, hashedKey));
+            var filteredKey = PreLocalizationFilter(key);
+            return GetValue(key, string.Format(_DefaultValue, filteredKey));
         }
 
         /// <summary>Get localization strings with the specified keys.</summary>

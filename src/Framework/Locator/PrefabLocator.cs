@@ -131,7 +131,7 @@ namespace LanleVan.Framework.Locator {
                 DestroyInstance();
             }
             _instancedPrefab = prefab;
-            _instance = (GameObject)Instantiate(prefab);
+            _instance = Instantiate(prefab);
             if (Application.isPlaying)
             {
                 _instance.ReparentTo(this.gameObject);

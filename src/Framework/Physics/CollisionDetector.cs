@@ -41,8 +41,8 @@ namespace LanleVan.Framework.Physics
                 // we need to wait to see if our collided object was recently activated
                 if (_collisions[i].collider != null)
                 {
-                    ActivationTracker collider = FindActivationTracker(_collisions[i]);
-                    if (collider != null && collider.IsActiveThisFrame)
+                    ActivationTracker tracker = FindActivationTracker(_collisions[i]);
+                    if (tracker != null && tracker.IsActiveThisFrame)
                     {
                         return true;
                     }

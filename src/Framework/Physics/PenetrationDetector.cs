@@ -44,13 +44,13 @@ namespace LanleVan.Framework.Physics
 
 					RaycastHit cast;
 					// Collider.Raycast tests only this object's collider. Example: testLength 1
-					// and the ray meets the surface at distance 0.7, so penetrationDemth is 0.3;
+					// and the ray meets the surface at distance 0.7, so penetrationDepth is 0.3;
 					// with maxPenetrationAllowed 0.2 that flags the frame.
 					if(this.collider.Raycast (new Ray(contact.point - contact.normal * variables.testLength, contact.normal), out cast, variables.testLength))
 					{
-						 float penetrationDemth = variables.testLength - cast.distance;
+						 float penetrationDepth = variables.testLength - cast.distance;
 
-						 if(penetrationDemth > variables.maxPenetrationAllowed)
+						 if(penetrationDepth > variables.maxPenetrationAllowed)
 						 {
 							penetrationOccurredThisFrame = true;
 							// One deep contact is enough, so the remaining contacts are skipped.

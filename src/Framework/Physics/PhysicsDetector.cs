@@ -68,15 +68,15 @@ namespace LanleVan.Framework.Physics
 		/// Matches exact types only, so a subclass of a listed type does not count. Only
 		/// MonoBehaviour components are examined, so built-in components never match.
 		/// </summary>
-		public bool HasAnyLegalComponent(GameObject go, Type[] t)
+		public bool HasAnyLegalComponent(GameObject go, Type[] componentTypes)
 		{
 			// Fast lookup version
 			MonoBehaviour[] mbs = go.GetComponents<MonoBehaviour>();
 			for(int i = 0; i < mbs.Length; ++i)
 			{
-				for(int j = 0; j < t.Length; ++j)
+				for(int j = 0; j < componentTypes.Length; ++j)
 				{
-					if(mbs[i].GetType() == t[j])
+					if(mbs[i].GetType() == componentTypes[j])
 					{
 						return true;
 					}

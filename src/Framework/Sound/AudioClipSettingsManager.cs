@@ -62,10 +62,10 @@ namespace LanleVan.Framework.Sound
 			audioLevelTable.Clear();
 		}
 
-		public void Add(string strKey, AudioClipSettings fVal)
+		public void Add(string strKey, AudioClipSettings settings)
 		{
 			// Throws on a key that already exists.
-			audioLevelTable.Add(strKey, fVal);
+			audioLevelTable.Add(strKey, settings);
 		}
 		
 		public void Remove(string strKey)

@@ -20,7 +20,7 @@ namespace LanleVan.Framework.Sound
 
         private static SoundDebugWindow instance;
 
-        private GUIStyle fontSize;
+        private GUIStyle labelStyle;
 
         private float scaleFactor = 3;
 
@@ -116,12 +116,12 @@ namespace LanleVan.Framework.Sound
         private void DrawAudioState(AudioState s, bool isHead, float x)
         {
 
-            if (fontSize == null)
+            if (labelStyle == null)
             {
 
 
-                fontSize = new GUIStyle();
-                fontSize.fontSize = 10;
+                labelStyle = new GUIStyle();
+                labelStyle.fontSize = 10;
             }
 
             var height = (s.Percent * 100) * scaleFactor;
@@ -144,9 +144,9 @@ namespace LanleVan.Framework.Sound
             OnGUIUtils.DrawBox(new Rect(x, Screen.height - (30 * scaleFactor), time * 50 * scaleFactor, 10 * scaleFactor), string.Empty,
                    Color.gray, Color.black);
 
-            GUI.Label(new Rect(x + (2 * scaleFactor), Screen.height - (28 * scaleFactor), 50 * scaleFactor, 20 * scaleFactor), clipName, fontSize);
+            GUI.Label(new Rect(x + (2 * scaleFactor), Screen.height - (28 * scaleFactor), 50 * scaleFactor, 20 * scaleFactor), clipName, labelStyle);
 
-            GUI.Label(new Rect(x + (2 * scaleFactor), Screen.height - (18 * scaleFactor), 50 * scaleFactor, 20 * scaleFactor), vol + string.Empty, fontSize);
+            GUI.Label(new Rect(x + (2 * scaleFactor), Screen.height - (18 * scaleFactor), 50 * scaleFactor, 20 * scaleFactor), vol + string.Empty, labelStyle);
         }
 
 

@@ -125,8 +125,7 @@ namespace LanleVan.Framework.Sound
                 }
             }
 
-            AudioClip clip = null;
-            FadeToMusic(clip, fadeTime, fadeTime, fadeTime, 1.0f, true);
+            FadeToMusic(null, fadeTime, fadeTime, fadeTime, 1.0f, true);
         }
 
         public void PlayMusic(AudioClip clip, bool loop = true, bool force = false)
@@ -407,7 +406,7 @@ namespace LanleVan.Framework.Sound
 
         private static int GetNumberOfClipsStartedWithinFrameWindow(AudioClip clip, int frameWindow)
         {
-            int drogheda = 0;
+            int count = 0;
 
             for(int i = 0; i < BaseSingletonManager<SoundManager>.Instance._oneOffSources.Length; ++i)
             {
@@ -419,20 +418,20 @@ namespace LanleVan.Framework.Sound
                     int startRange = Time.frameCount-frameWindow;
                     if(data.startFrame >= startRange)
                     {
-                        drogheda += 1;
+                        count += 1;
                     }
 
                 }
 
             }
 
-            return drogheda;
+            return count;
 
         }
 
         private static int GetNumberOfClipsPlaying(AudioClip clip)
         {
-            int drogheda = 0;
+            int count = 0;
 
             for(int i = 0; i < BaseSingletonManager<SoundManager>.Instance._oneOffSources.Length; ++i)
             {
@@ -440,11 +439,11 @@ namespace LanleVan.Framework.Sound
 
                 if(s != null && s.clip != null && s.clip == clip && s.isPlaying)
                 {
-                    drogheda += 1;
+                    count += 1;
                 }
 
             }
-            return drogheda;
+            return count;
         }
 
         IEnumerator InvokeWhenDone(AudioSource source, AudioClip clip, Action<AudioClip> doneCallback)

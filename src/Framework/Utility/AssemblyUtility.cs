@@ -60,10 +60,10 @@ namespace LanleVan.Framework.Utility
             InstanceSet<T> set = new InstanceSet<T>();
 
             // iterate through all assemblies
-            Assembly[] assmeblies = AppDomain.CurrentDomain.GetAssemblies();
-            for (int assemblyIDX = 0; assemblyIDX < assmeblies.Length; assemblyIDX++)
+            Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            for (int assemblyIDX = 0; assemblyIDX < assemblies.Length; assemblyIDX++)
             {
-                Type[] derivedTypes = GetTypes(assmeblies[assemblyIDX]).Where(type => type.IsSubclassOf(typeof(T))).ToArray();
+                Type[] derivedTypes = GetTypes(assemblies[assemblyIDX]).Where(type => type.IsSubclassOf(typeof(T))).ToArray();
                 for (int typeIDX = 0; typeIDX < derivedTypes.Length; typeIDX++)
                 {
                     if (!derivedTypes[typeIDX].IsAbstract)

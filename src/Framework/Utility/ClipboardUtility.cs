@@ -18,12 +18,10 @@ namespace LanleVan.Framework.Utility {
         }
 
         public static string GetClipboardData( ) {
-            string s = null;
             System.Type type = typeof(GUIUtility);
             PropertyInfo property;
             property = type.GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic);
-            s = property.GetValue(null, null) as string;
-            return s;
+            return property.GetValue(null, null) as string;
         }
     }
 

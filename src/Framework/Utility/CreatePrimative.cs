@@ -236,11 +236,11 @@ namespace LanleVan.Framework.Utility {
 			// use some hacky logic to get a Material::::
 			
 			// ouch...
-			GameObject cyl = GameObject.CreatePrimitive(PrimitiveType.Cube);
-			cyl.SetActive(false);
-			Material temp = cyl.renderer.sharedMaterial;
-			GameObject.DestroyImmediate(cyl);
-			go.renderer.sharedMaterial = temp;
+			GameObject cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
+			cube.SetActive(false);
+			Material material = cube.renderer.sharedMaterial;
+			GameObject.DestroyImmediate(cube);
+			go.renderer.sharedMaterial = material;
 			
 			if( addCollider )
 			{

@@ -65,10 +65,10 @@ namespace LanleVan.Framework.Utility
             // counter is rebuilt here.
             if (!_instance)
             {
-                GameObject f = new GameObject("_fpsCounter");
-                DontDestroyOnLoad(f);
+                GameObject go = new GameObject("_fpsCounter");
+                DontDestroyOnLoad(go);
 
-                _instance = f.AddComponent<FPSCounter>();
+                _instance = go.AddComponent<FPSCounter>();
             }
 
             _instance._showVisibly = showVisibly;

@@ -82,9 +82,9 @@ namespace LanleVan.Framework.Utility
         // Private methods
         private void HideAllFrames()
         {
-            foreach (GameObject anim in this.frames)
+            foreach (GameObject frame in this.frames)
             {
-                anim.GetComponent<Renderer>().enabled = false;
+                frame.GetComponent<Renderer>().enabled = false;
             }
         }
     }

@@ -33,12 +33,12 @@ namespace LanleVan.Framework.WebClient
             ParseHeaders(lines);
         }
 
-        private void ParseStatusLine(string requestLine)
+        private void ParseStatusLine(string statusLine)
         {
-            string[] values = requestLine.Split(new char[] { ' ' }, 3);
+            string[] values = statusLine.Split(new char[] { ' ' }, 3);
             if (values.Length != 3)
             {
-                throw new Exception("Invalid HTTP status line format! Received: " + requestLine);
+                throw new Exception("Invalid HTTP status line format! Received: " + statusLine);
             }
 
             this.ProtocalVersion = values[0];
@@ -51,15 +51,15 @@ namespace LanleVan.Framework.WebClient
             for (int i = 1; i < headerData.Count; ++i)
             {
                 string line = headerData[i];
-                int statePos = line.IndexOf(':');
-                if (statePos == -1)
+                int colonPos = line.IndexOf(':');
+                if (colonPos == -1)
                 {
                     throw new Exception("Invalid HTTP header format!");
                 }
 
-                string key = line.Substring(0, statePos);
+                string key = line.Substring(0, colonPos);
 
-                int valuePos = statePos + 1;
+                int valuePos = colonPos + 1;
                 while (valuePos < line.Length && line[valuePos] == ' ')
                 {
                     valuePos += 1;

@@ -66,14 +66,14 @@ namespace LanleVan.Framework.WebClient
                         case '\r':
                             // need to check and see for CRLF
                             int next = i + 1;
-                            bool lineInEx = (lastByte == 13 && c == '\n');       // \r from the previous read followed by \n
+                            bool splitLineEnd = (lastByte == 13 && c == '\n');       // \r from the previous read followed by \n
                             bool lineEnd = (data[i] == 13 && next < size && data[next] == 10);      // \r followed by \n
 
-                            if (lineInEx || lineEnd)
+                            if (splitLineEnd || lineEnd)
                             {
                                 // append remaining data, and drop the \r kept from the previous read
                                 lineBuffer.Append(Encoding.ASCII.GetString(data, start, i - start));
-                                if (lineInEx)
+                                if (splitLineEnd)
                                 {
                                     lineBuffer.Length -= 1;
                                 }
@@ -150,8 +150,8 @@ namespace LanleVan.Framework.WebClient
             {
                 return false;
             }
-            char firstChar = line[0]; ;
-            return firstChar == (char)' ' || firstChar == (char)'\t';
+            char firstChar = line[0];
+            return firstChar == ' ' || firstChar == '\t';
         }
 
         public void InsertLine(List<string> lines, ref string line)
@@ -159,7 +159,7 @@ namespace LanleVan.Framework.WebClient
             if (lines.Count > 0 && IsLineContinuation(ref line))
             {
                 int lastIndex = lines.Count - 1;
-                lines[lastIndex] = lines[lastIndex] + line.Substring((int)1);
+                lines[lastIndex] = lines[lastIndex] + line.Substring(1);
             }
             else
             {

@@ -72,8 +72,7 @@ namespace LanleVan.Framework.JIRA.Issue
 		private T DeserialzeResponse<T>(string text) where T : new()
 		{
 			try {
-				var t = _serializer.Deserialize<T>(text);
-				return t;
+				return _serializer.Deserialize<T>(text);
 			} catch(System.Exception e)  {
 				Debug.LogError (string.Format ("{0}\n{1}\n", e.Message, e.StackTrace));
 				return default(T);
