@@ -8,7 +8,7 @@ using LanleVan.Framework.IO;
 using LanleVan.Framework.Level;
 using LanleVan.Framework.Localization;
 using LanleVan.Framework.Locator;
-using LanleVan.Framework.Locator.Propertiess;
+using LanleVan.Framework.Locator.Properties;
 using LanleVan.Framework.Plugin;
 using LanleVan.Framework.ScriptableObjectHelper;
 using LanleVan.Framework.Sound;

@@ -1,6 +1,6 @@
 using System;
 
-namespace LanleVan.Framework.Locator.Propertiess
+namespace LanleVan.Framework.Locator.Properties
 {
     [PrefabLocatorPropertyDataType(typeof(Int32))]
     public class PrefabLocatorPropertyInt32 : PrefabLocatorPropertyGeneric<Int32>
