@@ -67,7 +67,7 @@ public class ResourceSelector : Menu
 
     public void OnLaunchPressed()
     {
-        if(!BaseSingletonManager<UIManager>.Instance.EncounterUI.ChoiceButtonsReady)
+        if(!UIManager.Instance.EncounterUI.ChoiceButtonsReady)
         {
             return;
         }
@@ -118,7 +118,7 @@ public class ResourceSelector : Menu
             }
         };
 
-		BaseSingletonManager<EncounterManager>.Instance.ParseResults(
+		EncounterManager.Instance.ParseResults(
 			0.1f,
 			outcomeDict,
             new List<InventoryItem>(),
@@ -136,9 +136,9 @@ public class ResourceSelector : Menu
 			var sellStat = resourcePanels[i].stats;
 			var statIsOnSale = sellStat == statOnSale;
 			var statValue = GetStatValue(sellStat);
-			var hasEnoughToBuy = BaseSingletonManager<PlayerManager>.Instance.CurrentShip[sellStat] >= statValue;
+			var hasEnoughToBuy = PlayerManager.Instance.CurrentShip[sellStat] >= statValue;
 
-            Debug.Log("HAS ENOUGH:  " + sellStat + ", " + BaseSingletonManager<PlayerManager>.Instance.CurrentShip[sellStat] + ", " + statValue);
+            Debug.Log("HAS ENOUGH:  " + sellStat + ", " + PlayerManager.Instance.CurrentShip[sellStat] + ", " + statValue);
 
             if (reset)
             {

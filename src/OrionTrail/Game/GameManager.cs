@@ -81,8 +81,8 @@ namespace LanleVan.OrionTrail.Game
 			{
 				Log.Debug("Entering: " + FSM.NextState + " from " + FSM.PreviousState);
 				
-				BaseSingletonManager<UIManager>.Instance.MainMenu.Hide();
-				BaseSingletonManager<UIManager>.Instance.ShowTitleScreen();
+				UIManager.Instance.MainMenu.Hide();
+				UIManager.Instance.ShowTitleScreen();
 			}
 
 			public override void Exit()
@@ -102,9 +102,9 @@ namespace LanleVan.OrionTrail.Game
 				try
 				{
 				#endif
-					BaseSingletonManager<UIManager>.Instance.MainMenu.Hide();
-					BaseSingletonManager<EncounterManager>.Instance.StartMissionSelection();
-					BaseSingletonManager<UIManager>.Instance.MainMenu.ShowIdleBridgeAnimation();
+					UIManager.Instance.MainMenu.Hide();
+					EncounterManager.Instance.StartMissionSelection();
+					UIManager.Instance.MainMenu.ShowIdleBridgeAnimation();
 				#if !UNITY_FLASH
 				}
 				catch (Exception ex)
@@ -128,17 +128,17 @@ namespace LanleVan.OrionTrail.Game
 			{
 				Log.Debug("Entering: " + FSM.NextState + " from " + FSM.PreviousState);
 
-				BaseSingletonManager<UIManager>.Instance.MainMenu.ShowIdleBridgeAnimation();
-				BaseSingletonManager<UIManager>.Instance.MainMenu.Show();
-				BaseSingletonManager<UIManager>.Instance.MainMenu.UpdateHUD();
-				BaseSingletonManager<EncounterManager>.Instance.StartCaptainSelection();
+				UIManager.Instance.MainMenu.ShowIdleBridgeAnimation();
+				UIManager.Instance.MainMenu.Show();
+				UIManager.Instance.MainMenu.UpdateHUD();
+				EncounterManager.Instance.StartCaptainSelection();
 			}
 
 			public override void Exit()
 			{
 				Log.Debug("Exiting: " + FSM.CurrentState + " to " + FSM.NextState);
 
-				BaseSingletonManager<UIManager>.Instance.MainMenu.UpdateHUD();
+				UIManager.Instance.MainMenu.UpdateHUD();
 			}
 		}
 
@@ -156,7 +156,7 @@ namespace LanleVan.OrionTrail.Game
 			{
 				Log.Debug("Exiting: " + FSM.CurrentState + " to " + FSM.NextState);
 
-				BaseSingletonManager<UIManager>.Instance.MainMenu.UpdateHUD();
+				UIManager.Instance.MainMenu.UpdateHUD();
 			}
 		}
 
@@ -169,16 +169,16 @@ namespace LanleVan.OrionTrail.Game
             {
                 Log.Debug("Entering: " + FSM.NextState + " from " + FSM.PreviousState);
 
-				BaseSingletonManager<UIManager>.Instance.MainMenu.ShowIdleBridgeAnimation();
-				BaseSingletonManager<UIManager>.Instance.MainMenu.Show();
-				BaseSingletonManager<EncounterManager>.Instance.StartOfficerSelection();
+				UIManager.Instance.MainMenu.ShowIdleBridgeAnimation();
+				UIManager.Instance.MainMenu.Show();
+				EncounterManager.Instance.StartOfficerSelection();
             }
 
             public override void Exit()
             {
                 Log.Debug("Exiting: " + FSM.CurrentState + " to " + FSM.NextState);
 
-				BaseSingletonManager<UIManager>.Instance.MainMenu.UpdateHUD();
+				UIManager.Instance.MainMenu.UpdateHUD();
             }
         }
 
@@ -190,15 +190,15 @@ namespace LanleVan.OrionTrail.Game
             {
                 Log.Debug("Entering: " + FSM.NextState + " from " + FSM.PreviousState);
 
-				BaseSingletonManager<UIManager>.Instance.MainMenu.ShowIdleBridgeAnimation();
-				BaseSingletonManager<UIManager>.Instance.MainMenu.Show();
+				UIManager.Instance.MainMenu.ShowIdleBridgeAnimation();
+				UIManager.Instance.MainMenu.Show();
             }
 
             public override void Exit()
             {
                 Log.Debug("Exiting: " + FSM.CurrentState + " to " + FSM.NextState);
 
-				BaseSingletonManager<UIManager>.Instance.MainMenu.UpdateHUD();
+				UIManager.Instance.MainMenu.UpdateHUD();
             }
         }
 
@@ -210,9 +210,9 @@ namespace LanleVan.OrionTrail.Game
 			{
 				Log.Debug("Entering: " + FSM.NextState + " from " + FSM.PreviousState);
 
-				BaseSingletonManager<UIManager>.Instance.MainMenu.ShowIdleBridgeAnimation();
-				BaseSingletonManager<UIManager>.Instance.MainMenu.Show();
-				BaseSingletonManager<UIManager>.Instance.StarMap.BeginTraveling();
+				UIManager.Instance.MainMenu.ShowIdleBridgeAnimation();
+				UIManager.Instance.MainMenu.Show();
+				UIManager.Instance.StarMap.BeginTraveling();
 			}
 
 			public override void Exit()
@@ -229,8 +229,8 @@ namespace LanleVan.OrionTrail.Game
 			{
 				Log.Debug("Entering: " + FSM.NextState + " from " + FSM.PreviousState);
 				
-				BaseSingletonManager<UIManager>.Instance.MainMenu.ShowAlarmBridgeAnimation();
-				BaseSingletonManager<UIManager>.Instance.MainMenu.Show();
+				UIManager.Instance.MainMenu.ShowAlarmBridgeAnimation();
+				UIManager.Instance.MainMenu.Show();
 			}
 			
 			public override void Exit()
@@ -327,9 +327,9 @@ namespace LanleVan.OrionTrail.Game
 		
 		public void StartNewGame()
 		{
-			BaseSingletonManager<EncounterManager>.Instance.Reset();
-			BaseSingletonManager<PlayerManager>.Instance.Reset();
-			BaseSingletonManager<GameManager>.Instance.FSM.Request(GameState.PickingMission);
+			EncounterManager.Instance.Reset();
+			PlayerManager.Instance.Reset();
+			GameManager.Instance.FSM.Request(GameState.PickingMission);
 		}
 
 		public void OnGameOver(string reason, bool goodOutcome)

@@ -72,7 +72,7 @@ public class MainApplication : MonoBehaviour {
 
         //UI manager
         GlobalManager.Register<UIManager>(go);
-        BaseSingletonManager<UIManager>.Instance.Setup(this);
+        UIManager.Instance.Setup(this);
 		
 		//player manager
 		GlobalManager.Register<PlayerManager>(go);
@@ -124,12 +124,12 @@ public class MainApplication : MonoBehaviour {
         #endregion Wait Until Ready
         
         //show the title screen
-        BaseSingletonManager<GameManager>.Instance.FSM.Request(GameManager.GameState.ShowingTitleScreen);
+        GameManager.Instance.FSM.Request(GameManager.GameState.ShowingTitleScreen);
 
         if (goToLevelSelect)
         {
-            BaseSingletonManager<UIManager>.Instance.TitleMenuUI.OnAnyKey(false);
-            BaseSingletonManager<UIManager>.Instance.TitleMenuUI.OnPlay(false);
+            UIManager.Instance.TitleMenuUI.OnAnyKey(false);
+            UIManager.Instance.TitleMenuUI.OnPlay(false);
         }
         goToLevelSelect = false;
 

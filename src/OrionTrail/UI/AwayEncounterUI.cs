@@ -50,7 +50,7 @@ namespace LanleVan.OrionTrail.UI
         {
             base.Show();
 
-            beginMissionButton.data = BaseSingletonManager<EncounterManager>.Instance.CurrentEncounter;
+            beginMissionButton.data = EncounterManager.Instance.CurrentEncounter;
             addRedShirt.interactable = true;
             removeRedShirt.interactable = false;
             RedShirtPercentText.text = string.Format("0 / {0}", MAX_RED_SHIRTS);
@@ -81,37 +81,37 @@ namespace LanleVan.OrionTrail.UI
 
         public void OnRedShirtAdd(OTButton button)
         {
-            RedShirt result = BaseSingletonManager<EncounterManager>.Instance.AddRedShirt();
+            RedShirt result = EncounterManager.Instance.AddRedShirt();
             redShirtInfo.ApplyRedShirt(result);
 
-            RedShirtPercentText.text = string.Format("{0} / {1}", BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count, MAX_RED_SHIRTS);
+            RedShirtPercentText.text = string.Format("{0} / {1}", EncounterManager.Instance.currentRedShirtList.Count, MAX_RED_SHIRTS);
 
             // Set image to filled.
             // Count - 1 because the encounter manager will add the redshirt but doesn't return the index.
-            redShirtArray[BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count - 1].sprite = redShirtSprite;
+            redShirtArray[EncounterManager.Instance.currentRedShirtList.Count - 1].sprite = redShirtSprite;
 
-            removeRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == 0 ? false : true;
-            addRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == MAX_RED_SHIRTS ? false : true;
+            removeRedShirt.interactable = EncounterManager.Instance.currentRedShirtList.Count == 0 ? false : true;
+            addRedShirt.interactable = EncounterManager.Instance.currentRedShirtList.Count == MAX_RED_SHIRTS ? false : true;
 
-            BaseSingletonManager<PlayerManager>.Instance.Crew -= 1;
-            BaseSingletonManager<UIManager>.Instance.MainMenu.UpdateHUD();
+            PlayerManager.Instance.Crew -= 1;
+            UIManager.Instance.MainMenu.UpdateHUD();
         }
 
         public void OnRedShirtRemove(OTButton button)
         {
-            BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.RemoveAt(BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count - 1);
+            EncounterManager.Instance.currentRedShirtList.RemoveAt(EncounterManager.Instance.currentRedShirtList.Count - 1);
 
-            RedShirtPercentText.text = string.Format("{0} / {1}", BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count, MAX_RED_SHIRTS);
+            RedShirtPercentText.text = string.Format("{0} / {1}", EncounterManager.Instance.currentRedShirtList.Count, MAX_RED_SHIRTS);
             redShirtInfo.redShirtText.text = string.Empty;
 
             // Set image to empty.
-            redShirtArray[BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count].sprite = emptyRedShirt;
+            redShirtArray[EncounterManager.Instance.currentRedShirtList.Count].sprite = emptyRedShirt;
 
-            removeRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == 0 ? false : true;
-            addRedShirt.interactable = BaseSingletonManager<EncounterManager>.Instance.currentRedShirtList.Count == MAX_RED_SHIRTS ? false : true;
+            removeRedShirt.interactable = EncounterManager.Instance.currentRedShirtList.Count == 0 ? false : true;
+            addRedShirt.interactable = EncounterManager.Instance.currentRedShirtList.Count == MAX_RED_SHIRTS ? false : true;
 
-            BaseSingletonManager<PlayerManager>.Instance.Crew += 1;
-            BaseSingletonManager<UIManager>.Instance.MainMenu.UpdateHUD();
+            PlayerManager.Instance.Crew += 1;
+            UIManager.Instance.MainMenu.UpdateHUD();
         }
 
         internal void SetCaptain(Officer AwayMissionOfficer)

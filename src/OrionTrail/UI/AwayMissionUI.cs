@@ -61,7 +61,7 @@ namespace LanleVan.OrionTrail.UI
 
                 for (int i = 0; i < redShirtUISets.Length; i += 1)
                 {
-                    redShirtImageComponents[i + 1].enabled = BaseSingletonManager<EncounterManager>.Instance.SetRedShirtName(redShirtUISets[i], i);
+                    redShirtImageComponents[i + 1].enabled = EncounterManager.Instance.SetRedShirtName(redShirtUISets[i], i);
 
                     // Set the image based on if the redshirt is enabled.
                     if (redShirtImageComponents[i + 1].enabled)
@@ -100,7 +100,7 @@ namespace LanleVan.OrionTrail.UI
         {
             yield return new WaitForSeconds(delay);
 
-            BaseSingletonManager<UIManager>.Instance.StarMap.StartCoroutine(BaseSingletonManager<UIManager>.Instance.StarMap.TogglePlanetBackdrop(totalTime * 0.5f, totalTime * 0.5f, start, backdropSprite));
+            UIManager.Instance.StarMap.StartCoroutine(UIManager.Instance.StarMap.TogglePlanetBackdrop(totalTime * 0.5f, totalTime * 0.5f, start, backdropSprite));
             Framework.Sound.SoundManager.Play2DClip(start ? sfxAwayMissionStart : sfxAwayMissionEnd, null, SaveLoad.SaveLoadManager.SFXVolume);
 
             float time = 0;
@@ -122,7 +122,7 @@ namespace LanleVan.OrionTrail.UI
                     {
                         if (start)
                         {
-                            OfficerUILocator officer = BaseSingletonManager<UIManager>.Instance.Bridge.officerLocators[BaseSingletonManager<EncounterManager>.Instance.AwayMissionOfficer.bridgeOfficerIndex];
+                            OfficerUILocator officer = UIManager.Instance.Bridge.officerLocators[EncounterManager.Instance.AwayMissionOfficer.bridgeOfficerIndex];
                             Animator officerAnim = officer.GetInstance<Animator>();
                             officerAnim.SetInteger("state", -1);
                             officerAnim.SetTrigger("away");
@@ -186,7 +186,7 @@ namespace LanleVan.OrionTrail.UI
 
         internal void UpdateUI()
         {
-            if (BaseSingletonManager<EncounterManager>.Instance.AwayMissionOfficer == null)
+            if (EncounterManager.Instance.AwayMissionOfficer == null)
             {
                 transitioned = false;
             }
@@ -196,10 +196,10 @@ namespace LanleVan.OrionTrail.UI
                 return;
             }
 
-            officerImage.sprite = BaseSingletonManager<EncounterManager>.Instance.AwayMissionOfficer.Image;
+            officerImage.sprite = EncounterManager.Instance.AwayMissionOfficer.Image;
             for (int i = 0; i < hearts.Length; i += 1)
             {
-                hearts[i].sprite = SO.OTSettings.GetHeart((BaseSingletonManager<EncounterManager>.Instance.AwayMissionOfficer[StatType.Health] > i));
+                hearts[i].sprite = SO.OTSettings.GetHeart((EncounterManager.Instance.AwayMissionOfficer[StatType.Health] > i));
             }
             officerImage.transform.parent.gameObject.SetActive(true);
         

@@ -78,7 +78,7 @@ namespace LanleVan.OrionTrail.UI {
             base.gameObject.SetActive(true);
             this.IsDisplayed = true;
             TransitionManager.RotateTransition(base.transform, new Vector3(0f, 0f, -720f), 0.1f, 0.5f, null);
-            TransitionManager.ScaleTransition(base.transform, new Vector3(0f, 0f, 0f), 0.1f, 0.5f, false, BaseSingletonManager<UIManager>.Instance.OptionsMenu.windowOpenSFX);
+            TransitionManager.ScaleTransition(base.transform, new Vector3(0f, 0f, 0f), 0.1f, 0.5f, false, UIManager.Instance.OptionsMenu.windowOpenSFX);
             this.heading.text = this.headingString;
             int awayMissionTotal;
             int encounterTotal;
@@ -114,7 +114,7 @@ namespace LanleVan.OrionTrail.UI {
                 OTSettings.SetBadOutcome(this.congratText, this.playerTitleText);
                 return;
             }
-            BaseSingletonManager<UIManager>.Instance.MainMenu.ShowSuccessBridgeAnimation();
+            UIManager.Instance.MainMenu.ShowSuccessBridgeAnimation();
             OTSettings.SetGoodOutcome(this.congratText);
             this.playerTitleText.text = this.gameOverTitleInformation.GetTitleAndRole(mainOutcome, secondOutcome, mainChoice, secondChoice);
         }
@@ -150,7 +150,7 @@ namespace LanleVan.OrionTrail.UI {
             this.goodOutcome = goodOutcome;
             this.headingString = reason;
             this.Show();
-            this.showCredits = (goodOutcome && BaseSingletonManager<UIManager>.Instance.StarMap.Mission.Rank == StarMapManager.FINAL_STAR_MAP_RANK);
+            this.showCredits = (goodOutcome && UIManager.Instance.StarMap.Mission.Rank == StarMapManager.FINAL_STAR_MAP_RANK);
         }
         [Serializable]
         public class GameOverColorSet {

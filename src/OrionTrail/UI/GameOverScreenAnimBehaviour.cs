@@ -11,7 +11,7 @@ namespace LanleVan.OrionTrail.UI {
         public AudioClip statClip;
         public AudioClip titleClip;
         public void PlayMedalSFX() {
-            SoundManager.Play2DClip((!BaseSingletonManager<UIManager>.Instance.GameOverScreen.goodOutcome) ? this.coffinSFXClip : this.medalSFXClip, null, SaveLoadManager.SFXVolume);
+            SoundManager.Play2DClip((!UIManager.Instance.GameOverScreen.goodOutcome) ? this.coffinSFXClip : this.medalSFXClip, null, SaveLoadManager.SFXVolume);
         }
         public void PlayStatClip() {
             SoundManager.Play2DClip(this.statClip, null, SaveLoadManager.SFXVolume);

@@ -195,13 +195,13 @@ namespace LanleVan.OrionTrail.UI {
             }
             this.staticTransform.transform.parent.gameObject.SetActive (false);
 
-            BaseSingletonManager<UIManager>.Instance.StarMap.travelFreeze = float.NegativeInfinity;
+            UIManager.Instance.StarMap.travelFreeze = float.NegativeInfinity;
 
-            while(BaseSingletonManager<UIManager>.Instance.EncounterUI.gravestoneGameObject.activeInHierarchy) {
+            while(UIManager.Instance.EncounterUI.gravestoneGameObject.activeInHierarchy) {
                 yield return new WaitForEndOfFrame();
             }
 
-            BaseSingletonManager<UIManager>.Instance.StarMap.travelFreeze = -1;
+            UIManager.Instance.StarMap.travelFreeze = -1;
         }
 
         /// <summary>
@@ -221,22 +221,22 @@ namespace LanleVan.OrionTrail.UI {
                 }
 
             }
-            UpdateOfficerUI (BaseSingletonManager<PlayerManager>.Instance.CurrentCaptain, 0);
+            UpdateOfficerUI (PlayerManager.Instance.CurrentCaptain, 0);
             for (int i = 1; i < OfficersCardList.Count; ++i) {
-                if (BaseSingletonManager<PlayerManager>.Instance.CurrentOfficers != null
-                    && i - 1 < BaseSingletonManager<PlayerManager>.Instance.CurrentOfficers.Count) {
-                    UpdateOfficerUI (BaseSingletonManager<PlayerManager>.Instance.CurrentOfficers[i - 1], i);
+                if (PlayerManager.Instance.CurrentOfficers != null
+                    && i - 1 < PlayerManager.Instance.CurrentOfficers.Count) {
+                    UpdateOfficerUI (PlayerManager.Instance.CurrentOfficers[i - 1], i);
                 }
                 else {
                     UpdateOfficerUI (null, i);
                 }
             }
             for (int i = 0; i < this.equipmentCardList.Count; ++i) {
-                if (BaseSingletonManager<PlayerManager>.Instance.CurrentEquipment != null
-                    && i < BaseSingletonManager<PlayerManager>.Instance.CurrentEquipment.Count) {
-                    this.equipmentCardList[i].SetData(BaseSingletonManager<PlayerManager>.Instance.CurrentEquipment[i], null);
+                if (PlayerManager.Instance.CurrentEquipment != null
+                    && i < PlayerManager.Instance.CurrentEquipment.Count) {
+                    this.equipmentCardList[i].SetData(PlayerManager.Instance.CurrentEquipment[i], null);
                     this.equipmentCardList[i].gameObject.SetActive(true);
-                    this.equipmentPortraits[i].sprite = BaseSingletonManager<PlayerManager>.Instance.CurrentEquipment[i].Image;
+                    this.equipmentPortraits[i].sprite = PlayerManager.Instance.CurrentEquipment[i].Image;
                     this.equipmentPortraits[i].gameObject.SetActive(true);
                 }
                 else {
@@ -244,12 +244,12 @@ namespace LanleVan.OrionTrail.UI {
                     this.equipmentCardList[i].gameObject.SetActive(false);
                 }
             }
-            if (BaseSingletonManager<EncounterManager>.Instance.AwayMissionActive) {
+            if (EncounterManager.Instance.AwayMissionActive) {
                 this.awayMissionDisplay.UpdateUI ();
             }
 
             this.statPanel.UpdateValues ();
-            this.encounterStatPanel.statItem = BaseSingletonManager<EncounterManager>.Instance.AwayMissionOfficer;
+            this.encounterStatPanel.statItem = EncounterManager.Instance.AwayMissionOfficer;
             this.encounterStatPanel.UpdateValues ();
         }
         /// <summary>
@@ -351,19 +351,19 @@ namespace LanleVan.OrionTrail.UI {
         }
 
         public void ShowSuccessBridgeAnimation () {
-            BaseSingletonManager<UIManager>.Instance.Bridge.SetState (-1, "celebrate");
+            UIManager.Instance.Bridge.SetState (-1, "celebrate");
         }
 
         public void ShowIdleBridgeAnimation () {
-            BaseSingletonManager<UIManager>.Instance.Bridge.SetState (0, string.Empty);
+            UIManager.Instance.Bridge.SetState (0, string.Empty);
         }
 
         public void ShowAlarmBridgeAnimation () {
-            BaseSingletonManager<UIManager>.Instance.Bridge.SetState (-1, "emergency");
+            UIManager.Instance.Bridge.SetState (-1, "emergency");
         }
 
         public void ShowOptionsFromGame () {
-            BaseSingletonManager<UIManager>.Instance.OptionsMenu.Show ();
+            UIManager.Instance.OptionsMenu.Show ();
         }
 
         internal void PlayResultSFX (FlashOutcomeResult flashResult) {

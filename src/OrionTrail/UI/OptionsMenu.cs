@@ -59,7 +59,7 @@ namespace LanleVan.OrionTrail.UI
             fullScreenToggle.isOn = SaveLoadManager.InFullScreen;
             sfxSlider.value = SaveLoadManager.SFXVolume;
             bgmSlider.value = SaveLoadManager.MusicVolume;
-            mainMenuBtn.gameObject.SetActive(BaseSingletonManager<GameManager>.Instance.FSM.CurrentState != GameManager.GameState.ShowingTitleScreen);
+            mainMenuBtn.gameObject.SetActive(GameManager.Instance.FSM.CurrentState != GameManager.GameState.ShowingTitleScreen);
             resetSaveDataBtn.gameObject.SetActive(!mainMenuBtn.gameObject.activeSelf);
 
             resolutionList = new List<Resolution>(Screen.resolutions);

@@ -103,7 +103,7 @@ namespace LanleVan.OrionTrail.UI
                 descriptionPanel.gameObject.SetActive(!descriptionPanel.gameObject.activeSelf);
                 Messenger.Send<Transform, Vector3>(PLANET_FOCUS, transform, viewOffset);
 
-				if (BaseSingletonManager<PlayerManager>.Instance.Fuel <=0)
+				if (PlayerManager.Instance.Fuel <=0)
                 {
 					setCourseGameObject.gameObject.SetActive(false);
 				}
@@ -119,7 +119,7 @@ namespace LanleVan.OrionTrail.UI
 
         public override void OnBtnPressed()
         {
-            if(BaseSingletonManager<UIManager>.Instance.StarMap.IsTraveling || BaseSingletonManager<GameManager>.Instance.FSM.CurrentState == GameManager.GameState.Encounter)
+            if(UIManager.Instance.StarMap.IsTraveling || GameManager.Instance.FSM.CurrentState == GameManager.GameState.Encounter)
 			{
 				return;
             }

@@ -51,7 +51,7 @@ namespace LanleVan.Gameplay.OrionTrail.Game{
 		}
 
 		void SetHullValue () {
-			bool onFire = !BaseSingletonManager<UIManager>.Instance.MainMenu.statPanel.IsAboveCriticalValue (StatType.Hull);
+			bool onFire = !UIManager.Instance.MainMenu.statPanel.IsAboveCriticalValue (StatType.Hull);
 			fireAnimator.SetBool (_onFireHash, onFire);
 			bonesAnimator.SetBool (_onFireHash, onFire);
 		}
