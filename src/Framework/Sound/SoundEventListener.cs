@@ -117,7 +117,7 @@ namespace LanleVan.Framework.Sound
 				return;
 			}
 
-			if (!BaseSingletonManager<SoundManager>.InstanceExists && style == SoundEventPlayStyle.PlayOnSoundManager)
+			if (!SoundManager.InstanceExists && style == SoundEventPlayStyle.PlayOnSoundManager)
 			{
 
 				Log.Warning(go, "{0} is attempting to play sound before SoundManager is ready.", go == null ? "null" : go.GetNodePath());

@@ -48,13 +48,13 @@ namespace LanleVan.Framework.Sound
         public static void Volume(float v)
         {
             Log.Debug(null, "volume " + v);
-            BaseSingletonManager<SoundManager>.Instance.volume = v;
+            Instance.volume = v;
             AudioListener.volume = v;
             PlayerPrefs.SetFloat("SoundManager_GlobalVolume", v);
         }
 
         public static void Volume(AudioTypes type, float v) {
-            BaseSingletonManager<SoundManager>.Instance._audioTypesToCollections[(int)type].Volume = v;
+            Instance._audioTypesToCollections[(int)type].Volume = v;
             PlayerPrefs.SetFloat(string.Format("SoundManager_{0}Volume", type.ToString()), v);
 
             if (type == AudioTypes.Music) {
@@ -63,7 +63,7 @@ namespace LanleVan.Framework.Sound
         }
 
         public static float GetVolume(AudioTypes type) {
-            return BaseSingletonManager<SoundManager>.Instance._audioTypesToCollections[(int)type].Volume;
+            return Instance._audioTypesToCollections[(int)type].Volume;
         }
 
         public static float GetVolume() {
@@ -73,9 +73,9 @@ namespace LanleVan.Framework.Sound
         public static void OnSceneCleanup()
         {
             Log.Debug(null, "Sound Cleanup");
-            for(int i = 0; i < BaseSingletonManager<SoundManager>.Instance._oneOffSources.Length; ++i)
+            for(int i = 0; i < Instance._oneOffSources.Length; ++i)
             {
-                AudioSource audio = BaseSingletonManager<SoundManager>.Instance._oneOffSources[i];
+                AudioSource audio = Instance._oneOffSources[i];
 
                 audio.Stop();
                 audio.clip = null;
@@ -85,8 +85,8 @@ namespace LanleVan.Framework.Sound
 
         public override void OnLevelLoadComplete()
         {
-            BaseSingletonManager<SoundManager>.Instance.ResetCollections();
-            BaseSingletonManager<SoundManager>.Instance.ResetFollowAudioData();
+            Instance.ResetCollections();
+            Instance.ResetFollowAudioData();
         }
 
         public AudioClip GetCurrentMusic() {
@@ -132,7 +132,7 @@ namespace LanleVan.Framework.Sound
         {
             if(GetCurrentMusic() == clip && !force)
             {
-                Log.Debug(BaseSingletonManager<SoundManager>.Instance.gameObject, "Already playing music " + (clip == null ? "null" : clip.name));
+                Log.Debug(Instance.gameObject, "Already playing music " + (clip == null ? "null" : clip.name));
                 return;
             }
 
@@ -141,7 +141,7 @@ namespace LanleVan.Framework.Sound
         }
 
         public void FadeToMusic(MusicSequence seq, float fadeIn, float fadeOut, float prevFadeOut, float targetVolume, float position = 0, float startDelay = 0, bool restartTrackIfNotPlaying = false, Action<AudioState> triggerFadeoutCallback = null, Action<AudioState> playbackCompleteCallback = null, Guid? guid = null) {
-            Log.Debug(BaseSingletonManager<SoundManager>.Instance.gameObject, "Playing music: \"{0}\", pos: {1}, time: {2}, target volume: {3}", seq, position, fadeIn, targetVolume);
+            Log.Debug(Instance.gameObject, "Playing music: \"{0}\", pos: {1}, time: {2}, target volume: {3}", seq, position, fadeIn, targetVolume);
             
             AudioState current = musicStateQueue.GetHeadElement();
             AudioState head = null;
@@ -173,11 +173,11 @@ namespace LanleVan.Framework.Sound
             {
                 if(clip == null)
                 {
-                    Log.Debug(BaseSingletonManager<SoundManager>.Instance.gameObject, "We are not playing music at the moment.");
+                    Log.Debug(Instance.gameObject, "We are not playing music at the moment.");
                 }
                 else
                 {
-                    Log.Debug(BaseSingletonManager<SoundManager>.Instance.gameObject, "Already playing music " + clip.name);
+                    Log.Debug(Instance.gameObject, "Already playing music " + clip.name);
                 }
                 return;
             }
@@ -314,7 +314,7 @@ namespace LanleVan.Framework.Sound
             AudioClipSettings settings = AudioClipSettingsManager.Instance.GetAudioClipSettings(clip.name);
             if(settings == null) 
             {
-                settings = BaseSingletonManager<SoundManager>.Instance.defaultSettings;
+                settings = Instance.defaultSettings;
             }
             return settings;
         }
@@ -323,7 +323,7 @@ namespace LanleVan.Framework.Sound
         {
             if(clip == null)
             {
-                Log.Warning(BaseSingletonManager<SoundManager>.Instance.gameObject, "clip is null in PlayClipInternal");
+                Log.Warning(Instance.gameObject, "clip is null in PlayClipInternal");
                 return;
             }
             
@@ -342,7 +342,7 @@ namespace LanleVan.Framework.Sound
 
             if(validClip)
             {
-                AudioSource s = BaseSingletonManager<SoundManager>.Instance.GetSource();
+                AudioSource s = Instance.GetSource();
                 SetClipSettings(clip, settings, s);
 
                 if(volumeOverride >= 0.0f)
@@ -364,13 +364,13 @@ namespace LanleVan.Framework.Sound
                     fcData.startFrame = Time.frameCount;
                     fcData.settings = settings;
 
-                    if(BaseSingletonManager<SoundManager>.Instance._audioSourceToFrameCountData.ContainsKey(s))
+                    if(Instance._audioSourceToFrameCountData.ContainsKey(s))
                     {
-                        BaseSingletonManager<SoundManager>.Instance._frameCountData.Remove(BaseSingletonManager<SoundManager>.Instance._audioSourceToFrameCountData[s]);
+                        Instance._frameCountData.Remove(Instance._audioSourceToFrameCountData[s]);
                     }
 
-                    BaseSingletonManager<SoundManager>.Instance._audioSourceToFrameCountData[s] = fcData;
-                    BaseSingletonManager<SoundManager>.Instance._frameCountData.Add(fcData);
+                    Instance._audioSourceToFrameCountData[s] = fcData;
+                    Instance._frameCountData.Add(fcData);
                 }
 
                 if(settings.follow && t != null)
@@ -381,18 +381,18 @@ namespace LanleVan.Framework.Sound
                     data.go = t.gameObject;
                     data.settings = settings;
 
-                    if(BaseSingletonManager<SoundManager>.Instance._followAudioSourcesToAudioData.ContainsKey(s))
+                    if(Instance._followAudioSourcesToAudioData.ContainsKey(s))
                     {
-                        BaseSingletonManager<SoundManager>.Instance._followAudioData.Remove(BaseSingletonManager<SoundManager>.Instance._followAudioSourcesToAudioData[s]);
+                        Instance._followAudioData.Remove(Instance._followAudioSourcesToAudioData[s]);
                     }
 
-                    BaseSingletonManager<SoundManager>.Instance._followAudioSourcesToAudioData[s] = data;
-                    BaseSingletonManager<SoundManager>.Instance._followAudioData.Add(data);
+                    Instance._followAudioSourcesToAudioData[s] = data;
+                    Instance._followAudioData.Add(data);
                 }
 
                 if (doneCallback != null) 
                 {
-                    BaseSingletonManager<SoundManager>.Instance.StartCoroutine(BaseSingletonManager<SoundManager>.Instance.InvokeWhenDone(s, clip, doneCallback));
+                    Instance.StartCoroutine(Instance.InvokeWhenDone(s, clip, doneCallback));
                 }
             }
             else
@@ -408,13 +408,13 @@ namespace LanleVan.Framework.Sound
         {
             int count = 0;
 
-            for(int i = 0; i < BaseSingletonManager<SoundManager>.Instance._oneOffSources.Length; ++i)
+            for(int i = 0; i < Instance._oneOffSources.Length; ++i)
             {
-                AudioSource s = BaseSingletonManager<SoundManager>.Instance._oneOffSources[i];
+                AudioSource s = Instance._oneOffSources[i];
 
-                if(s != null && s.clip != null && s.clip == clip && s.isPlaying && BaseSingletonManager<SoundManager>.Instance._audioSourceToFrameCountData.ContainsKey(s))
+                if(s != null && s.clip != null && s.clip == clip && s.isPlaying && Instance._audioSourceToFrameCountData.ContainsKey(s))
                 {
-                    FrameCountData data = BaseSingletonManager<SoundManager>.Instance._audioSourceToFrameCountData[s];
+                    FrameCountData data = Instance._audioSourceToFrameCountData[s];
                     int startRange = Time.frameCount-frameWindow;
                     if(data.startFrame >= startRange)
                     {
@@ -433,9 +433,9 @@ namespace LanleVan.Framework.Sound
         {
             int count = 0;
 
-            for(int i = 0; i < BaseSingletonManager<SoundManager>.Instance._oneOffSources.Length; ++i)
+            for(int i = 0; i < Instance._oneOffSources.Length; ++i)
             {
-                AudioSource s = BaseSingletonManager<SoundManager>.Instance._oneOffSources[i];
+                AudioSource s = Instance._oneOffSources[i];
 
                 if(s != null && s.clip != null && s.clip == clip && s.isPlaying)
                 {
@@ -460,29 +460,29 @@ namespace LanleVan.Framework.Sound
 
         public static void StopClip(AudioClip clip)
         {
-            for(int i = 0; i < BaseSingletonManager<SoundManager>.Instance._oneOffSources.Length; ++i)
+            for(int i = 0; i < Instance._oneOffSources.Length; ++i)
             {
-                if(BaseSingletonManager<SoundManager>.Instance._oneOffSources[i] != null && 
-                    BaseSingletonManager<SoundManager>.Instance._oneOffSources[i].clip != null && 
-                    BaseSingletonManager<SoundManager>.Instance._oneOffSources[i].clip == clip)
+                if(Instance._oneOffSources[i] != null && 
+                    Instance._oneOffSources[i].clip != null && 
+                    Instance._oneOffSources[i].clip == clip)
                 {
-                    BaseSingletonManager<SoundManager>.Instance._oneOffSources[i].loop = false;
-                    BaseSingletonManager<SoundManager>.Instance._oneOffSources[i].Stop();
+                    Instance._oneOffSources[i].loop = false;
+                    Instance._oneOffSources[i].Stop();
 
-                    if(BaseSingletonManager<SoundManager>.Instance._followAudioSourcesToAudioData.ContainsKey(BaseSingletonManager<SoundManager>.Instance._oneOffSources[i]))
+                    if(Instance._followAudioSourcesToAudioData.ContainsKey(Instance._oneOffSources[i]))
                     {
-                        FollowAudioData data = BaseSingletonManager<SoundManager>.Instance._followAudioSourcesToAudioData[BaseSingletonManager<SoundManager>.Instance._oneOffSources[i]];
+                        FollowAudioData data = Instance._followAudioSourcesToAudioData[Instance._oneOffSources[i]];
 
-                        BaseSingletonManager<SoundManager>.Instance._followAudioSourcesToAudioData.Remove(BaseSingletonManager<SoundManager>.Instance._oneOffSources[i]);
-                        BaseSingletonManager<SoundManager>.Instance._followAudioData.Remove(data);
+                        Instance._followAudioSourcesToAudioData.Remove(Instance._oneOffSources[i]);
+                        Instance._followAudioData.Remove(data);
                     }
 
-                    if(BaseSingletonManager<SoundManager>.Instance._audioSourceToFrameCountData.ContainsKey(BaseSingletonManager<SoundManager>.Instance._oneOffSources[i]))
+                    if(Instance._audioSourceToFrameCountData.ContainsKey(Instance._oneOffSources[i]))
                     {
-                        FrameCountData data = BaseSingletonManager<SoundManager>.Instance._audioSourceToFrameCountData[BaseSingletonManager<SoundManager>.Instance._oneOffSources[i]];
+                        FrameCountData data = Instance._audioSourceToFrameCountData[Instance._oneOffSources[i]];
 
-                        BaseSingletonManager<SoundManager>.Instance._audioSourceToFrameCountData.Remove(BaseSingletonManager<SoundManager>.Instance._oneOffSources[i]);
-                        BaseSingletonManager<SoundManager>.Instance._frameCountData.Remove(data);
+                        Instance._audioSourceToFrameCountData.Remove(Instance._oneOffSources[i]);
+                        Instance._frameCountData.Remove(data);
                     }
                 }
             }
@@ -491,26 +491,26 @@ namespace LanleVan.Framework.Sound
 
         public static void SetVolume(AudioClip clip, float volume)
         {
-            for(int i = 0; i < BaseSingletonManager<SoundManager>.Instance._oneOffSources.Length; ++i)
+            for(int i = 0; i < Instance._oneOffSources.Length; ++i)
             {
-                if(BaseSingletonManager<SoundManager>.Instance._oneOffSources[i] != null && 
-                    BaseSingletonManager<SoundManager>.Instance._oneOffSources[i].clip != null && 
-                    BaseSingletonManager<SoundManager>.Instance._oneOffSources[i].clip == clip)
+                if(Instance._oneOffSources[i] != null && 
+                    Instance._oneOffSources[i].clip != null && 
+                    Instance._oneOffSources[i].clip == clip)
                 {
-                    BaseSingletonManager<SoundManager>.Instance._oneOffSources[i].volume = volume;
+                    Instance._oneOffSources[i].volume = volume;
                 }
             }
         }
 
         public static float GetVolume(AudioClip clip)
         {
-            for(int i = 0; i < BaseSingletonManager<SoundManager>.Instance._oneOffSources.Length; ++i)
+            for(int i = 0; i < Instance._oneOffSources.Length; ++i)
             {
-                if(BaseSingletonManager<SoundManager>.Instance._oneOffSources[i] != null && 
-                    BaseSingletonManager<SoundManager>.Instance._oneOffSources[i].clip != null && 
-                    BaseSingletonManager<SoundManager>.Instance._oneOffSources[i].clip == clip)
+                if(Instance._oneOffSources[i] != null && 
+                    Instance._oneOffSources[i].clip != null && 
+                    Instance._oneOffSources[i].clip == clip)
                 {
-                    return BaseSingletonManager<SoundManager>.Instance._oneOffSources[i].volume;
+                    return Instance._oneOffSources[i].volume;
                 }
             }
 
@@ -680,7 +680,7 @@ namespace LanleVan.Framework.Sound
                 return null;
             }
 
-            return BaseSingletonManager<SoundManager>.Instance.StartCoroutine(FadeCoroutine(source, targetVolume, time, callback, delay));
+            return Instance.StartCoroutine(FadeCoroutine(source, targetVolume, time, callback, delay));
         }
 
         private static IEnumerator FadeCoroutine(AudioSource source, float targetVolume, float time, Action callback, float delay)
